@@ -1,0 +1,1 @@
+namespace Learun.Util { public static partial class Extensions { } }
