@@ -217,7 +217,7 @@ namespace TALBEREN.Application.ToolService.ToolWcfService
             string msgDigest = MD5ToBase64String(WebHelper.UrlEncode(msgData + timeStamp + Config.GetValue("SFSenderToken"), true));
 
             string str = GetSFPostData(serviceCode, timeStamp, msgDigest, msgData, 0);           
-            ApiResult model = Utils.HttpPost("https://sfapi.sf-express.com/std/service", str, Encoding.UTF8, 6000).ToObject<ApiResult>();
+            ApiResult model = Utils.HttpPost(Config.GetValue("SFApiUrl") ?? "https://sfapi.sf-express.com/std/service", str, Encoding.UTF8, 6000).ToObject<ApiResult>();
             if(model.apiResultCode != "A1000")
             {
                 if (model.apiResultCode == "A1006") return "NG," + model.apiErrorMsg + "，签名不正确";
@@ -237,7 +237,7 @@ namespace TALBEREN.Application.ToolService.ToolWcfService
         public static ResConsumerAddressInfo GetRevisedAddress(string Msg)
         {
 
-            string host = "https://addre.market.alicloudapi.com";
+            string host = Config.GetValue("AddressApiHost") ?? "https://addre.market.alicloudapi.com";
             string path = "/do";
             string method = "GET";
             string appcode = "YOUR_APPCODE";
