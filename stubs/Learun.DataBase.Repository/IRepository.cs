@@ -1,0 +1,21 @@
+// Stand-in for Learun.DataBase.Repository.IRepository: the queries and writes the project calls.
+using System.Collections.Generic;
+using Learun.Util;
+
+namespace Learun.DataBase.Repository
+{
+    public interface IRepository
+    {
+        IEnumerable<T> FindList<T>(string strSql);
+        IEnumerable<T> FindList<T>(string strSql, object dbParameter);
+        IEnumerable<T> FindList<T>(string strSql, object dbParameter, Pagination pagination);
+        object FindObject(string strSql);
+        object FindObject(string strSql, object dbParameter);
+        T FindEntity<T>(string strSql, object dbParameter = null);
+        int ExecuteBySql(string strSql, object dbParameter = null);
+        int Insert<T>(T entity) where T : class;
+        int Insert<T>(List<T> entities) where T : class;
+        int Update<T>(T entity) where T : class;
+        int Update<T>(List<T> entities) where T : class;
+    }
+}

@@ -1,0 +1,101 @@
+// Stand-in for Learun's repository: runs the project's T-SQL on PostgreSQL through Npgsql and Dapper, translated first
+// by TSql.ToPostgres. Entities are written to the table of their [Table] attribute, keyed by their [Key] property.
+using System;
+using System.Collections.Generic;
+using System.ComponentModel.DataAnnotations;
+using System.ComponentModel.DataAnnotations.Schema;
+using System.Linq;
+using System.Reflection;
+using Dapper;
+using Learun.Util;
+using Npgsql;
+
+namespace Learun.DataBase.Repository
+{
+    public class Repository : IRepository
+    {
+        private readonly string connectionString;
+
+        public Repository(string connectionString)
+        {
+            var builder = new NpgsqlConnectionStringBuilder(connectionString);
+            if (string.IsNullOrEmpty(builder.SearchPath)) builder.SearchPath = "dbo,public";
+            this.connectionString = builder.ConnectionString;
+        }
+
+        private NpgsqlConnection Open()
+        {
+            var conn = new NpgsqlConnection(connectionString);
+            conn.Open();
+            return conn;
+        }
+
+        public IEnumerable<T> FindList<T>(string strSql) => FindList<T>(strSql, null);
+
+        public IEnumerable<T> FindList<T>(string strSql, object dbParameter)
+        {
+            using (var conn = Open()) return conn.Query<T>(TSql.ToPostgres(strSql), dbParameter).ToList();
+        }
+
+        /// <summary>One page of the query, sorted by sidx/sord; pagination.records gets the count of all rows.</summary>
+        public IEnumerable<T> FindList<T>(string strSql, object dbParameter, Pagination pagination)
+        {
+            string sql = TSql.ToPostgres(strSql);
+            using (var conn = Open())
+            {
+                pagination.records = Convert.ToInt32(conn.ExecuteScalar("SELECT COUNT(1) FROM (" + sql + ") t", dbParameter));
+                string order = string.IsNullOrWhiteSpace(pagination.sidx) ? "" : " ORDER BY " + pagination.sidx + " " + (pagination.sord ?? "");
+                int rows = pagination.rows > 0 ? pagination.rows : pagination.records;
+                int page = pagination.page > 0 ? pagination.page : 1;
+                return conn.Query<T>("SELECT * FROM (" + sql + ") t" + order + " LIMIT " + rows + " OFFSET " + (page - 1) * rows, dbParameter).ToList();
+            }
+        }
+
+        public object FindObject(string strSql) => FindObject(strSql, null);
+
+        public object FindObject(string strSql, object dbParameter)
+        {
+            using (var conn = Open()) return conn.ExecuteScalar(TSql.ToPostgres(strSql), dbParameter);
+        }
+
+        public T FindEntity<T>(string strSql, object dbParameter = null) => FindList<T>(strSql, dbParameter).FirstOrDefault();
+
+        public int ExecuteBySql(string strSql, object dbParameter = null)
+        {
+            using (var conn = Open()) return conn.Execute(TSql.ToPostgres(strSql), dbParameter);
+        }
+
+        public int Insert<T>(T entity) where T : class => Insert(new List<T> { entity });
+
+        public int Insert<T>(List<T> entities) where T : class
+        {
+            var columns = Columns(typeof(T)).Select(p => p.Name).ToList();
+            string sql = "INSERT INTO " + Table(typeof(T)) + " (" + string.Join(",", columns) + ") VALUES (" + string.Join(",", columns.Select(c => "@" + c)) + ")";
+            using (var conn = Open()) return conn.Execute(sql, entities);
+        }
+
+        public int Update<T>(T entity) where T : class => Update(new List<T> { entity });
+
+        /// <summary>Updates each entity by its key; as in Learun, a property left null is not written.</summary>
+        public int Update<T>(List<T> entities) where T : class
+        {
+            var key = Columns(typeof(T)).First(p => p.GetCustomAttribute<KeyAttribute>() != null);
+            int count = 0;
+            using (var conn = Open())
+            {
+                foreach (var entity in entities)
+                {
+                    var set = Columns(typeof(T)).Where(p => p != key && p.GetValue(entity) != null).Select(p => p.Name + "=@" + p.Name).ToList();
+                    if (set.Count == 0) continue;
+                    count += conn.Execute("UPDATE " + Table(typeof(T)) + " SET " + string.Join(",", set) + " WHERE " + key.Name + "=@" + key.Name, entity);
+                }
+            }
+            return count;
+        }
+
+        private static string Table(Type type) => type.GetCustomAttribute<TableAttribute>()?.Name ?? type.Name;
+
+        private static IEnumerable<PropertyInfo> Columns(Type type) =>
+            type.GetProperties().Where(p => p.CanRead && p.CanWrite && p.GetCustomAttribute<NotMappedAttribute>() == null);
+    }
+}
