@@ -33,5 +33,10 @@ namespace Learun.Cache.Factory
         {
             store.Set(cacheKey, JsonConvert.SerializeObject(value), new DateTimeOffset(expireTime));
         }
+
+        public void Write<T>(string cacheKey, T value, long dbId = 0)
+        {
+            store.Set(cacheKey, JsonConvert.SerializeObject(value), ObjectCache.InfiniteAbsoluteExpiration);
+        }
     }
 }

@@ -7,6 +7,8 @@ namespace Learun.Cache.Base
     {
         T GetCache<T>(string cacheKey);
         void WriteCache<T>(T value, string cacheKey, DateTime expireTime);
+        /// <summary>Writes without expiry into Redis database dbId (one store here for every database).</summary>
+        void Write<T>(string cacheKey, T value, long dbId = 0);
     }
 
     public interface IStackCache

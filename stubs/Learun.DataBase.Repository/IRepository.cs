@@ -1,5 +1,7 @@
 // Stand-in for Learun.DataBase.Repository.IRepository: the queries and writes the project calls.
+using System;
 using System.Collections.Generic;
+using System.Linq.Expressions;
 using Learun.Util;
 
 namespace Learun.DataBase.Repository
@@ -12,6 +14,8 @@ namespace Learun.DataBase.Repository
         object FindObject(string strSql);
         object FindObject(string strSql, object dbParameter);
         T FindEntity<T>(string strSql, object dbParameter = null);
+        T FindEntity<T>(Expression<Func<T, bool>> condition) where T : class, new();
+        IEnumerable<T> FindList<T>(Expression<Func<T, bool>> condition) where T : class, new();
         int ExecuteBySql(string strSql, object dbParameter = null);
         int Insert<T>(T entity) where T : class;
         int Insert<T>(List<T> entities) where T : class;

@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
 using System.Linq;
+using System.Linq.Expressions;
 using System.Reflection;
 using Dapper;
 using Learun.Util;
@@ -59,6 +60,16 @@ namespace Learun.DataBase.Repository
         }
 
         public T FindEntity<T>(string strSql, object dbParameter = null) => FindList<T>(strSql, dbParameter).FirstOrDefault();
+
+        public T FindEntity<T>(Expression<Func<T, bool>> condition) where T : class, new() => FindList(condition).FirstOrDefault();
+
+        /// <summary>The rows of T's table that the condition selects (translated to a WHERE by ExpressionSql).</summary>
+        public IEnumerable<T> FindList<T>(Expression<Func<T, bool>> condition) where T : class, new()
+        {
+            var parameters = new DynamicParameters();
+            string where = ExpressionSql.Where(condition.Body, parameters);
+            using (var conn = Open()) return conn.Query<T>("SELECT * FROM " + Table(typeof(T)) + " WHERE " + where, parameters).ToList();
+        }
 
         public int ExecuteBySql(string strSql, object dbParameter = null)
         {

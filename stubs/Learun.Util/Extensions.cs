@@ -1,5 +1,7 @@
 // Stand-in for Learun.Util.Extensions (the framework's extension methods): only the members the project calls.
+using System;
 using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 using Newtonsoft.Json.Converters;
 
 namespace Learun.Util
@@ -16,6 +18,28 @@ namespace Learun.Util
         public static T ToObject<T>(this string Json)
         {
             return Json == null ? default(T) : JsonConvert.DeserializeObject<T>(Json);
+        }
+
+        /// <summary>JSON转JObject（空时为空对象）</summary>
+        public static JObject ToJObject(this string Json)
+        {
+            return Json == null ? JObject.Parse("{}") : JObject.Parse(Json.Replace("&nbsp;", ""));
+        }
+
+        /// <summary>是否为空（null 或空字符串）</summary>
+        public static bool IsEmpty(this object value)
+        {
+            return value == null || string.IsNullOrEmpty(value.ToString());
+        }
+
+        /// <summary>转换为整型，失败时为 0</summary>
+        public static int ToInt(this object data)
+        {
+            if (data == null) return 0;
+            int result;
+            if (int.TryParse(data.ToString(), out result)) return result;
+            double d;
+            return double.TryParse(data.ToString(), out d) ? (int)Math.Round(d) : 0;
         }
     }
 }
