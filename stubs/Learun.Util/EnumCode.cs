@@ -1,15 +1,15 @@
-// Stand-in for Learun.Util.EnumCode: the result codes that the client interfaces answer.
+// Stand-in for Learun.Util.EnumCode: the result codes that the client interfaces answer; Success is the default value.
 namespace Learun.Util
 {
     public enum EnumCode
     {
         /// <summary>成功</summary>
-        Success = 200,
+        Success,
         /// <summary>登录信息错误</summary>
-        LogOnInfoError = 401,
+        LogOnInfoError,
         /// <summary>设备与账号未关联</summary>
-        NotRelated = 403,
+        NotRelated,
         /// <summary>程序异常</summary>
-        ThrowException = 500
+        ThrowException
     }
 }

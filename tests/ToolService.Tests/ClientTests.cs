@@ -75,7 +75,7 @@ public class ClientTests : IDisposable
         var main = new CustomerMain();
         var res = main.GetResCustomer("{\"CustomerId\":\"T-C1\"}");
         Assert.Equal(new[] { "t_shop", "t_shop2" }, res.Data.Select(c => c.LoginName).OrderBy(n => n));
-        Assert.Equal(2, res.RecordCount);
+        Assert.Equal((EnumCode.Success, 2), (res.Code, res.RecordCount));
         var pagination = Page(1, 2, "LoginName");
         var page = main.GetStoreAccountList("{\"CustomerId\":\"T-C1\"}", pagination);
         Assert.Equal((EnumCode.Success, "T-SC2", 1, 2), (page.Code, page.Data.Single().StoreCustomerId, page.RecordCount, pagination.records));
