@@ -11,6 +11,7 @@ namespace Learun.DataBase.Repository
         IEnumerable<T> FindList<T>(string strSql);
         IEnumerable<T> FindList<T>(string strSql, object dbParameter);
         IEnumerable<T> FindList<T>(string strSql, object dbParameter, Pagination pagination);
+        IEnumerable<T> FindList<T>(string strSql, object dbParameter, Pagination pagination, string countSql);
         object FindObject(string strSql);
         object FindObject(string strSql, object dbParameter);
         T FindEntity<T>(string strSql, object dbParameter = null);

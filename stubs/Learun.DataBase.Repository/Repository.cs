@@ -52,6 +52,14 @@ namespace Learun.DataBase.Repository
             }
         }
 
+        /// <summary>One page of the query, as above; pagination.records gets the count that countSql gives.</summary>
+        public IEnumerable<T> FindList<T>(string strSql, object dbParameter, Pagination pagination, string countSql)
+        {
+            var list = FindList<T>(strSql, dbParameter, pagination);
+            pagination.records = Convert.ToInt32(FindObject(countSql, dbParameter));
+            return list;
+        }
+
         public object FindObject(string strSql) => FindObject(strSql, null);
 
         public object FindObject(string strSql, object dbParameter)
