@@ -1,13 +1,6 @@
-using TALBEREN.Application.ToolEntity.StoreEntity.WisdomStore;
 using TALBEREN.Application.ToolEntity.WisdomStoreWcfService;
 using TALBEREN.Application.ToolService.Common;
-using TALBEREN.Application.ToolService.Wechat;
-using Learun.Application.Organization;
 using Learun.Application.TwoDevelopment;
-using Learun.Application.TwoDevelopment.CommodityManagement;
-using Learun.Application.TwoDevelopment.OrderManage;
-using Learun.Application.TwoDevelopment.Wechat;
-using Learun.Application.TwoDevelopment.WisdomStore;
 using Learun.Cache.Base;
 using Learun.Cache.Factory;
 using Learun.DataBase.Repository;
