@@ -1,0 +1,12 @@
+namespace TALBEREN.Application.ToolEntity.WisdomStoreWcfService
+{
+    /// <summary>
+    /// 价格追加关系
+    /// </summary>
+    public class PriceAddRelationModel
+    {
+        public string PriceMechanismId { get; set; }
+        public string GoldTypeId { get; set; }
+        public string ClassificationId { get; set; }
+    }
+}

@@ -1,0 +1,9 @@
+namespace TALBEREN.Application.ToolEntity.WisdomStoreWcfService
+{
+    /// <summary>
+    /// 商品榜单查询
+    /// </summary>
+    public class ReqProductTopsModel
+    {
+    }
+}
