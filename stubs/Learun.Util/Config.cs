@@ -1,17 +1,15 @@
-// Stands in for Learun.Util.Config (the Learun framework's reader of appSettings).
+// Stand-in for Learun.Util.Config: settings from the .config file's appSettings, else an environment variable of the same name.
 using System;
 using System.Configuration;
 
 namespace Learun.Util
 {
-    public static class Config
+    public class Config
     {
-        /// <summary>
-        /// 读取 appSettings 配置项；没有时读同名环境变量，都没有时为空字符串
-        /// </summary>
+        /// <summary>读取配置项（appSettings，其次同名环境变量），都没有时为 null</summary>
         public static string GetValue(string key)
         {
-            return (ConfigurationManager.AppSettings[key] ?? Environment.GetEnvironmentVariable(key) ?? "").Trim();
+            return ConfigurationManager.AppSettings[key] ?? Environment.GetEnvironmentVariable(key);
         }
     }
 }
