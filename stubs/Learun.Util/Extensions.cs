@@ -1,5 +1,7 @@
 // Stand-in for Learun.Util.Extensions (the framework's extension methods): only the members the project calls.
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json.Converters;
@@ -40,6 +42,47 @@ namespace Learun.Util
             if (int.TryParse(data.ToString(), out result)) return result;
             double d;
             return double.TryParse(data.ToString(), out d) ? (int)Math.Round(d) : 0;
+        }
+
+        /// <summary>是否不为空</summary>
+        public static bool IsNotEmpty(this object value)
+        {
+            return !value.IsEmpty();
+        }
+
+        /// <summary>集合是否有元素</summary>
+        public static bool IsNotEmptyList<T>(this IEnumerable<T> list)
+        {
+            return list != null && list.Any();
+        }
+
+        /// <summary>转换为布尔值（"1"/"是"/"yes" 为真，"0"/"否"/"no" 为假，其余按 bool 解析）</summary>
+        public static bool ToBool(this object data)
+        {
+            if (data == null) return false;
+            switch (data.ToString().Trim().ToLower())
+            {
+                case "1": case "是": case "yes": return true;
+                case "0": case "否": case "no": return false;
+            }
+            bool result;
+            return bool.TryParse(data.ToString(), out result) && result;
+        }
+
+        /// <summary>转换为双精度数，失败时为 0</summary>
+        public static double ToDouble(this object data)
+        {
+            if (data == null) return 0;
+            double result;
+            return double.TryParse(data.ToString(), out result) ? result : 0;
+        }
+
+        /// <summary>转换为日期，失败时为 DateTime.MinValue</summary>
+        public static DateTime ToDate(this object data)
+        {
+            if (data == null) return DateTime.MinValue;
+            DateTime result;
+            return DateTime.TryParse(data.ToString(), out result) ? result : DateTime.MinValue;
         }
     }
 }
