@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using System.Dynamic;
 using System.Linq;
 using System.Linq.Expressions;
 using System.Reflection;
@@ -35,7 +36,26 @@ namespace Learun.DataBase.Repository
 
         public IEnumerable<T> FindList<T>(string strSql, object dbParameter)
         {
-            using (var conn = Open()) return conn.Query<T>(TSql.ToPostgres(strSql), dbParameter).ToList();
+            using (var conn = Open())
+            {
+                if (typeof(T) != typeof(object)) return conn.Query<T>(TSql.ToPostgres(strSql), dbParameter).ToList();
+                // dynamic rows: PostgreSQL folds the column names to lower case, so their members are read in any case
+                return conn.Query<object>(TSql.ToPostgres(strSql), dbParameter).Select(r => (T)(object)new Row((IDictionary<string, object>)r)).ToList();
+            }
+        }
+
+        /// <summary>A dynamic row whose columns are found whatever the case of the name.</summary>
+        private class Row : DynamicObject
+        {
+            private readonly Dictionary<string, object> values;
+
+            public Row(IDictionary<string, object> row) { values = new Dictionary<string, object>(row, StringComparer.OrdinalIgnoreCase); }
+
+            public override bool TryGetMember(GetMemberBinder binder, out object result)
+            {
+                values.TryGetValue(binder.Name, out result);
+                return true;
+            }
         }
 
         /// <summary>One page of the query, sorted by sidx/sord; pagination.records gets the count of all rows.</summary>
@@ -59,7 +79,13 @@ namespace Learun.DataBase.Repository
             using (var conn = Open()) return conn.ExecuteScalar(TSql.ToPostgres(strSql), dbParameter);
         }
 
-        public T FindEntity<T>(string strSql, object dbParameter = null) => FindList<T>(strSql, dbParameter).FirstOrDefault();
+        public T FindEntity<T>(string strSql, object dbParameter) => FindList<T>(strSql, dbParameter).FirstOrDefault();
+
+        public T FindEntity<T>(object keyValue) where T : class, new()
+        {
+            var key = Columns(typeof(T)).First(p => p.GetCustomAttribute<KeyAttribute>() != null);
+            using (var conn = Open()) return conn.Query<T>("SELECT * FROM " + Table(typeof(T)) + " WHERE " + key.Name + "=@keyValue", new { keyValue }).FirstOrDefault();
+        }
 
         public T FindEntity<T>(Expression<Func<T, bool>> condition) where T : class, new() => FindList(condition).FirstOrDefault();
 

@@ -1,5 +1,7 @@
 // Stand-in for Learun.Util.Extensions (the framework's extension methods): only the members the project calls.
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json.Converters;
@@ -40,6 +42,38 @@ namespace Learun.Util
             if (int.TryParse(data.ToString(), out result)) return result;
             double d;
             return double.TryParse(data.ToString(), out d) ? (int)Math.Round(d) : 0;
+        }
+
+        /// <summary>是否不为空</summary>
+        public static bool IsNotEmpty(this object value)
+        {
+            return !value.IsEmpty();
+        }
+
+        /// <summary>转换为可空整型，失败时为 null</summary>
+        public static int? ToIntOrNull(this object data)
+        {
+            int result;
+            return data != null && int.TryParse(data.ToString(), out result) ? result : (int?)null;
+        }
+
+        /// <summary>转换为可空 decimal，失败时为 null</summary>
+        public static decimal? ToDecimalOrNull(this object data)
+        {
+            decimal result;
+            return data != null && decimal.TryParse(data.ToString(), out result) ? result : (decimal?)null;
+        }
+
+        /// <summary>string.Format 的扩展写法</summary>
+        public static string ToFormat(this string format, params object[] args)
+        {
+            return string.Format(format, args);
+        }
+
+        /// <summary>条件成立时才筛选</summary>
+        public static IEnumerable<T> WhereIF<T>(this IEnumerable<T> source, bool condition, Func<T, bool> predicate)
+        {
+            return condition ? source.Where(predicate) : source;
         }
     }
 }

@@ -1,0 +1,11 @@
+namespace TALBEREN.Application.ToolEntity.WisdomStoreWcfService
+{
+    /// <summary>
+    /// 克重区间
+    /// </summary>
+    public class GoldWeightModel
+    {
+        public decimal? StartGold { get; set; }
+        public decimal? EndGold { get; set; }
+    }
+}
