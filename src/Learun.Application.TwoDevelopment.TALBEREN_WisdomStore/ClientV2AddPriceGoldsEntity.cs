@@ -28,13 +28,13 @@ namespace Learun.Application.TwoDevelopment.TALBEREN_WisdomStore
         public int? UserDefinedMark { get; set; }
         public int? FeeOpenMark { get; set; }
         public int? GoldPriceShopMark { get; set; }
-        /// <summary>0.件数、1.克重</summary>
+        /// <summary>克重限制（0.件数；1.克重，排除 CostGramWeightList 的区间）</summary>
         public int? GoldWeightMark { get; set; }
         public int? GoldWeightShopMark { get; set; }
         public decimal? GroupGoldWeight { get; set; }
         /// <summary>克重区间（JSON）</summary>
         public string GoldWeightJson { get; set; }
-        /// <summary>货品显示标识</summary>
+        /// <summary>显示（1 显示）</summary>
         public int? PriceNameMark { get; set; }
         public DateTime? CreateDate { get; set; }
         public DateTime? ModifyDate { get; set; }

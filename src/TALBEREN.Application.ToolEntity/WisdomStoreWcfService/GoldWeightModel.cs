@@ -1,11 +1,11 @@
 namespace TALBEREN.Application.ToolEntity.WisdomStoreWcfService
 {
     /// <summary>
-    /// 克重区间
+    /// 价格机制的克重区间
     /// </summary>
     public class GoldWeightModel
     {
-        public decimal? StartGold { get; set; }
-        public decimal? EndGold { get; set; }
+        public decimal StartGold { get; set; }
+        public decimal EndGold { get; set; }
     }
 }

@@ -4,7 +4,7 @@ using Learun.Application.TwoDevelopment.TALBEREN_WisdomStore;
 namespace TALBEREN.Application.ToolEntity.WisdomStoreWcfService
 {
     /// <summary>
-    /// 定价机制（一个成色的加价设置与其区间）
+    /// 价格机制金种设置（一个成色的加价设置与其区间）
     /// </summary>
     public class UpdatePriceMechanismInput : ClientV2AddPriceGoldsEntity
     {
