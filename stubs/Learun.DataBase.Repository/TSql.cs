@@ -19,7 +19,7 @@ namespace Learun.DataBase.Repository
         private static readonly Regex[] Drop =
         {
             new Regex(@"\bWITH\s*\(\s*NOLOCK\s*\)", Opt),
-            new Regex(@"(?<=\bFROM\s+[\w\.\[\]]+(\s+(AS\s+)?\w+)?)\s*\(\s*NOLOCK\s*\)", Opt),
+            new Regex(@"(?<=\b(FROM|JOIN)\s+[\w\.\[\]]+(\s+(AS\s+)?\w+)?)\s*\(\s*NOLOCK\s*\)", Opt),
         };
         private static readonly Regex Bracket = new Regex(@"\[(\w+)\]");
         private static readonly Regex DatePart = new Regex(@"\b(DATEDIFF|DATEADD|DATEPART|DATENAME)\s*\(\s*(\w+)\s*,", Opt);
@@ -58,7 +58,8 @@ namespace Learun.DataBase.Repository
                 }
                 string code = parts[i];
                 foreach (var r in Drop) code = r.Replace(code, "");
-                code = Bracket.Replace(code, "$1");
+                // [name] right after a word (from[dbo].t) keeps a space before it
+                code = Bracket.Replace(code, m => (m.Index > 0 && char.IsLetterOrDigit(code[m.Index - 1]) ? " " : "") + m.Groups[1].Value);
                 code = DatePart.Replace(code, m => m.Groups[1].Value + "('" + m.Groups[2].Value.ToLower() + "',");
                 // Dapper hands a list to Npgsql as one array: IN @ids becomes = ANY(@ids)
                 code = NotInList.Replace(code, "<> ALL($1)");

@@ -1,5 +1,7 @@
 // Stand-in for Learun.Util.Extensions (the framework's extension methods): only the members the project calls.
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json.Converters;
@@ -40,6 +42,37 @@ namespace Learun.Util
             if (int.TryParse(data.ToString(), out result)) return result;
             double d;
             return double.TryParse(data.ToString(), out d) ? (int)Math.Round(d) : 0;
+        }
+
+        /// <summary>是否不为空</summary>
+        public static bool IsNotEmpty(this object value)
+        {
+            return !value.IsEmpty();
+        }
+
+        /// <summary>集合是否有元素</summary>
+        public static bool IsNotEmptyList<T>(this IEnumerable<T> list)
+        {
+            return list != null && list.Any();
+        }
+
+        /// <summary>Id 集合转 SQL 的 IN 列表：'a','b'</summary>
+        public static string GetWhereIds(this IEnumerable<string> ids)
+        {
+            return Str.GetWhereIds(ids);
+        }
+
+        /// <summary>JSON转对象集合</summary>
+        public static List<T> ToList<T>(this string Json)
+        {
+            return Json == null ? null : JsonConvert.DeserializeObject<List<T>>(Json);
+        }
+
+        /// <summary>转换为 decimal，失败时为 0</summary>
+        public static decimal ToDecimal(this object data)
+        {
+            decimal result;
+            return data != null && decimal.TryParse(data.ToString(), out result) ? result : 0;
         }
     }
 }

@@ -1,8 +1,9 @@
-// Stand-in for Learun.Util.Common.Str: text helpers.
+// Stand-in for Learun.Util.Str: text helpers.
 using System;
+using System.Collections.Generic;
 using System.Security.Cryptography;
 
-namespace Learun.Util.Common
+namespace Learun.Util
 {
     public class Str
     {
@@ -15,6 +16,12 @@ namespace Learun.Util.Common
             char[] text = new char[6];
             for (int i = 0; i < 6; i++) text[i] = chars[bytes[i] % chars.Length];
             return new string(text);
+        }
+
+        /// <summary>Id 集合转 SQL 的 IN 列表：'a','b'（值由调用方转义）</summary>
+        public static string GetWhereIds(IEnumerable<string> ids)
+        {
+            return "'" + string.Join("','", ids) + "'";
         }
     }
 }

@@ -3,12 +3,12 @@ namespace TALBEREN.Application.ToolEntity.WisdomStoreWcfService
     /// <summary>
     /// 公共方法
     /// </summary>
-    public class CommonMethod
+    public static class CommonMethod
     {
         /// <summary>
         /// 对象映射：把 s 中与 t 同名同类型的属性值赋给 t
         /// </summary>
-        public static void Mapper<T, S>(S s, ref T t)
+        public static void Mapper<T, S>(this S s, ref T t)
         {
             var sourceType = s.GetType();
             foreach (var tp in typeof(T).GetProperties())

@@ -1,6 +1,5 @@
 using TALBEREN.Application.ToolEntity.WisdomStoreWcfService;
 using Learun.Application.TwoDevelopment.TALBEREN_WisdomStore;
-using Learun.Application.TwoDevelopment.TALBEREN_WisdomStore.CommonProductLibrary;
 using Learun.Cache.Base;
 using Learun.Cache.Factory;
 using Learun.Util;

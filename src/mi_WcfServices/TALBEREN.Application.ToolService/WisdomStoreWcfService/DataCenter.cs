@@ -73,7 +73,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
             {
                 plusTagItems = GetGlobalTagItemList(data).ToList();
             }
-            StrHelper.GetSqlStr("", sb, dp, tagitems: plusTagItems, MarkSetting: MarkSetting, data: data);
+            StrHelper.GetSqlStr("", sb, dp, Tags: plusTagItems, searchSettings: MarkSetting, inlayProductSearch: data);
             List<CustomIgnoreScmConfigEntity> ignoreScmConfigs = GetIgnoreScmConfig(data?.CustomerId);
             if (ignoreScmConfigs?.Count > 0)
             {
@@ -270,7 +270,7 @@ WHERE   b.DeleteMark = 0
 
             }
 
-            StrHelper.GetSqlStr("", sb, dp, tagitems: plusTagItems, data: data);
+            StrHelper.GetSqlStr("", sb, dp, Tags: plusTagItems, inlayProductSearch: data);
             List<CustomIgnoreScmConfigEntity> ignoreScmConfigs = GetIgnoreScmConfig(data?.CustomerId);
             if (ignoreScmConfigs?.Count > 0)
             {

@@ -1,5 +1,4 @@
 using Dapper;
-using TALBEREN.Application.ToolEntity.Extention;
 using TALBEREN.Application.ToolEntity.WisdomStoreWcfService;
 using TALBEREN.Application.ToolService.Common;
 using Learun.Cache.Base;
