@@ -160,7 +160,7 @@ CREATE TABLE Store_ClientShopSearch (
     PriceAddId varchar(50),
     PriceAddMark int,
     GoldWeightMark int,
-    MaxGoldWeight varchar(50),
+    MaxGoldWeight numeric(18,3),
     GoldWeightJson varchar(2000),
     SortCode int,
     EnabledMark int

@@ -56,12 +56,6 @@ namespace Learun.Util
             return list != null && list.Any();
         }
 
-        /// <summary>Id 集合转 SQL 的 IN 列表：'a','b'</summary>
-        public static string GetWhereIds(this IEnumerable<string> ids)
-        {
-            return Str.GetWhereIds(ids);
-        }
-
         /// <summary>JSON转对象集合</summary>
         public static List<T> ToList<T>(this string Json)
         {
@@ -73,6 +67,35 @@ namespace Learun.Util
         {
             decimal result;
             return data != null && decimal.TryParse(data.ToString(), out result) ? result : 0;
+        }
+
+        /// <summary>转换为布尔值（"1"/"是"/"yes" 为真，"0"/"否"/"no" 为假，其余按 bool 解析）</summary>
+        public static bool ToBool(this object data)
+        {
+            if (data == null) return false;
+            switch (data.ToString().Trim().ToLower())
+            {
+                case "1": case "是": case "yes": return true;
+                case "0": case "否": case "no": return false;
+            }
+            bool result;
+            return bool.TryParse(data.ToString(), out result) && result;
+        }
+
+        /// <summary>转换为双精度数，失败时为 0</summary>
+        public static double ToDouble(this object data)
+        {
+            if (data == null) return 0;
+            double result;
+            return double.TryParse(data.ToString(), out result) ? result : 0;
+        }
+
+        /// <summary>转换为日期，失败时为 DateTime.MinValue</summary>
+        public static DateTime ToDate(this object data)
+        {
+            if (data == null) return DateTime.MinValue;
+            DateTime result;
+            return DateTime.TryParse(data.ToString(), out result) ? result : DateTime.MinValue;
         }
     }
 }

@@ -1,11 +1,11 @@
 // Stand-in for Learun.Util.Str: text helpers.
-using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Security.Cryptography;
 
 namespace Learun.Util
 {
-    public class Str
+    public static class Str
     {
         /// <summary>生成6位随机编码（大写字母和数字）</summary>
         public static string GenUnique6Text()
@@ -18,10 +18,10 @@ namespace Learun.Util
             return new string(text);
         }
 
-        /// <summary>Id 集合转 SQL 的 IN 列表：'a','b'（值由调用方转义）</summary>
-        public static string GetWhereIds(IEnumerable<string> ids)
+        /// <summary>拼接 SQL IN 条件的值：'a','b','c'</summary>
+        public static string GetWhereIds(this IEnumerable<string> ids)
         {
-            return "'" + string.Join("','", ids) + "'";
+            return string.Join(",", ids.Select(id => "'" + (id ?? "").Replace("'", "''") + "'"));
         }
     }
 }
