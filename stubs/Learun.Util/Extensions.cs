@@ -82,6 +82,19 @@ namespace Learun.Util
             return list != null && list.Any();
         }
 
+        /// <summary>JSON转对象集合</summary>
+        public static List<T> ToList<T>(this string Json)
+        {
+            return Json == null ? null : JsonConvert.DeserializeObject<List<T>>(Json);
+        }
+
+        /// <summary>转换为 decimal，失败时为 0</summary>
+        public static decimal ToDecimal(this object data)
+        {
+            decimal result;
+            return data != null && decimal.TryParse(data.ToString(), out result) ? result : 0;
+        }
+
         /// <summary>转换为布尔值（"1"/"是"/"yes" 为真，"0"/"否"/"no" 为假，其余按 bool 解析）</summary>
         public static bool ToBool(this object data)
         {

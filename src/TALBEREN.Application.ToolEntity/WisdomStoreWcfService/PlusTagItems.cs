@@ -7,5 +7,6 @@ namespace TALBEREN.Application.ToolEntity.WisdomStoreWcfService
     {
         public string TagId { get; set; }
         public string TagItemId { get; set; }
+        public string TagItemName { get; set; }
     }
 }

@@ -21,5 +21,15 @@ namespace TALBEREN.Application.ToolEntity.WisdomStoreWcfService
         /// 价格追加（1 显示）
         /// </summary>
         public int? PriceAddMark { get; set; }
+        public string CustomerShopSearchId { get; set; }
+        /// <summary>客户Id（通用配置为空）</summary>
+        public string CustomerId { get; set; }
+        /// <summary>配置类别（3 橱窗展示的商品范围）</summary>
+        public int? CategoryId { get; set; }
+        public string PriceAddId { get; set; }
+        /// <summary>最大克重（没有克重区间时的上限）</summary>
+        public decimal? MaxGoldWeight { get; set; }
+        /// <summary>克重区间（GoldWeightItem 的 JSON 数组）</summary>
+        public string GoldWeightJson { get; set; }
     }
 }

@@ -13,5 +13,9 @@ namespace TALBEREN.Application.ToolEntity.WisdomStoreWcfService
         /// 主石标识（1 镶嵌主石商品，2 不限）
         /// </summary>
         public int? MainStoneMark { get; set; }
+        /// <summary>
+        /// 应用Id（22、23 不按店铺配置）
+        /// </summary>
+        public string AppId { get; set; }
     }
 }
