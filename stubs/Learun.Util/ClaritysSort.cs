@@ -1,17 +1,17 @@
-// Stand-in for Learun.Util.Sort.ClaritysSort: the order of diamond clarity grades, clearest first.
+// Stand-in for Learun.Util.Sort.ClaritysSort: the order of diamond clarity grades, best first.
 using System;
 
 namespace Learun.Util.Sort
 {
     public class ClaritysSort
     {
-        private static readonly string[] Grades = { "FL", "IF", "VVS1", "VVS2", "VVS", "VS1", "VS2", "VS", "SI1", "SI2", "SI", "I1", "I2", "I3", "P" };
+        private static readonly string[] Grades = { "FL", "IF", "VVS1", "VVS2", "VS1", "VS2", "SI1", "SI2", "I1", "I2", "I3" };
 
-        /// <summary>净度排序号（FL 最前），未知的净度排在最后</summary>
+        /// <summary>净度的排序号（FL 为 1）；不认识的净度排在最后</summary>
         public static int GetSortCode(string clarity)
         {
-            int i = Array.IndexOf(Grades, (clarity ?? "").Trim().ToUpper());
-            return i < 0 ? Grades.Length : i;
+            int index = Array.IndexOf(Grades, (clarity ?? "").Trim().ToUpper());
+            return index < 0 ? Grades.Length + 1 : index + 1;
         }
     }
 }

@@ -50,10 +50,49 @@ namespace Learun.Util
             return !value.IsEmpty();
         }
 
+        /// <summary>转换为可空整型，失败时为 null</summary>
+        public static int? ToIntOrNull(this object data)
+        {
+            int result;
+            return data != null && int.TryParse(data.ToString(), out result) ? result : (int?)null;
+        }
+
+        /// <summary>转换为可空 decimal，失败时为 null</summary>
+        public static decimal? ToDecimalOrNull(this object data)
+        {
+            decimal result;
+            return data != null && decimal.TryParse(data.ToString(), out result) ? result : (decimal?)null;
+        }
+
+        /// <summary>string.Format 的扩展写法</summary>
+        public static string ToFormat(this string format, params object[] args)
+        {
+            return string.Format(format, args);
+        }
+
+        /// <summary>条件成立时才筛选</summary>
+        public static IEnumerable<T> WhereIF<T>(this IEnumerable<T> source, bool condition, Func<T, bool> predicate)
+        {
+            return condition ? source.Where(predicate) : source;
+        }
+
         /// <summary>集合是否有元素</summary>
         public static bool IsNotEmptyList<T>(this IEnumerable<T> list)
         {
             return list != null && list.Any();
+        }
+
+        /// <summary>JSON转对象集合</summary>
+        public static List<T> ToList<T>(this string Json)
+        {
+            return Json == null ? null : JsonConvert.DeserializeObject<List<T>>(Json);
+        }
+
+        /// <summary>转换为 decimal，失败时为 0</summary>
+        public static decimal ToDecimal(this object data)
+        {
+            decimal result;
+            return data != null && decimal.TryParse(data.ToString(), out result) ? result : 0;
         }
 
         /// <summary>转换为布尔值（"1"/"是"/"yes" 为真，"0"/"否"/"no" 为假，其余按 bool 解析）</summary>

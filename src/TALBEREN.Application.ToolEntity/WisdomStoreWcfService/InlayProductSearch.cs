@@ -43,5 +43,11 @@ namespace TALBEREN.Application.ToolEntity.WisdomStoreWcfService
         public List<string> GoodsNos { get; set; }
         public int? ProductIntId { get; set; }
         public List<string> TagStrs { get; set; }
+        /// <summary>属性标签项</summary>
+        public List<string> TagItemId { get; set; }
+        /// <summary>营销活动Id</summary>
+        public string PromotionMainId { get; set; }
+        /// <summary>不显示的筛选条件（WSearchKey）</summary>
+        public List<string> HideKeys { get; set; }
     }
 }

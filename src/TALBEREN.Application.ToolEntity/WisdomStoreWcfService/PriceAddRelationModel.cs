@@ -8,5 +8,6 @@ namespace TALBEREN.Application.ToolEntity.WisdomStoreWcfService
         public string PriceMechanismId { get; set; }
         public string GoldTypeId { get; set; }
         public string ClassificationId { get; set; }
+        public string PriceAddId { get; set; }
     }
 }

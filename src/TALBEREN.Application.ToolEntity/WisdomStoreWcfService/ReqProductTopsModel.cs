@@ -5,5 +5,7 @@ namespace TALBEREN.Application.ToolEntity.WisdomStoreWcfService
     /// </summary>
     public class ReqProductTopsModel
     {
+        /// <summary>榜单编码</summary>
+        public string EnCode { get; set; }
     }
 }
