@@ -51,6 +51,16 @@ CREATE TABLE Client_CustomerShippingAddress (
     CreateDate timestamp
 );
 
+CREATE TABLE Product_BuyCategorys (
+    BuyCategoryId varchar(50) PRIMARY KEY,
+    BuyCategoryName varchar(50)
+);
+
+CREATE TABLE Product_Category (
+    CategoryId varchar(50) PRIMARY KEY,
+    CategoryName varchar(50)
+);
+
 CREATE TABLE Product_ProductMain (
     ProductId varchar(50) PRIMARY KEY,
     ProductIntId int,
@@ -93,6 +103,9 @@ CREATE TABLE Product_ProductMain (
     NewMark int,
     FineMark int,
     AccessoriesMark int,
+    BuyCategoryId varchar(50),
+    SellPriceType int,
+    ProductFixedPriceMark int,
     GoodsParameters text,
     Tags varchar(500),
     UnitName varchar(20),
@@ -605,6 +618,7 @@ CREATE TABLE view_Store_ProductPromotionMain_Activity (
 
 CREATE TABLE view_Store_Search_ProductMain (
     ProductId varchar(50),
+    PriceAddId varchar(50),
     ProductIntId int,
     GoodsNo varchar(50),
     Title varchar(200),

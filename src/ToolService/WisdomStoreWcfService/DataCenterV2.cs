@@ -61,7 +61,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
                 tagItemIds = GetGlobalTagItemList(data).ToList();
             }
 
-            bool isSubCustomer = StrHelper.GetV2SqlStr("", sql, dynamicParam, tagItemIds, customPriceList, null, data);
+            StrHelper.GetV2SqlStr("", sql, dynamicParam, tagItemIds, customPriceList, null, data);
             var ignoreScmConfigList = GetIgnoreScmConfig(data?.CustomerId);
             if (ignoreScmConfigList?.Count > 0)
             {

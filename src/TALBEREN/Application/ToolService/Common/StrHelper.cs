@@ -1361,7 +1361,7 @@ namespace TALBEREN.Application.ToolService.Common
 
         public static void GetV2SqlStr(
                    string json, StringBuilder sbSql,
-                   DynamicParameters parameter, List<PlusTagItems> Tags = null,
+                   DynamicParameters parameter = null, List<PlusTagItems> Tags = null,
                    List<AllPriceMechanismModel> searchSettings = null,
                    ReqBrowseProduct browseProduct = null,
                    InlayProductSearch inlayProductSearch = null)

@@ -40,7 +40,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
 	                            ,(CASE WHEN ( a.GoldTypeId ='93BA8AAC-5F13-4D3C-8E41-448189DE4F12' AND A.CategoryId!='29991ff3-24bf-44a5-b4f7-65891a474186'  AND A.ScmEnCode " + (SelfScmCodes.IsNotEmptyList() ? $" in ("+Str.GetWhereIds(SelfScmCodes.Select(t=>t.TagId)) + " ) " : "='ZYC'")+ @")  THEN  1
 				                WHEN ( a.GoldTypeId ='93BA8AAC-5F13-4D3C-8E41-448189DE4F12' AND A.ScmEnCode "+ (SelfScmCodes.IsNotEmptyList() ? $" not in (" + Str.GetWhereIds(SelfScmCodes.Select(t => t.TagId)) + " ) " :  "!='ZYC'")+ @" ) THEN 0
 				                ELSE  2 END) Four9ToThree9Mark
-                               ,[MinWeight] AS MinGoldWeight,[MaxWeight] AS MaxGoldWeight,a.Title,a.ZhaiYao,Tags
+                               ,[MinWeight] AS MinGoldWeight,[MaxWeight] AS MaxGoldWeight,a.Title,a.ZhaiYao,Tags,a.BuyCategoryId
                                 FROM dbo.Product_ProductMain a WITH(NOLOCK) WHERE 1=1 AND a.EnabledMark=1 AND ISNULL(A.DeleteMark,0) = 0 AND LockStockNums<A.StockNums AND A.AccessoriesMark<>1 AND A.ScmEnCode NOT IN ('ZLFNQKJ')
                             ) a WHERE 1=1 ");
                 var allPriceMechanismModels = GetAllPriceMechanismDetails(data?.CustomerId);
