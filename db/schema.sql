@@ -51,6 +51,13 @@ CREATE TABLE Client_CustomerShippingAddress (
     CreateDate timestamp
 );
 
+CREATE TABLE Product_Category (
+    CategoryId varchar(50) PRIMARY KEY,
+    CategoryName varchar(50),
+    ParentId varchar(50),
+    SortCode int
+);
+
 CREATE TABLE Product_ProductMain (
     ProductId varchar(50) PRIMARY KEY,
     ProductIntId int,

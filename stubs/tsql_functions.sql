@@ -32,3 +32,7 @@ DROP OPERATOR IF EXISTS + (text, text);
 CREATE OPERATOR + (LEFTARG = text, RIGHTARG = text, FUNCTION = tsql_concat);
 -- bit columns are int here; a C# bool is written to them and compared with them as 0/1, as SQL Server does
 UPDATE pg_cast SET castcontext = 'i' WHERE castsource = 'boolean'::regtype AND casttarget = 'integer'::regtype;
+-- numeric compared with text (ValueDec IN @list of strings): T-SQL converts the text to numeric
+CREATE OR REPLACE FUNCTION tsql_numeric_eq_text(a numeric, b text) RETURNS boolean LANGUAGE sql IMMUTABLE AS 'SELECT a = b::numeric';
+DROP OPERATOR IF EXISTS = (numeric, text);
+CREATE OPERATOR = (LEFTARG = numeric, RIGHTARG = text, FUNCTION = tsql_numeric_eq_text);

@@ -14,7 +14,7 @@ public class DataCenterTests : IDisposable
     readonly IRepository db = new RepositoryFactory().BaseRepository("WSDataLink");
 
     static readonly string[] Tables = { "Activity_ProductPromotionDetail ProductId", "Client_CustomerMain CustomerId",
-        "Client_CustomerRealUser CustomerId", "Client_CustomerShippingAddress CustomerShippingAddressId", "Product_ProductMain ProductId",
+        "Client_CustomerRealUser CustomerId", "Client_CustomerShippingAddress CustomerShippingAddressId", "Product_Category CategoryId", "Product_ProductMain ProductId",
         "Product_ProductStockSize ProductStockSizeId", "Product_ProductTop ProductTopId", "Product_Tag TagId", "Product_TagAlbums TagAlbumsId",
         "Product_TagItem TagItemId", "Store_ClientShopSearch CustomerShopSearchId", "Store_CommonConfigDetail ConfigDetailId",
         "Store_CustomerApiLog CustomerApiLogId", "Store_CustomerCollection CustomerCollectionId", "Store_CustomerGroup GroupId",
@@ -37,7 +37,55 @@ public class DataCenterTests : IDisposable
             ('V1-S1', 'V1-C1', 3, 'V1-PM1', 'V1-GT1', NULL, 'V1-PA1', 1, 1, '8.5', NULL, 1, 1),
             ('V1-S2', 'V1-C1', 3, 'V1-PM2', NULL, 'V1-CL2', 'V1-PA2', 1, 1, NULL, '[{""StartGold"":1,""EndGold"":2},{""StartGold"":5,""EndGold"":9}]', 2, 1),
             ('V1-S3', 'V1-C1', 3, 'V1-PM3', NULL, NULL, 'V1-PA3', 1, 0, NULL, NULL, 3, 0),
-            ('V1-S4', NULL, 3, 'V1-PM4', NULL, NULL, NULL, 1, 0, NULL, NULL, 1, 1)");
+            ('V1-S4', NULL, 3, 'V1-PM4', NULL, NULL, NULL, 1, 0, NULL, NULL, 1, 1), ('V1-S6', NULL, 1, 'V1-PM2', NULL, NULL, 'V1-PA6', 1, 0, NULL, NULL, 2, 1);
+            INSERT INTO Store_CustomIgnoreScmConfig VALUES ('V1-I1', 'V1-C1', 'V1SCM', 1), ('V1-I2', 'V1-C1', 'V1OFF', 0)");
+    }
+
+    /// <summary>
+    /// Products: V1-C1 sees P1 and P3 through its settings; P2 (weight inside 0-8.5g), P4 (ignored supplier), P5 (no free
+    /// stock), P6 (disabled setting) and P7 (a main stone) are left out. P8 (配套) and P9 (V1-PM4) are seen through the common setting.
+    /// The views get the rows in stock, as the real views do.
+    /// </summary>
+    void Products()
+    {
+        Sql($@"INSERT INTO Product_ProductMain (ProductId, GoodsNo, Title, ImgUrl, PriceMechanismId, GoldTypeId, GoldTypeName, CategoryId, CategoryName, CategoryItemId, CategoryItemName,
+                ClassificationId, ClassificationName, ScmEnCode, MinWeight, MaxWeight, StockNums, LockStockNums, FineMark, TopMark, NewMark, MainStoneMark, SpecialMark,
+                SalePrice, SaleFeePrice, SaleOtherFeePrice, SortCode, OrderCount, DeleteMark, EnabledMark, AccessoriesMark, CreateDate) VALUES
+            ('V1-P1', 'V1G1', '戒指', 'p1.jpg', 'V1-PM1', 'V1-GT1', '足金', 'V1-K1', '戒指', 'V1-KI1', '素圈', 'V1-CL1', '古法', 'ZYC', 9, 10, 5, 1, 1, 0, 1, 0, 0, 100, 10, 5, 1, 8, 0, 1, 0, now()),
+            ('V1-P2', 'V1G2', '戒指', 'p2.jpg', 'V1-PM1', 'V1-GT1', '足金', 'V1-K1', '戒指', 'V1-KI1', '素圈', 'V1-CL1', '古法', 'ZYC', 3, 4, 2, 0, 0, 0, 0, 0, 0, 60, 10, 5, 2, 0, 0, 1, 0, now()),
+            ('V1-P3', 'V1G3', '项链', 'p3.jpg', 'V1-PM2', 'V1-GT2', 'AU750', 'V1-K2', '项链', 'V1-KI2', '锁骨链', 'V1-CL2', '时尚', 'V1S2', 3, 4, 3, 1, 0, 1, 0, 0, 1, 50, 20, 7, 3, 9, 0, 1, 0, '2020-01-01'),
+            ('V1-P4', 'V1G4', '项链', 'p4.jpg', 'V1-PM2', 'V1-GT2', 'AU750', 'V1-K2', '项链', 'V1-KI2', '锁骨链', 'V1-CL2', '时尚', 'V1SCM', 3, 4, 1, 0, 0, 0, 0, 0, 0, 40, 30, 0, 4, 0, 0, 1, 0, now()),
+            ('V1-P5', 'V1G5', '戒指', 'p5.jpg', 'V1-PM1', 'V1-GT1', '足金', 'V1-K1', '戒指', 'V1-KI1', '素圈', 'V1-CL1', '古法', 'ZYC', 9, 10, 1, 1, 0, 0, 0, 0, 0, 90, 10, 5, 5, 0, 0, 1, 0, now()),
+            ('V1-P6', 'V1G6', '手镯', 'p6.jpg', 'V1-PM3', 'V1-GT1', '足金', 'V1-K1', '戒指', 'V1-KI1', '素圈', 'V1-CL1', '古法', 'ZYC', 9, 10, 1, 0, 0, 0, 0, 0, 0, 90, 10, 5, 6, 0, 0, 1, 0, now()),
+            ('V1-P7', 'V1G7', '钻戒', 'p7.jpg', 'V1-PM1', 'V1-GT1', '足金', 'V1-K3', '钻戒', 'V1-KI3', '单钻', 'V1-CL1', '古法', 'ZYC', 9, 10, 2, 0, 0, 0, 0, 1, 0, 900, 10, 5, 7, 0, 0, 1, 0, now()),
+            ('V1-P8', 'V1G8', '金条', 'p8.jpg', 'V1-PM4', '75a338f5-0cce-4815-bc13-137efe216164', '足金', 'ba76a294-aac6-4355-89cb-59975b480dde', '配套', '3468aee7-05a6-4891-9981-3b368860edc7', '首创', NULL, NULL, 'V1S4', 1, 2, 3, 0, 0, 0, 0, 0, 0, 10, 1, 1, 8, 0, 0, 1, 0, now()),
+            ('V1-P9', 'V1G9', '金条', 'p9.jpg', 'V1-PM4', '75a338f5-0cce-4815-bc13-137efe216164', '足金', 'V1-K1', '戒指', '3468aee7-05a6-4891-9981-3b368860edc7', '首创', NULL, NULL, 'V1S4', 1, 2, 1, 0, 0, 0, 0, 0, 0, 10, 1, 1, 9, 0, 0, 1, 0, now());
+            INSERT INTO view_Store_ProductMain (ProductId, GoodsNo, Title, CoverPicture, PriceMechanismId, GoldTypeId, GoldTypeName, CategoryId, CategoryName, CategoryItemId, CategoryItemName,
+                ClassificationId, ClassificationName, ScmEnCode, MinGoldWeight, MaxGoldWeight, StockQuantity, FineMark, TopMark, NewMark, MainStoneMark, SpecialMark,
+                SellPrice, SaleFeePrice, SaleOtherFeePrice, SaleFeeSort, SortCode, OrderCount, CreateDate)
+            SELECT ProductId, GoodsNo, Title, ImgUrl, PriceMechanismId, GoldTypeId, GoldTypeName, CategoryId, CategoryName, CategoryItemId, CategoryItemName,
+                ClassificationId, ClassificationName, ScmEnCode, MinWeight, MaxWeight, StockNums - LockStockNums, FineMark, TopMark, NewMark, MainStoneMark, SpecialMark,
+                SalePrice, SaleFeePrice, SaleOtherFeePrice, SaleFeePrice + SaleOtherFeePrice, SortCode, OrderCount, CreateDate
+            FROM Product_ProductMain WHERE ProductId LIKE 'V1-%' AND LockStockNums < StockNums;
+            INSERT INTO view_Store_Search_ProductMain SELECT ProductId, ProductIntId, GoodsNo, Title, ZhaiYao, Content, CoverPicture, VideoUrl, CategoryId, CategoryName,
+                CategoryItemId, CategoryItemName, GoldTypeId, GoldTypeName, ClassificationId, ClassificationName, PriceMechanismId, PriceMechanismName, ProductPriceCategory,
+                ScmEnCode, StockQuantity, MinGoldWeight, MaxGoldWeight FROM view_Store_ProductMain WHERE ProductId LIKE 'V1-%';
+            INSERT INTO Product_Category VALUES ('V1-K1', '戒指', NULL, 2), ('V1-K2', '项链', NULL, 1), ('V1-K3', '钻戒', NULL, 3);
+            INSERT INTO view_Store_Product_Category VALUES ('V1-K1', '戒指', NULL, 2), ('V1-K2', '项链', NULL, 1), ('V1-KI1', '素圈', 'V1-K1', 1), ('V1-KI2', '锁骨链', 'V1-K2', 2);
+            INSERT INTO view_Store_Product_GoldType VALUES ('V1-GT1', '足金', 2), ('V1-GT2', 'AU750', 1);
+            INSERT INTO view_Store_Product_Tag VALUES ('V1-TG1', '风格'), ('V1-TG2', '场合');
+            INSERT INTO view_Store_Product_TagItem VALUES ('V1-TI1', 'V1-TG1', '简约'), ('V1-TI2', 'V1-TG1', '复古'), ('V1-TI3', 'V1-TG2', '婚庆'),
+                ('fca8e846-ca65-4d90-86e8-14eea23b3a5a', 'V1-TG2', '福袋');
+            INSERT INTO view_Store_Product_TagAlbums VALUES ('V1-P1', 'V1-TI1'), ('V1-P3', 'V1-TI2'), ('V1-P4', 'V1-TI3'), ('V1-P1', 'fca8e846-ca65-4d90-86e8-14eea23b3a5a'),
+                ('V1-P4', 'fca8e846-ca65-4d90-86e8-14eea23b3a5a');
+            INSERT INTO Product_Tag VALUES ('V1-TG1', '风格', 0);
+            INSERT INTO Product_TagItem VALUES ('V1-TI1', 'V1-TG1', '简约', 0);
+            INSERT INTO Product_TagAlbums VALUES ('V1-TA1', 'V1-P7', 'V1-TI1');
+            INSERT INTO Product_ProductStockSize VALUES ('V1-Z1', 'V1-P7', 21, 12, '12', '12号'), ('V1-Z2', 'V1-P7', 21, 14, '14', '14号'), ('V1-Z3', 'V1-P7', 22, 0.3, NULL, '30分'),
+                ('V1-Z4', 'V1-P7', 23, NULL, 'VS1', 'VS1'), ('V1-Z5', 'V1-P7', 23, NULL, 'SI1', 'SI1'), ('V1-Z6', 'V1-P7', 24, NULL, 'D', 'D色')");
+        Forget("ToolWcfService_ZJDataInfo_GetCommShopSearchSetting_", "ToolWcfService_ZJDataInfo_GetShopSearchSetting_:V1-C1",
+            "ToolWcfService_ZJDataInfo_GetShopSearchSetting_:V1-C4", "ToolWcfService_ZJDataInfo_GetGlobalTags_", "ToolWcfService_ZJDataInfo_GetGlobalTagItems_",
+            "ToolWcfService_ZJDataInfo_GetPriceAddRelationList_");
     }
 
     public void Dispose()
@@ -45,6 +93,7 @@ public class DataCenterTests : IDisposable
         foreach (var t in Tables)
             db.ExecuteBySql("DELETE FROM " + t.Replace(" ", " WHERE ") + " LIKE 'V1-%'");
         db.ExecuteBySql("DELETE FROM view_Store_Product_Category WHERE CategoryId='ba76a294-aac6-4355-89cb-59975b480dde'");
+        db.ExecuteBySql("DELETE FROM view_Store_Product_TagItem WHERE TagItemId='fca8e846-ca65-4d90-86e8-14eea23b3a5a'");
     }
 
     void Sql(string sql) => db.ExecuteBySql(sql.Replace("\"\"", "\""));
@@ -84,7 +133,7 @@ public class DataCenterTests : IDisposable
             ('V1-PAY1', 'V1-C1', 1, '微信', 'https://assets.oss.example/pay.png', 1, 1), ('V1-PAY2', 'V1-C9', 2, '银行', NULL, 1, 1);
             INSERT INTO Product_ProductTop (ProductTopId, ChannelId, FullName, SortCode, EnabledMark) VALUES
             ('V1-T1', 'V1-CH', '戒指', 2, 1), ('V1-T2', 'V1-CH', '手镯', 1, 1), ('V1-T3', 'V1-CH', '停用', 0, 0);
-            INSERT INTO Store_CustomIgnoreScmConfig VALUES ('V1-I1', 'V1-C1', 'V1SCM', 1), ('V1-I2', 'V1-C1', 'V1OFF', 0)");
+");
         var center = new DataCenter();
         var pay = center.GetCustomerShopPayCategoryList("V1-C1").Single();
         Assert.Equal(("V1-PAY1", "微信", "https://img.shop.example/pay.png"), (pay.CustomerShopPayCategoryId, pay.PayTitle, pay.PayImgUrl));
@@ -248,5 +297,152 @@ public class DataCenterTests : IDisposable
         Assert.Equal("周年庆", center.GetProductPromotionMain(new ReqProductPromotionModel { ProductPromotionMainId = "V1-PR1" }).Single().Title);
         Assert.Equal("开业", center.GetProductPromotionMainActivity(new ReqProductPromotionModel { ProductPromotionMainId = "V1-PR3" }).Single().Title);
         Assert.Equal(new[] { "V1-P1" }, center.GetProductPromotionDetail(new ReqProductPromotionModel { ProductPromotionMainId = "V1-PR1" }).Select(d => d.ProductId));
+    }
+    static ProductSearch Search(string customerId) => new ProductSearch { CustomerId = customerId };
+
+    // job 2: product lists
+    [Fact]
+    public void GetProductList_GivesTheProductsTheShopSettingsShow_WithTitlesTagsAndPrices_PageByPage()
+    {
+        Products();
+        var center = new DataCenter();
+        var list = center.GetProductList(null, Search("V1-C1")).OrderBy(p => p.ProductId).ToList();
+        Assert.Equal(new[] { "V1-P1", "V1-P3" }, list.Select(p => p.ProductId));
+        var p1 = list[0];
+        Assert.Equal(("足金 戒指", 4, 100m, 15m, 1, 2), (p1.Title, p1.StockQuantity.Value, p1.SellPrice.Value, p1.SaleFeeSort.Value, p1.NewMark.Value, p1.Four9ToThree9Mark.Value));
+        // new (under 30 days), fine, and the own cloud warehouse ZYC
+        Assert.Equal("新品,精品,自有云仓", p1.TagsStr);
+        Assert.Equal(("热销,惠,", 0, 1), (list[1].TagsStr, list[1].NewMark.Value, list[1].SpecialMark.Value));
+        var pagination = new Pagination { rows = 1, page = 2, sidx = "ProductId", sord = "ASC" };
+        Assert.Equal(new[] { "V1-P3" }, center.GetProductList(pagination, Search("V1-C1")).Select(p => p.ProductId));
+        Assert.Equal(2, pagination.records);
+        // a customer without settings sees what the common setting shows (V1-PM4), the matching products (配套) apart
+        Assert.Equal(new[] { "V1-P9" }, center.GetProductList(null, Search("V1-C4")).Select(p => p.ProductId));
+    }
+
+    [Fact]
+    public void TopList_History_AndInlayList()
+    {
+        Products();
+        Sql(@"INSERT INTO Store_ProductTopDetails VALUES ('V1-TD1', 'V1-TOP', 'V1-P1', 'V1-C1', '2024-05-01'), ('V1-TD2', 'V1-TOP', 'V1-P1', 'V1-C2', '2024-05-02');
+            INSERT INTO Store_CustomerApiLog (CustomerApiLogId, CustomerId, Category, KeyData, CreateDate) VALUES ('V1-LG1', 'V1-C1', 1, 'V1-P1', now()), ('V1-LG2', 'V1-C2', 1, 'V1-P3', now())");
+        var center = new DataCenter();
+        // one row a product, whatever its top details
+        Assert.Equal(new[] { "V1-P1", "V1-P3" }, center.GetProductTopList(null, Search("V1-C1"), new ReqProductTopsModel()).Select(p => p.ProductId).OrderBy(id => id));
+        // the browsing history: what the customer looked at
+        var history = center.GetProductHistory(null, Search("V1-C1"), new ReqBrowseProduct { Category = 1 }).ToList();
+        Assert.Equal(new[] { "V1-P1" }, history.Select(p => p.ProductId));
+        // the inlay list: the main-stone products, with their free stock
+        var inlay = center.GetInlayProductList(new Pagination { rows = 10, page = 1, sidx = "ProductId", sord = "ASC" },
+            new InlayProductSearch { CustomerId = "V1-C1", MainStoneMark = 1 }).Single();
+        Assert.Equal(("V1-P7", 2, "足金 钻戒", 10m), (inlay.ProductId, inlay.StockNums.Value, inlay.Title, inlay.MinSaleFeePrice.Value));
+    }
+
+    [Fact]
+    public void TheConstructor_ReadsTheOwnSupplierCodesFromTheCommonConfig_AndTheProductTagsFollowThem()
+    {
+        Products();
+        Sql("INSERT INTO Store_CommonConfigDetail VALUES ('V1-CF5', 'SelfScmCodes', '自营', 'V1S2', 1, 1), ('V1-CF6', 'OwnScmCodes', '深圳仓', 'ZYC', 1, 1)");
+        string[] keys = { "ToolWcfService_ZJDataInfo_GetCommonConfigDetail_SelfScmCodes", "ToolWcfService_ZJDataInfo_GetCommonConfigDetail_OwnScmCodes" };
+        Forget(keys);
+        DataCenter.SelfScmCodes = DataCenter.OwnScmCodes = null;
+        try
+        {
+            var list = new DataCenter().GetProductList(null, Search("V1-C1")).OrderBy(p => p.ProductId).ToList();
+            Assert.Equal(("V1S2", "自营"), (DataCenter.SelfScmCodes.Single().TagId, DataCenter.SelfScmCodes.Single().TagName));
+            // V1S2 is now the own cloud warehouse (not ZYC any more), and ZYC gets the tag of its own code
+            Assert.Equal(new[] { "新品,精品,深圳仓", "热销,惠,自有云仓" }, list.Select(p => p.TagsStr));
+        }
+        finally
+        {
+            DataCenter.SelfScmCodes = DataCenter.OwnScmCodes = null;
+            Forget(keys);
+        }
+    }
+
+    // job 3: product detail
+    [Fact]
+    public void GetProductEntity_AndGetMaxFeeProduct()
+    {
+        Products();
+        var center = new DataCenter();
+        var search = new ProductSearch { CustomerId = "V1-C1", ProductId = new List<string> { "V1-P3" } };
+        var p3 = center.GetProductEntity(search);
+        Assert.Equal(("AU750 项链", 2, 20m, 7m, 1), (p3.Title, p3.StockQuantity.Value, p3.MinSaleFeePrice.Value, p3.MinSaleOtherFeePrice.Value, p3.SpecialMark.Value));
+        // a product that the customer's settings don't show is not found
+        Assert.Null(center.GetProductEntity(new ProductSearch { CustomerId = "V1-C1", ProductId = new List<string> { "V1-P2" } }));
+        // the highest fee among the products of a price addition (the common V1-PA6: mechanism V1-PM2, P3 and P4)
+        Assert.Equal(30m, center.GetMaxFeeProduct(new ReqPriceAddModel { PriceAddId = "V1-PA6" }).OtherFeePrice);
+    }
+
+    // job 4: the dictionaries of what the customer sees
+    [Fact]
+    public void SearchDictionaries_ListWhatTheCustomersProductsHave()
+    {
+        Products();
+        var center = new DataCenter();
+        Assert.Equal(new[] { "AU750", "足金" }, center.GetGoldTypeList(Search("V1-C1")).Select(g => g.GoldTypeName));
+        Assert.Equal(new[] { "V1-K2", "V1-K1" }, center.GetCategoryList(Search("V1-C1")).Select(c => c.CategoryId));
+        Assert.Equal(new[] { "素圈", "锁骨链" }, center.GetCategoryItemList(Search("V1-C1")).Select(c => c.CategoryName));
+        Assert.Equal(new[] { "古法", "时尚" }, center.GetResClassificationList(Search("V1-C1")).Select(c => c.ClassificationName).OrderBy(n => n));
+        // tag items of the products that the settings show (the ignored suppliers are not left out here: P4's 婚庆)
+        Assert.Equal(new[] { "V1-TI1", "V1-TI2", "V1-TI3", "fca8e846-ca65-4d90-86e8-14eea23b3a5a" }, center.GetTagItems(Search("V1-C1")).OrderBy(t => t, StringComparer.Ordinal));
+        Assert.Equal(new[] { "复古", "婚庆", "福袋", "简约" }, center.GetTagItemList(Search("V1-C1")).Select(t => t.TagItemName).OrderBy(n => n, StringComparer.Ordinal));
+        Assert.Equal(new[] { "V1-TG1", "V1-TG2" }, center.GetTagsList(Search("V1-C1")).Where(t => t.TagId.StartsWith("V1-")).Select(t => t.TagId).OrderBy(t => t));
+    }
+
+    // job 5: the stock sizes of inlay products
+    [Fact]
+    public void GetProductStockSizes_KeepsTheValuesAskedInEachKind_AndAllOfTheKindsNotAsked()
+    {
+        Products();
+        var center = new DataCenter();
+        var sizes = center.GetProductStockSizes("{\"StockSizes\":[\"12\"],\"StoneWeights\":[],\"Claritys\":[\"VS1\"],\"Colors\":[],\"ProductId\":\"V1-P7\"}");
+        Assert.Equal(new[] { "V1-Z1", "V1-Z3", "V1-Z4", "V1-Z6" }, sizes.Select(z => z.ProductStockSizeId).OrderBy(id => id));
+        var inlay = center.GetProductStockSizes(new InlayProductSearch { CustomerId = "V1-C1", MainStoneMark = 1, StockSizes = new List<string> { "14" } });
+        Assert.Equal(new[] { "V1-Z2", "V1-Z3", "V1-Z4", "V1-Z5", "V1-Z6" }, inlay.Select(z => z.ProductStockSizeId).OrderBy(id => id));
+    }
+
+    // job 6: counts
+    [Fact]
+    public void Counts_OfTheProductsShown_ByCategoryAndStock()
+    {
+        Products();
+        var center = new DataCenter();
+        Assert.Equal(2, center.ProductListConditionNums(new ReqProductListCondition { CustomerId = "V1-C1", ProductSearch = Search("V1-C1") }));
+        Assert.Equal(1, center.InlayProductListConditionNums(new ReqInlayProductListCondition { CustomerId = "V1-C1",
+            ProductSearch = new InlayProductSearch { CustomerId = "V1-C1", MainStoneMark = 1 } }));
+        // stock pieces count three times for products without a main stone; the category list keeps the ignored supplier's P4,
+        // the item list leaves it out
+        Assert.Equal(new[] { ("V1-K1", 12, 1), ("V1-K2", 9, 2) }, center.GetProductCategoryList(new StoreBaseEntity { CustomerId = "V1-C1" })
+            .OrderBy(c => c.CategoryId).Select(c => (c.CategoryId, c.Nums, c.StyleNums)));
+        Assert.Equal(new[] { ("V1-KI1", 12), ("V1-KI2", 6) }, center.GetProductCategoryItemList(new StoreBaseEntity { CustomerId = "V1-C1" })
+            .OrderBy(c => c.CategoryItemId).Select(c => (c.CategoryItemId, c.Nums)));
+        Assert.Equal(new[] { ("V1-GT1", "V1-KI1", 12), ("V1-GT2", "V1-KI2", 6) }, center.GetProductStockNums(Search("V1-C1"))
+            .OrderBy(n => n.GoldTypeId).Select(n => (n.GoldTypeId, n.CategoryItemId, n.Nums)));
+        // lucky bags (the tag fca8e846): P1's 4 pieces; P4 is an ignored supplier's
+        Assert.Equal(12, center.GetProductTagsStockNums(new StoreBaseEntity { CustomerId = "V1-C1" }));
+        // the matching products (配套, P8): GetSqlStr leaves that category out of an empty search, so the count is always 0
+        Assert.Equal(0, center.GetPeiTaoProductStockNums(new StoreBaseEntity { CustomerId = "V1-C4" }));
+        // 首创 gold of 75a338f5 in two category items: P9's 1 piece (P8 is of that category too)
+        Assert.Equal(3, center.GetShouChuangProductStockNums(new StoreBaseEntity { CustomerId = "V1-C4" }));
+    }
+
+    [Fact]
+    public void InlayProductWhere_GivesTheFiltersOfTheInlayProducts_AndGetProductGroupModelsTheirGroups()
+    {
+        Products();
+        var center = new DataCenter();
+        var search = new InlayProductSearch { CustomerId = "V1-C1", MainStoneMark = 1 };
+        var group = center.GetProductGroupModels(search).Single();
+        Assert.Equal(("V1-K3", "V1-KI3", "V1-GT1", "风格", "简约"), (group.CategoryId, group.CategoryItemId, group.GoldTypeId, group.TagName, group.TagItemName));
+        var filters = center.InlayProductWhere(search);
+        Assert.Equal(new[] { "品类", "金特色", "分类", "金成色", "风格", "主石", "颜色", "净度", "尺寸", "金重" }, filters.Select(f => f.Title));
+        Assert.Equal(new[] { "12", "14" }, filters.Single(f => f.Title == "尺寸").SelectdItems.Select(i => i.Name));
+        Assert.Equal(new[] { "VS1", "SI1" }, filters.Single(f => f.Title == "净度").SelectdItems.Select(i => i.Name));
+        Assert.Equal(("GoldWeightStart", "GoldWeightEnd"), (filters.Last().InputItems.StartValue, filters.Last().InputItems.EndVallue));
+        // the filters asked to be hidden are left out
+        search.HideKeys = new List<string> { "Colors", "StockSizes" };
+        Assert.DoesNotContain("颜色", center.InlayProductWhere(search).Select(f => f.Title));
     }
 }

@@ -7,5 +7,7 @@ namespace TALBEREN.Application.ToolEntity.WisdomStoreWcfService
     {
         /// <summary>可售库存(StockNums-LockStockNums)</summary>
         public int? StockNums { get; set; }
+        public decimal? MinSaleOtherFeePrice { get; set; }
+        public decimal? MinSaleFeePrice { get; set; }
     }
 }
