@@ -297,6 +297,90 @@ CREATE TABLE Store_ProductTops (
     EnabledMark int
 );
 
+CREATE TABLE TalberenZJ_ClientAddPriceFees (
+    ClientAddPriceFeeId varchar(50) PRIMARY KEY,
+    ClientAddPriceGoldId varchar(50),
+    FeeCategoryId int,
+    FeeCategoryMode int,
+    Nickname varchar(100),
+    StartValue numeric(18,3),
+    EndValue numeric(18,3),
+    AddValue numeric(18,3),
+    Note varchar(500),
+    SortCode int,
+    CreateDate timestamp
+);
+
+CREATE TABLE TalberenZJ_ClientV2AddPriceGolds (
+    ClientAddPriceGoldId varchar(50) PRIMARY KEY,
+    ClientAddPriceId varchar(50),
+    GoldTypeId varchar(50),
+    PriceAddMode int,
+    GoldPriceCategory int,
+    GoldPriceUnitA numeric(18,2),
+    GoldPriceUnitB numeric(18,2),
+    FeeCategoryMode int,
+    AccessoryCategoryMode int,
+    UserDefinedMark int,
+    FeeOpenMark int,
+    GoldPriceShopMark int,
+    GoldWeightMark int,
+    GoldWeightShopMark int,
+    GroupGoldWeight numeric(18,3),
+    GoldWeightJson text,
+    PriceNameMark int,
+    CreateDate timestamp,
+    ModifyDate timestamp
+);
+
+CREATE TABLE TalberenZJ_ClientV2AddPriceMain (
+    ClientAddPriceId varchar(50) PRIMARY KEY,
+    CustomerId varchar(50),
+    AddPriceSaveId varchar(50),
+    PriceAddId varchar(50),
+    PriceAddName varchar(100),
+    CreateDate timestamp
+);
+
+CREATE TABLE TalberenZJ_ClientV2AddPriceSave (
+    AddPriceSaveId varchar(50) PRIMARY KEY,
+    CustomerId varchar(50),
+    SaveName varchar(100),
+    ReferenceId varchar(50),
+    SystemMark int,
+    EnabledMark int,
+    CreateDate timestamp
+);
+
+CREATE TABLE TalberenZJ_CommonV2GoldTypePriceAdd (
+    GoldTypePriceAddId varchar(50) PRIMARY KEY,
+    PriceAddId varchar(50),
+    GoldTypeId varchar(50),
+    GoldTypeName varchar(100),
+    GoldTypePriceAddName varchar(100),
+    GoldTypePriceBase numeric(18,4),
+    SortCode int
+);
+
+CREATE TABLE TalberenZJ_CommonV2PriceAdd (
+    PriceAddId varchar(50) PRIMARY KEY,
+    CategoryId int,
+    PriceAddName varchar(100),
+    CoverImage varchar(500),
+    GoldTypeIdMark int,
+    GoldTypeIds varchar(500),
+    Note varchar(500),
+    SortCode int
+);
+
+CREATE TABLE TalberenZJ_ProductBuyCategorys (
+    BuyCategoryId varchar(50) PRIMARY KEY,
+    BuyCategoryName varchar(100),
+    CategoryId int,
+    CoverImage varchar(500),
+    SortCode int
+);
+
 CREATE TABLE view_Search_BaseTags (
     TagItemId varchar(50),
     TagId varchar(50),
@@ -459,6 +543,7 @@ CREATE TABLE view_Store_ProductMain (
     Content text,
     CoverPicture varchar(500),
     VideoUrl varchar(500),
+    BuyCategoryId varchar(50),
     CategoryId varchar(50),
     CategoryName varchar(50),
     CategoryItemId varchar(50),

@@ -5,9 +5,11 @@ namespace TALBEREN.Application.ToolEntity.WisdomStoreWcfService
     /// </summary>
     public class AllPriceMechanismModel : UpdatePriceMechanismInput
     {
+        public string CustomerId { get; set; }
         /// <summary>
         /// 价格追加Id（商品的 BuyCategoryId）
         /// </summary>
         public string PriceAddId { get; set; }
+        public decimal? GoldTypePriceBase { get; set; }
     }
 }
