@@ -58,7 +58,9 @@ CREATE TABLE Product_BuyCategorys (
 
 CREATE TABLE Product_Category (
     CategoryId varchar(50) PRIMARY KEY,
-    CategoryName varchar(50)
+    CategoryName varchar(50),
+    ParentId varchar(50),
+    SortCode int
 );
 
 CREATE TABLE Product_ProductMain (
