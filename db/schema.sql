@@ -620,7 +620,6 @@ CREATE TABLE view_Store_ProductPromotionMain_Activity (
 
 CREATE TABLE view_Store_Search_ProductMain (
     ProductId varchar(50),
-    PriceAddId varchar(50),
     ProductIntId int,
     GoodsNo varchar(50),
     Title varchar(200),
@@ -665,5 +664,6 @@ CREATE TABLE view_Store_Search_ProductMain (
     UnitName varchar(20),
     OrderCount int,
     SortCode int,
-    CreateDate timestamp
+    CreateDate timestamp,
+    PriceAddId varchar(50)
 );

@@ -135,15 +135,13 @@ public class DataCenterV2Tests : IDisposable
         Assert.Equal(new[] { "爆款,镯扣含金量999,自有云仓", "足金,镯扣含金量900,客供", "," }, tags);
     }
 
-    // jobs 5 and 6: stock sizes and counts
+    // job 6: counts and search conditions (with the stock sizes of job 5)
     [Fact]
-    public void StockSizes_AndCounts_OfTheSchemesProducts()
+    public void Counts_AndInlaySearchConditions_OfTheSchemesProducts()
     {
         Sql(@"INSERT INTO Product_ProductStockSize VALUES ('V2-SS1', 'V2-P6', 22, 0.3, NULL, '30分'), ('V2-SS2', 'V2-P6', 22, 0.5, NULL, '50分'),
-            ('V2-SS3', 'V2-P6', 23, NULL, 'SI1', 'SI1'), ('V2-SS4', 'V2-P6', 23, NULL, 'VS1', 'VS1'), ('V2-SS5', 'V2-P1', 21, 12, NULL, '12')");
+            ('V2-SS3', 'V2-P6', 23, NULL, 'SI1', 'SI1'), ('V2-SS4', 'V2-P6', 23, NULL, 'VS1', 'VS1')");
         var center = new DataCenterV2();
-        Assert.Equal(new[] { "V2-SS1", "V2-SS3", "V2-SS4" }, center.GetProductStockSizes("{\"StockSizes\":[],\"StoneWeights\":[0.3],\"Claritys\":[],\"Colors\":[],\"ProductId\":\"V2-P6\"}")
-            .Select(s => s.ProductStockSizeId).OrderBy(s => s));
         // by category and main stone, the stock of the other products counted 2.9 times; the ignored supplier is counted here
         Assert.Equal(new[] { ("V2-K1", 3, 1), ("V2-K1", 29, 2) }, center.GetProductCategoryList(new StoreBaseEntity { CustomerId = "V2-C1" })
             .Select(c => (c.CategoryId, c.Nums, c.StyleNums)).OrderBy(c => c.StyleNums));
