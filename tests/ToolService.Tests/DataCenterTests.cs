@@ -389,6 +389,10 @@ public class DataCenterTests : IDisposable
         Assert.Equal(new[] { "V1-TI1", "V1-TI2", "V1-TI3", "fca8e846-ca65-4d90-86e8-14eea23b3a5a" }, center.GetTagItems(Search("V1-C1")).OrderBy(t => t, StringComparer.Ordinal));
         Assert.Equal(new[] { "复古", "婚庆", "福袋", "简约" }, center.GetTagItemList(Search("V1-C1")).Select(t => t.TagItemName).OrderBy(n => n, StringComparer.Ordinal));
         Assert.Equal(new[] { "V1-TG1", "V1-TG2" }, center.GetTagsList(Search("V1-C1")).Where(t => t.TagId.StartsWith("V1-")).Select(t => t.TagId).OrderBy(t => t));
+        // the search copy of every product in stock, with its computed tags
+        Forget("ToolWcfService_ZJDataInfo_GetSearchProductMain");
+        var searchMain = center.GetSearchProductMain().Where(p => p.ProductId.StartsWith("V1-")).ToDictionary(p => p.ProductId, p => p.TagsStr);
+        Assert.Equal(("自有云仓", ""), (searchMain["V1-P1"], searchMain["V1-P3"]));
     }
 
     // job 5: the stock sizes of inlay products
