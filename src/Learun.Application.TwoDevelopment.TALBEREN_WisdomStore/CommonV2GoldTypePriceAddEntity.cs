@@ -9,5 +9,9 @@ namespace Learun.Application.TwoDevelopment.TALBEREN_WisdomStore
         public string PriceAddId { get; set; }
         public string GoldTypeId { get; set; }
         public string GoldTypeName { get; set; }
+        public string GoldTypePriceAddName { get; set; }
+        /// <summary>金价基数</summary>
+        public decimal? GoldTypePriceBase { get; set; }
+        public int? SortCode { get; set; }
     }
 }

@@ -1361,7 +1361,7 @@ namespace TALBEREN.Application.ToolService.Common
 
         public static void GetV2SqlStr(
                    string json, StringBuilder sbSql,
-                   DynamicParameters parameter, List<PlusTagItems> Tags = null,
+                   DynamicParameters parameter = null, List<PlusTagItems> Tags = null,
                    List<AllPriceMechanismModel> searchSettings = null,
                    ReqBrowseProduct browseProduct = null,
                    InlayProductSearch inlayProductSearch = null)
@@ -2093,6 +2093,30 @@ namespace TALBEREN.Application.ToolService.Common
             {
                 sbSql.Append("\n AND A.CategoryId !='ba76a294-aac6-4355-89cb-59975b480dde' ");
             }
+        }
+
+        /// <summary>
+        /// 获取搜索条件(第三版): 与第二版相同的条件
+        /// </summary>
+        public static void GetSqlStrV3(
+                   string json, StringBuilder sbSql,
+                   DynamicParameters parameter = null, List<PlusTagItems> Tags = null,
+                   List<AllPriceMechanismModel> searchSettings = null,
+                   ReqBrowseProduct browseProduct = null,
+                   InlayProductSearch inlayProductSearch = null,
+                   ReqProductTopsModel reqProductTops = null)
+        {
+            GetV2SqlStr(json, sbSql, parameter, Tags, searchSettings, browseProduct, inlayProductSearch);
+        }
+
+        /// <summary>
+        /// 商品展示标签: 批价分类(爆款),新品,精品,热销,惠,
+        /// </summary>
+        public static string GetProductTagStr(ResProductList item)
+        {
+            return (item.PriceAddId == "6ee8d471-0f21-4f6d-b040-4a16bfca85bf" ? "爆款" : item.BuyCategoryName) + ","
+                + (item.NewMark == 1 ? "新品," : "") + (item.FineMark == 1 ? "精品," : "") + (item.TopMark == 1 ? "热销," : "")
+                + (item.SpecialMark == 1 ? "惠," : "");
         }
     }
 }
