@@ -22,7 +22,7 @@ public class DataCenterV3Tests : IDisposable
         "Store_ClientShopSearch CustomerShopSearchId", "Store_CommonConfigDetail ConfigDetailId", "Store_CustomIgnoreScmConfig CustomIgnoreScmConfigId",
         "TalberenZJ_ClientAddPriceFees ClientAddPriceFeeId", "TalberenZJ_ClientV2AddPriceGolds ClientAddPriceGoldId", "TalberenZJ_ClientV2AddPriceMain ClientAddPriceId",
         "TalberenZJ_ClientV2AddPriceSave AddPriceSaveId", "view_Store_Product_GoldType GoldTypeId", "view_Store_Product_ImageAlbums ImageAlbumsId",
-        "view_Store_ProductMain ProductId" };
+        "view_Store_ProductMain ProductId", "view_Store_ProductPromotionDetail ProductId" };
 
     const string Hot = "6ee8d471-0f21-4f6d-b040-4a16bfca85bf", G9999 = EnumGoldType.GoldTypeId9999;
 
@@ -116,16 +116,19 @@ public class DataCenterV3Tests : IDisposable
 
     // job 4: catalogue dictionaries of the products the scheme shows
     [Fact]
-    public void GetGoldTypeList_AndGetResClassificationList_OfTheSchemesProducts()
+    public void GetGoldTypeList_AndGetResClassificationList_OfTheSchemesProducts_OrOfAPromotion()
     {
         Sql(@"INSERT INTO view_Store_ProductMain (ProductId, BuyCategoryId, GoldTypeId, ClassificationId, ClassificationName, CategoryId, ScmEnCode) VALUES
             ('V3-P2', 'V3-PA2', 'V3-GT2', 'V3-CL1', '钻石', 'V3-K1', 'V3X'), ('V3-P7', 'V3-PA2', 'V3-GT3', 'V3-CL2', '素金', 'V3-K1', 'V3X'),
             ('V3-P8', 'V3-PA9', 'V3-GT9', 'V3-CL3', '铂金', 'V3-K1', 'V3X'), ('V3-P9', 'V3-PA2', 'V3-GT2', 'V3-CL4', '翡翠', 'V3-K1', 'V3IG');
-            INSERT INTO view_Store_Product_GoldType VALUES ('V3-GT2', 'AU750', 2), ('V3-GT3', 'PT950', 1), ('V3-GT9', 'PT900', 0)");
+            INSERT INTO view_Store_Product_GoldType VALUES ('V3-GT2', 'AU750', 2), ('V3-GT3', 'PT950', 1), ('V3-GT9', 'PT900', 0);
+            INSERT INTO view_Store_ProductPromotionDetail VALUES ('V3-PD1', 'V3-PR1', 'V3-P7'), ('V3-PD2', 'V3-PR1', 'V3-P8')");
         var center = new DataCenterV3();
         var search = new ProductSearch { CustomerId = "V3-C1" };
         Assert.Equal(new[] { "PT950", "AU750" }, center.GetGoldTypeList(search).Select(g => g.GoldTypeName));
         Assert.Equal(new[] { "钻石", "素金" }, center.GetResClassificationList(search).OrderBy(c => c.ClassificationId).Select(c => c.ClassificationName));
+        // a promotion's products only (GoodsMark names the promotion)
+        Assert.Equal(new[] { "素金" }, center.GetResClassificationList(new ProductSearch { CustomerId = "V3-C1", GoodsMark = "V3-PR1" }).Select(c => c.ClassificationName));
     }
 
     // job 6: counts

@@ -329,7 +329,7 @@ AND A.EnabledMark = 1 AND A.DeleteMark = 0 AND A.LockStockNums<A.StockNums AND A
                             INNER JOIN [dbo].[view_Store_Product_Category] b  WITH (NOLOCK) on A.CategoryItemId=b.CategoryId ");
             if (!data.GoodsMark.IsEmpty())
             {
-                s.Append(@"  RIGHT JOIN dbo.[dbo].view_Store_ProductPromotionDetail d  WITH (NOLOCK) on a.productid=d.productid   ");
+                s.Append(@"  RIGHT JOIN [dbo].view_Store_ProductPromotionDetail d  WITH (NOLOCK) on a.productid=d.productid   ");
                 s.Append("  where d.ProductPromotionMainId=@PromotionMainId");
                 paramPrt.Add("PromotionMainId", data.GoodsMark);
             }
@@ -366,7 +366,7 @@ AND A.EnabledMark = 1 AND A.DeleteMark = 0 AND A.LockStockNums<A.StockNums AND A
 
             if (!data.GoodsMark.IsEmpty())
             {
-                s.Append(@"  right join dbo.[dbo].view_Store_ProductPromotionDetail d  WITH (NOLOCK) on a.productid=d.productid   ");
+                s.Append(@"  right join [dbo].view_Store_ProductPromotionDetail d  WITH (NOLOCK) on a.productid=d.productid   ");
                 s.Append("  where d.ProductPromotionMainId=@PromotionMainId");
                 paramPrt.Add("PromotionMainId", data.GoodsMark);
             }
