@@ -424,6 +424,7 @@ public class DataCenterTests : IDisposable
             .OrderBy(c => c.CategoryItemId).Select(c => (c.CategoryItemId, c.Nums)));
         Assert.Equal(new[] { ("V1-GT1", "V1-KI1", 12), ("V1-GT2", "V1-KI2", 6) }, center.GetProductStockNums(Search("V1-C1"))
             .OrderBy(n => n.GoldTypeId).Select(n => (n.GoldTypeId, n.CategoryItemId, n.Nums)));
+        Assert.Equal(new[] { "V1-GT2" }, center.GetProductStockNums(new ProductSearch { CustomerId = "V1-C1", CategoryId = new List<string> { "V1-K2" } }).Select(n => n.GoldTypeId));
         // lucky bags (the tag fca8e846): P1's 4 pieces; P4 is an ignored supplier's
         Assert.Equal(12, center.GetProductTagsStockNums(new StoreBaseEntity { CustomerId = "V1-C1" }));
         // the matching products (配套, P8): GetSqlStr leaves that category out of an empty search, so the count is always 0

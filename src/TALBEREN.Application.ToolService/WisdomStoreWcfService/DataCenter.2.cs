@@ -80,6 +80,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
         public IEnumerable<ProductNumsModel> GetProductStockNums(ProductSearch data, StoreBaseEntity baseEntity = null)
         {
             var strSql = new StringBuilder();
+            var parameter = new DynamicParameters();
             strSql.Append($@" select isnull(SUM(a.StockQuantity),0)*(IIF(a.MainStoneMark=1,1,3)) as Nums ,a.ClassificationId ,a.GoldTypeId,a.PriceMechanismId,UPPER(CategoryItemId) CategoryItemId,MainStoneMark
                         FROM  (SELECT  a.ProductId,A.CategoryItemId,A.CategoryName,A.GoldTypeName,a.ClassificationName, GoodsNo,A.CategoryId,[GoldTypeId],PriceMechanismId,A.PriceMechanismName,A.ProductPriceCategory ,a.SortCode,OrderCount,ScmEnCode,   ([StockNums]-LockStockNums)  AS StockQuantity , ProductIntId,ClassificationId,MainStoneMark,SpecialMark , SpecialPrice,StockShowModel
 	                    ,(CASE WHEN ( a.GoldTypeId ='93BA8AAC-5F13-4D3C-8E41-448189DE4F12' AND A.CategoryId!='29991ff3-24bf-44a5-b4f7-65891a474186'  AND A.ScmEnCode {(Learun.Util.Extensions.IsNotEmptyList(SelfScmCodes) ? " in (" + SelfScmCodes.Select(t => t.TagId).ToList().GetWhereIds() + " ) " : "='ZYC'")})  THEN  1
@@ -90,13 +91,13 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
             if (baseEntity.IsNotEmpty() && baseEntity.AppId.IsNotEmpty() && "22,23".Contains(baseEntity.AppId))
             {
                 strSql.Append(@" AND a.EnabledMark=1 AND A.DeleteMark = 0 AND A.ScmEnCode NOT IN ('ZLFNQKJ')  ) a where 1=1 ");
-                StrHelper.GetSqlStr(data.ToJson(), strSql, null);
+                StrHelper.GetSqlStr(data.ToJson(), strSql, parameter);
             }
             else
             {
                 strSql.Append(" AND a.EnabledMark=1 AND A.DeleteMark = 0 AND LockStockNums<A.StockNums AND A.AccessoriesMark<>1 AND A.ScmEnCode NOT IN ('ZLFNQKJ')  ) a where 1=1 ");
                 var settings = GetShopSearchSetting(new { data?.CustomerId }.ToJson()).Where(t => t.CategoryId == 3).ToList();
-                StrHelper.GetSqlStr(data.ToJson(), strSql, null, searchSettings: settings);
+                StrHelper.GetSqlStr(data.ToJson(), strSql, parameter, searchSettings: settings);
             }
             var ignoreScmConfig = GetIgnoreScmConfig(data?.CustomerId);
             if (ignoreScmConfig?.Count > 0)
@@ -104,7 +105,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
                 strSql.Append($" and A.ScmEnCode not in('{string.Join("','", ignoreScmConfig.Select(n => n.ScmEncode))}')");
             }
             strSql.Append(" group by a.ClassificationId, a.GoldTypeId, a.PriceMechanismId,CategoryItemId,a.MainStoneMark ");
-            return new RepositoryFactory().BaseRepository("ZJBaseDbRead").FindList<ProductNumsModel>(strSql.ToString());
+            return new RepositoryFactory().BaseRepository("ZJBaseDbRead").FindList<ProductNumsModel>(strSql.ToString(), parameter);
         }
         /// <summary>
         /// 福袋商品库存数
