@@ -6,7 +6,6 @@ namespace Learun.Cache.Base
     public interface ICache
     {
         T GetCache<T>(string cacheKey);
-        void WriteCache<T>(T value, string cacheKey, DateTime expireTime);
         /// <summary>Writes without expiry into Redis database dbId (one store here for every database).</summary>
         void Write<T>(string cacheKey, T value, long dbId = 0);
     }

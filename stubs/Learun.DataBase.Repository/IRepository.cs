@@ -14,7 +14,6 @@ namespace Learun.DataBase.Repository
         IEnumerable<T> FindList<T>(string strSql, object dbParameter, Pagination pagination, string countSql);
         object FindObject(string strSql);
         object FindObject(string strSql, object dbParameter);
-        T FindEntity<T>(string strSql, object dbParameter);
         /// <summary>The row of T's table whose [Key] is keyValue.</summary>
         T FindEntity<T>(object keyValue) where T : class, new();
         T FindEntity<T>(Expression<Func<T, bool>> condition) where T : class, new();

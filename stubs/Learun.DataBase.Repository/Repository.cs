@@ -87,8 +87,6 @@ namespace Learun.DataBase.Repository
             using (var conn = Open()) return conn.ExecuteScalar(TSql.ToPostgres(strSql), dbParameter);
         }
 
-        public T FindEntity<T>(string strSql, object dbParameter) => FindList<T>(strSql, dbParameter).FirstOrDefault();
-
         public T FindEntity<T>(object keyValue) where T : class, new()
         {
             var key = Columns(typeof(T)).First(p => p.GetCustomAttribute<KeyAttribute>() != null);
