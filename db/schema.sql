@@ -135,11 +135,26 @@ CREATE TABLE Product_ProductStockSize (
 CREATE TABLE Product_ProductTop (
     ProductTopId varchar(50) PRIMARY KEY,
     ChannelId varchar(50),
+    EnCode varchar(50),
     FullName varchar(100),
     ImgUrl varchar(500),
     LinkUrl varchar(500),
     SortCode int,
     EnabledMark int
+);
+
+CREATE TABLE Product_ProductTopDetail (
+    ProductTopDetailId varchar(50) PRIMARY KEY,
+    ProductTopId varchar(50),
+    ProductId varchar(50)
+);
+
+CREATE TABLE Product_Stock (
+    StockId varchar(50) PRIMARY KEY,
+    GoodsNo varchar(50),
+    StatusMark int,
+    SizeInt int,
+    SizeStr varchar(50)
 );
 
 CREATE TABLE Product_Tag (

@@ -36,3 +36,10 @@ UPDATE pg_cast SET castcontext = 'i' WHERE castsource = 'boolean'::regtype AND c
 CREATE OR REPLACE FUNCTION tsql_numeric_eq_text(a numeric, b text) RETURNS boolean LANGUAGE sql IMMUTABLE AS 'SELECT a = b::numeric';
 DROP OPERATOR IF EXISTS = (numeric, text);
 CREATE OPERATOR = (LEFTARG = numeric, RIGHTARG = text, FUNCTION = tsql_numeric_eq_text);
+-- int compared with text (SizeInt >= @SizeStrStart, a string): T-SQL converts the text to int
+CREATE OR REPLACE FUNCTION tsql_int_ge_text(a int, b text) RETURNS boolean LANGUAGE sql IMMUTABLE AS 'SELECT a >= b::numeric';
+CREATE OR REPLACE FUNCTION tsql_int_le_text(a int, b text) RETURNS boolean LANGUAGE sql IMMUTABLE AS 'SELECT a <= b::numeric';
+DROP OPERATOR IF EXISTS >= (int, text);
+CREATE OPERATOR >= (LEFTARG = int, RIGHTARG = text, FUNCTION = tsql_int_ge_text);
+DROP OPERATOR IF EXISTS <= (int, text);
+CREATE OPERATOR <= (LEFTARG = int, RIGHTARG = text, FUNCTION = tsql_int_le_text);

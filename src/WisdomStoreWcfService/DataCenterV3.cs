@@ -364,7 +364,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
             {
                 strSql.Append($"\nAND A.EnabledMark = 1 AND A.DeleteMark = 0 AND A.ScmEnCode <>'ZLFNQKJ' ");
 
-                StrHelper.GetSqlStrV3(data.ToJson(), strSql, null, null, null,null,null,null);
+                StrHelper.GetSqlStrV3(data.ToJson(), strSql, scmParameters, null, null,null,null,null);
             }
             else
             {
@@ -372,7 +372,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
 
                 var priceConfigs = GetAllPriceMechanismDetails(data?.CustomerId);
 
-                StrHelper.GetSqlStrV3(data.ToJson(), strSql, null, null, priceConfigs,null,null,null);
+                StrHelper.GetSqlStrV3(data.ToJson(), strSql, scmParameters, null, priceConfigs,null,null,null);
             }
 
             var ignoreScmConfigs = GetIgnoreScmConfig(data?.CustomerId);
@@ -389,7 +389,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
                 return datares.Select(t => new ProductNumsModel()
                 {
                     PriceAddId = t.PriceAddId,
-                    ClassificationId = t.CategoryItemId,
+                    ClassificationId = t.ClassificationId,
                     GoldTypeId = t.GoldTypeId,
                     PriceMechanismId = t.PriceMechanismId,
                     CategoryItemId = t.CategoryItemId,

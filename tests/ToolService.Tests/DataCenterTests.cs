@@ -15,7 +15,7 @@ public class DataCenterTests : IDisposable
 
     static readonly string[] Tables = { "Activity_ProductPromotionDetail ProductId", "Client_CustomerMain CustomerId",
         "Client_CustomerRealUser CustomerId", "Client_CustomerShippingAddress CustomerShippingAddressId", "Product_Category CategoryId", "Product_ProductMain ProductId",
-        "Product_ProductStockSize ProductStockSizeId", "Product_ProductTop ProductTopId", "Product_Tag TagId", "Product_TagAlbums TagAlbumsId",
+        "Product_ProductStockSize ProductStockSizeId", "Product_ProductTop ProductTopId", "Product_ProductTopDetail ProductTopDetailId", "Product_Stock StockId", "Product_Tag TagId", "Product_TagAlbums TagAlbumsId",
         "Product_TagItem TagItemId", "Store_ClientShopSearch CustomerShopSearchId", "Store_CommonConfigDetail ConfigDetailId",
         "Store_CustomerApiLog CustomerApiLogId", "Store_CustomerCollection CustomerCollectionId", "Store_CustomerGroup GroupId",
         "Store_CustomerGroupLink GroupLinkId", "Store_CustomIgnoreScmConfig CustomIgnoreScmConfigId", "Store_GroupConfig GroupConfigId",
@@ -318,6 +318,9 @@ public class DataCenterTests : IDisposable
         Assert.Equal(2, pagination.records);
         // a customer without settings sees what the common setting shows (V1-PM4), the matching products (配套) apart
         Assert.Equal(new[] { "V1-P9" }, center.GetProductList(null, Search("V1-C4")).Select(p => p.ProductId));
+        // a size range: the products with stock on sale in those sizes
+        Sql("INSERT INTO Product_Stock VALUES ('V1-PS1', 'V1G1', 1, 13, '13'), ('V1-PS2', 'V1G3', 1, 16, '16'), ('V1-PS3', 'V1G3', 0, 12, '12')");
+        Assert.Equal(new[] { "V1-P1" }, center.GetProductList(null, new ProductSearch { CustomerId = "V1-C1", SizeStrStart = "12", SizeStrEnd = "14" }).Select(p => p.ProductId));
     }
 
     [Fact]
@@ -336,6 +339,12 @@ public class DataCenterTests : IDisposable
         var inlay = center.GetInlayProductList(new Pagination { rows = 10, page = 1, sidx = "ProductId", sord = "ASC" },
             new InlayProductSearch { CustomerId = "V1-C1", MainStoneMark = 1 }).Single();
         Assert.Equal(("V1-P7", 2, "足金 钻戒", 10m), (inlay.ProductId, inlay.StockNums.Value, inlay.Title, inlay.MinSaleFeePrice.Value));
+        // the inlays of a top list, by its code
+        Sql(@"INSERT INTO Product_ProductTop (ProductTopId, EnCode, EnabledMark) VALUES ('V1-T8', 'V1TOP8', 1), ('V1-T9', 'V1TOP9', 1);
+            INSERT INTO Product_ProductTopDetail VALUES ('V1-TD8', 'V1-T8', 'V1-P1'), ('V1-TD9', 'V1-T9', 'V1-P7')");
+        IEnumerable<string> Top(string code) => center.GetInlayProductList(null, new InlayProductSearch { CustomerId = "V1-C1", MainStoneMark = 1, TopEncode = new List<string> { code } }).Select(p => p.ProductId);
+        Assert.Equal(new[] { "V1-P7" }, Top("V1TOP9"));
+        Assert.Empty(Top("V1TOP8"));
     }
 
     [Fact]
@@ -385,6 +394,10 @@ public class DataCenterTests : IDisposable
         Assert.Equal(new[] { "V1-K2", "V1-K1" }, center.GetCategoryList(Search("V1-C1")).Select(c => c.CategoryId));
         Assert.Equal(new[] { "素圈", "锁骨链" }, center.GetCategoryItemList(Search("V1-C1")).Select(c => c.CategoryName));
         Assert.Equal(new[] { "古法", "时尚" }, center.GetResClassificationList(Search("V1-C1")).Select(c => c.ClassificationName).OrderBy(n => n));
+        // a promotion's products only (GoodsMark names the promotion)
+        Sql("INSERT INTO view_Store_ProductPromotionDetail VALUES ('V1-PD9', 'V1-PR9', 'V1-P3')");
+        var promotion = new ProductSearch { CustomerId = "V1-C1", GoodsMark = "V1-PR9" };
+        Assert.Equal(("锁骨链", "时尚"), (center.GetCategoryItemList(promotion).Single().CategoryName, center.GetResClassificationList(promotion).Single().ClassificationName));
         // tag items of the products that the settings show (the ignored suppliers are not left out here: P4's 婚庆)
         Assert.Equal(new[] { "V1-TI1", "V1-TI2", "V1-TI3", "fca8e846-ca65-4d90-86e8-14eea23b3a5a" }, center.GetTagItems(Search("V1-C1")).OrderBy(t => t, StringComparer.Ordinal));
         Assert.Equal(new[] { "复古", "婚庆", "福袋", "简约" }, center.GetTagItemList(Search("V1-C1")).Select(t => t.TagItemName).OrderBy(n => n, StringComparer.Ordinal));
@@ -405,6 +418,10 @@ public class DataCenterTests : IDisposable
         Assert.Equal(new[] { "V1-Z1", "V1-Z3", "V1-Z4", "V1-Z6" }, sizes.Select(z => z.ProductStockSizeId).OrderBy(id => id));
         var inlay = center.GetProductStockSizes(new InlayProductSearch { CustomerId = "V1-C1", MainStoneMark = 1, StockSizes = new List<string> { "14" } });
         Assert.Equal(new[] { "V1-Z2", "V1-Z3", "V1-Z4", "V1-Z5", "V1-Z6" }, inlay.Select(z => z.ProductStockSizeId).OrderBy(id => id));
+        // a clarity and a colour asked keep those values of their kinds (both are ValueStr)
+        Sql("INSERT INTO Product_ProductStockSize VALUES ('V1-Z7', 'V1-P7', 24, NULL, 'E', 'E色')");
+        inlay = center.GetProductStockSizes(new InlayProductSearch { CustomerId = "V1-C1", MainStoneMark = 1, Claritys = new List<string> { "VS1" }, Colors = new List<string> { "D" } });
+        Assert.Equal(new[] { "V1-Z1", "V1-Z2", "V1-Z3", "V1-Z4", "V1-Z6" }, inlay.Select(z => z.ProductStockSizeId).OrderBy(id => id));
     }
 
     // job 6: counts

@@ -145,6 +145,9 @@ public class DataCenterV2Tests : IDisposable
         // by category and main stone, the stock of the other products counted 2.9 times; the ignored supplier is counted here
         Assert.Equal(new[] { ("V2-K1", 3, 1), ("V2-K1", 29, 2) }, center.GetProductCategoryList(new StoreBaseEntity { CustomerId = "V2-C1" })
             .Select(c => (c.CategoryId, c.Nums, c.StyleNums)).OrderBy(c => c.StyleNums));
+        // stock by buy category and main stone, one category asked: P1's 8 pieces 2.9 times, P6's main-stone 3 once
+        Assert.Equal(new[] { ("V2-PA1", 0, 23), ("V2-PA1", 1, 3) }, center.GetProductStockNums(new ProductSearch { CustomerId = "V2-C1", CategoryId = L("V2-K1") })
+            .Select(n => (n.PriceAddId, n.MainStoneMark.Value, n.Nums)).OrderBy(n => n.Item2));
         var inlay = new InlayProductSearch { CustomerId = "V2-C1" };
         Assert.Equal(1, center.InlayProductListConditionNums(new ReqInlayProductListCondition { CustomerId = "V2-C1", ProductSearch = inlay }));
         // the search conditions of the inlays: their categories, golds and tags, then the stones and clarities of their stock
@@ -152,6 +155,10 @@ public class DataCenterV2Tests : IDisposable
         Assert.Equal(new[] { "品类", "金成色", "风格", "主石", "净度", "金重" }, where.Select(w => w.Title));
         Assert.Equal(new[] { "30分", "50分" }, where[3].SelectdItems.Select(i => i.Name));
         Assert.Equal(new[] { "VS1", "SI1" }, where[4].SelectdItems.Select(i => i.Name));
+        // the stock sizes of a clarity and a colour asked (both are ValueStr), the stones all
+        Sql("INSERT INTO Product_ProductStockSize VALUES ('V2-SS5', 'V2-P6', 24, NULL, 'D', 'D色'), ('V2-SS6', 'V2-P6', 24, NULL, 'E', 'E色')");
+        Assert.Equal(new[] { "V2-SS1", "V2-SS2", "V2-SS4", "V2-SS5" }, center.GetProductStockSizes(new InlayProductSearch { CustomerId = "V2-C1", Claritys = L("VS1"), Colors = L("D") })
+            .Select(z => z.ProductStockSizeId).OrderBy(id => id));
     }
 
     // job 10: product groups of a promotion
@@ -161,7 +168,7 @@ public class DataCenterV2Tests : IDisposable
         Sql(@"INSERT INTO Activity_ProductPromotionDetail VALUES ('V2-PD1', 'V2-PR1', 'V2-P6'), ('V2-PD2', 'V2-PR2', 'V2-P1')");
         var center = new DataCenterV2();
         var group = center.GetProductGroupModels(new InlayProductSearch { CustomerId = "V2-C1", PromotionMainId = "V2-PR1" }).Single();
-        Assert.Equal(("V2-K1", "V2-GT1", "风格", "简约"), (group.CategoryId, group.GoldTypeId, group.TagName, group.TagItemName));
+        Assert.Equal(("V2-K1", "V2-GT1", "风格", "简约", "V2-PA1"), (group.CategoryId, group.GoldTypeId, group.TagName, group.TagItemName, group.PriceAddId));
         Assert.Empty(center.GetProductGroupModels(new InlayProductSearch { CustomerId = "V2-C1", PromotionMainId = "V2-PR2" }));
     }
 

@@ -1,13 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Text;
-using Dapper;
 using Learun.Cache.Factory;
 using Learun.DataBase.Repository;
 using TALBEREN.Application.ToolEntity;
 using TALBEREN.Application.ToolEntity.WisdomStoreWcfService;
-using TALBEREN.Application.ToolService.Common;
 using TALBEREN.Application.ToolService.WisdomStoreWcfService;
 using Xunit;
 
@@ -67,19 +64,14 @@ public class DataCenterV3Tests : IDisposable
 
     static List<string> L(params string[] items) => items.ToList();
 
-    // job 1: GetSqlStrV3, the V3 call form of the V2 conditions
+    // job 5 (with the inlay conditions of job 1): the stock sizes of the main-stone products that have the colour and clarity asked
     [Fact]
-    public void GetSqlStrV3_BuildsTheV2ConditionsOfAnInlaySearch()
+    public void GetProductStockSizes_KeepsTheColourAndClarityAsked()
     {
-        Sql("INSERT INTO Product_ProductStockSize VALUES ('V3-SS1', 'V3-P6', 24, NULL, 'D', 'D色'), ('V3-SS2', 'V3-P2', 24, NULL, 'F', 'F色')");
-        var inlay = new InlayProductSearch { GoodsNos = L("V3-N1", "V3-N2", "V3-N6"), Colors = L("D") };
-        StringBuilder v3 = new StringBuilder(), v2 = new StringBuilder();
-        var parameters = new DynamicParameters();
-        StrHelper.GetSqlStrV3("", v3, parameters, null, null, null, inlay, null);
-        StrHelper.GetV2SqlStr("", v2, new DynamicParameters(), null, null, null, inlay);
-        Assert.Equal(v2.ToString(), v3.ToString());
-        // the goods numbers, the colour D in stock, the main-stone products (an inlay search without products asks for them)
-        Assert.Equal(new[] { "V3-P6" }, db.FindList<string>("SELECT A.ProductId FROM dbo.Product_ProductMain A WHERE 1=1 " + v3, parameters));
+        Sql(@"INSERT INTO Product_ProductStockSize VALUES ('V3-SS1', 'V3-P6', 24, NULL, 'D', 'D色'), ('V3-SS2', 'V3-P2', 24, NULL, 'F', 'F色'),
+            ('V3-SS3', 'V3-P6', 24, NULL, 'E', 'E色'), ('V3-SS4', 'V3-P6', 23, NULL, 'VS1', 'VS1'), ('V3-SS5', 'V3-P6', 23, NULL, 'SI1', 'SI1')");
+        var sizes = new DataCenterV3().GetProductStockSizes(new InlayProductSearch { CustomerId = "V3-C1", Colors = L("D"), Claritys = L("VS1") });
+        Assert.Equal(new[] { "V3-SS1", "V3-SS4" }, sizes.Select(z => z.ProductStockSizeId).OrderBy(id => id));
     }
 
     // job 2: product lists, each row converted
@@ -137,11 +129,12 @@ public class DataCenterV3Tests : IDisposable
     {
         Sql(@"INSERT INTO view_Store_ProductMain (ProductId, BuyCategoryId, GoldTypeId, CategoryId, ScmEnCode) VALUES
             ('V3-P1', '" + Hot + @"', '" + G9999 + @"', 'V3-K1', 'V3ZY'), ('V3-P2', 'V3-PA2', 'V3-GT2', 'V3-K1', 'V3X'), ('V3-P9', 'V3-PA2', 'V3-GT2', 'V3-K1', 'V3IG')");
+        Sql("UPDATE Product_ProductMain SET ClassificationId='V3-CL1', CategoryItemId='v3-ci1' WHERE ProductId IN ('V3-P2', 'V3-P6')");
         var center = new DataCenterV3();
         Assert.Equal(2, center.ProductListConditionNums(new ReqProductListCondition { CustomerId = "V3-C1", ProductSearch = new ProductSearch { CustomerId = "V3-C1" } }));
-        // main-stone stock counted once, other stock 2.9 times
-        Assert.Equal(new[] { ("V3-PA2", "V3-GT2", 7) }, center.GetProductStockNums(new ProductSearch { CustomerId = "V3-C1", MainStoneMark = 1 })
-            .Select(n => (n.PriceAddId, n.GoldTypeId, n.Nums)));
+        // main-stone stock counted once, other stock 2.9 times; by classification (not category item), one category asked
+        Assert.Equal(new[] { ("V3-PA2", "V3-GT2", "V3-CL1", 7) }, center.GetProductStockNums(new ProductSearch { CustomerId = "V3-C1", MainStoneMark = 1, CategoryId = L("V3-K1") })
+            .Select(n => (n.PriceAddId, n.GoldTypeId, n.ClassificationId, n.Nums)));
         Assert.Equal(new[] { ("V3-PA2", 20), (Hot, 17) }, center.GetProductStockNums(new ProductSearch { CustomerId = "V3-C1" })
             .Select(n => (n.PriceAddId, n.Nums)).OrderByDescending(n => n.Nums));
         // apps 22 and 23 count every product outside the ignored suppliers, the disabled P5 too, by main stone: (5-1+2+2)*2.9 and (3+4)*2.9

@@ -17,5 +17,7 @@ namespace TALBEREN.Application.ToolEntity.WisdomStoreWcfService
         public string TagName { get; set; }
         public string TagItemId { get; set; }
         public string TagItemName { get; set; }
+        /// <summary>批价分类(BuyCategoryId)</summary>
+        public string PriceAddId { get; set; }
     }
 }

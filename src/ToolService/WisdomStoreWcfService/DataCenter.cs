@@ -29,7 +29,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
 
             if (!data.GoodsMark.IsEmpty())
             {
-                strSql.Append(@"  RIGHT JOIN dbo.[dbo].view_Store_ProductPromotionDetail d  WITH (NOLOCK) on a.productid=d.productid   ");
+                strSql.Append(@"  RIGHT JOIN [dbo].view_Store_ProductPromotionDetail d  WITH (NOLOCK) on a.productid=d.productid   ");
                 strSql.Append(@"  where d.ProductPromotionMainId=@PromotionMainId");
                 parameter.Add("PromotionMainId", data.GoodsMark);
             }
@@ -71,7 +71,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
 
             if (!data.GoodsMark.IsEmpty())
             {
-                strSql.Append(@"  right join dbo.[dbo].view_Store_ProductPromotionDetail d  WITH (NOLOCK) on a.productid=d.productid   ");
+                strSql.Append(@"  right join [dbo].view_Store_ProductPromotionDetail d  WITH (NOLOCK) on a.productid=d.productid   ");
                 strSql.Append(@"  where d.ProductPromotionMainId=@PromotionMainId");
                 parameter.Add("PromotionMainId", data.GoodsMark);
             }

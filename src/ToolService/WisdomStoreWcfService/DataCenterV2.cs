@@ -232,17 +232,17 @@ WHERE   b.DeleteMark = 0
             }
             if (data.Claritys.IsNotEmptyList())
             {
-                sb.Append($"  {(isOrFlag ? "\n\t OR" : "")} (t.CategoryId=23 AND t.ValueDec IN @ClarityValues)");
+                sb.Append($"  {(isOrFlag ? "\n\t OR" : "")} (t.CategoryId=23 AND t.ValueStr IN @ClarityValues)");
                 dynamicParam.Add("@ClarityValues", data.Claritys);
             }
             else
             {
                 sb.Append($" {(isOrFlag ? "\n\t OR" : "")}    (t.CategoryId=23) ");
             }
-            if (data.Claritys.IsNotEmptyList())
+            if (data.Colors.IsNotEmptyList())
             {
-                sb.Append($"  {(isOrFlag ? "\n\t OR" : "")} (t.CategoryId=24 AND t.ValueDec IN @ClarityValues)");
-                dynamicParam.Add("@ClarityValues", data.Claritys);
+                sb.Append($"  {(isOrFlag ? "\n\t OR" : "")} (t.CategoryId=24 AND t.ValueStr IN @ColorValues)");
+                dynamicParam.Add("@ColorValues", data.Colors);
             }
             else
             {

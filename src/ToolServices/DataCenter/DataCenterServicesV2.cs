@@ -138,6 +138,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
         public IEnumerable<ProductNumsModel> GetProductStockNums(ProductSearch data, StoreBaseEntity baseEntity = null)
         {
             StringBuilder strSql = new StringBuilder();
+            DynamicParameters dp = new DynamicParameters();
             strSql.Append($@" select isnull(SUM(a.StockQuantity),0)*(IIF(a.MainStoneMark=1,1,2.9)) as Nums ,a.ClassificationId ,a.BuyCategoryId 'PriceAddId',a.GoldTypeId,a.PriceMechanismId,UPPER(CategoryItemId) CategoryItemId,MainStoneMark
                         FROM  (SELECT  a.ProductId,A.CategoryItemId,A.CategoryName,A.GoldTypeName,a.ClassificationName, GoodsNo,A.CategoryId,A.BuyCategoryId,[GoldTypeId],PriceMechanismId,A.PriceMechanismName,A.ProductPriceCategory ,a.SortCode,OrderCount,ScmEnCode,   ([StockNums]-LockStockNums)  AS StockQuantity , ProductIntId,ClassificationId,MainStoneMark,SpecialMark , SpecialPrice,StockShowModel
 	                    ,(CASE WHEN ( a.GoldTypeId ='93BA8AAC-5F13-4D3C-8E41-448189DE4F12' AND A.CategoryId!='29991ff3-24bf-44a5-b4f7-65891a474186'  AND A.ScmEnCode {(SelfScmCodes.IsNotEmptyList() ? $@" in ({Str.GetWhereIds(SelfScmCodes.Select(t => t.TagId))} ) " : "='ZYC'")})  THEN  1
@@ -148,7 +149,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
             if (baseEntity.IsNotEmpty() && baseEntity.AppId.IsNotEmpty() && "22,23".Contains(baseEntity.AppId))
             {
                 strSql.Append(@$" AND a.EnabledMark=1 AND A.DeleteMark = 0 AND A.ScmEnCode NOT IN ('ZLFNQKJ')  ) a where 1=1 ");
-                StrHelper.GetV2SqlStr(data.ToJson(), strSql);
+                StrHelper.GetV2SqlStr(data.ToJson(), strSql, dp);
             }
             else
             {
@@ -160,7 +161,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
 
                 #endregion
 
-                StrHelper.GetV2SqlStr(data.ToJson(), strSql, null, null, prMechanisms);
+                StrHelper.GetV2SqlStr(data.ToJson(), strSql, dp, null, prMechanisms);
             }
             #region 增加各产品API接口过滤指定产品SCM编码
             var ignoreScmConfigs = GetIgnoreScmConfig(data?.CustomerId);
@@ -169,7 +170,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
             #endregion
 
             strSql.Append(@$" group by a.ClassificationId, a.BuyCategoryId,a.GoldTypeId, a.PriceMechanismId,CategoryItemId,a.MainStoneMark ");
-            return new RepositoryFactory().BaseRepository("ZJBaseDbRead").FindList<ProductNumsModel>(strSql.ToString());
+            return new RepositoryFactory().BaseRepository("ZJBaseDbRead").FindList<ProductNumsModel>(strSql.ToString(), dp);
         }
 
 

@@ -238,16 +238,17 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
             }
             if (data.Claritys.IsNotEmptyList())
             {
-                strSqlWhere.Append($@"{Environment.NewLine} {(strFirst ? "\n\t OR" : "")} (t.CategoryId=23 AND t.ValueDec IN @ClarityValues)");
+                strSqlWhere.Append($@"{Environment.NewLine} {(strFirst ? "\n\t OR" : "")} (t.CategoryId=23 AND t.ValueStr IN @ClarityValues)");
                 dynamicParameters.Add("ClarityValues", data.Claritys);
             }
             else
             {
                 strSqlWhere.Append($@"{Environment.NewLine} {(strFirst ? "\n\t OR" : "")} (t.CategoryId=23) ");
             }
-            if (data.Claritys.IsNotEmptyList())
+            if (data.Colors.IsNotEmptyList())
             {
-                strSqlWhere.Append($@"{Environment.NewLine} {(strFirst ? "\n\t OR" : "")} (t.CategoryId=24 AND t.ValueDec IN @ClarityValues)");
+                strSqlWhere.Append($@"{Environment.NewLine} {(strFirst ? "\n\t OR" : "")} (t.CategoryId=24 AND t.ValueStr IN @ColorValues)");
+                dynamicParameters.Add("ColorValues", data.Colors);
             }
             else
             {

@@ -243,17 +243,17 @@ WHERE   b.DeleteMark = 0
 
             if (data.Claritys.IsNotEmptyList())
             {
-                stone.Append($@"  {(first ? "\n\t OR" : "")} (t.CategoryId=23 AND t.ValueDec IN @ClarityValues)");
+                stone.Append($@"  {(first ? "\n\t OR" : "")} (t.CategoryId=23 AND t.ValueStr IN @ClarityValues)");
                 dp.Add("@ClarityValues", data.Claritys);
             }
             else
             {
                 stone.Append($" {(first ? "\n\t OR" : "")}    (t.CategoryId=23) ");
             }
-            if (data.Claritys.IsNotEmptyList())
+            if (data.Colors.IsNotEmptyList())
             {
-                stone.Append($@"  {(first ? "\n\t OR" : "")} (t.CategoryId=24 AND t.ValueDec IN @ClarityValues)");
-                dp.Add("@ClarityValues", data.Claritys);
+                stone.Append($@"  {(first ? "\n\t OR" : "")} (t.CategoryId=24 AND t.ValueStr IN @ColorValues)");
+                dp.Add("@ColorValues", data.Colors);
             }
             else
             {
