@@ -59,25 +59,20 @@ namespace Learun.DataBase.Repository
         }
 
         /// <summary>One page of the query, sorted by sidx/sord; pagination.records gets the count of all rows.</summary>
-        public IEnumerable<T> FindList<T>(string strSql, object dbParameter, Pagination pagination)
-        {
-            string sql = TSql.ToPostgres(strSql);
-            using (var conn = Open())
-            {
-                pagination.records = Convert.ToInt32(conn.ExecuteScalar("SELECT COUNT(1) FROM (" + sql + ") t", dbParameter));
-                string order = string.IsNullOrWhiteSpace(pagination.sidx) ? "" : " ORDER BY " + pagination.sidx + " " + (pagination.sord ?? "");
-                int rows = pagination.rows > 0 ? pagination.rows : pagination.records;
-                int page = pagination.page > 0 ? pagination.page : 1;
-                return conn.Query<T>("SELECT * FROM (" + sql + ") t" + order + " LIMIT " + rows + " OFFSET " + (page - 1) * rows, dbParameter).ToList();
-            }
-        }
+        public IEnumerable<T> FindList<T>(string strSql, object dbParameter, Pagination pagination) =>
+            FindList<T>(strSql, dbParameter, pagination, "SELECT COUNT(1) FROM (" + strSql + ") t");
 
         /// <summary>One page of the query, as above; pagination.records gets the count that countSql gives.</summary>
         public IEnumerable<T> FindList<T>(string strSql, object dbParameter, Pagination pagination, string countSql)
         {
-            var list = FindList<T>(strSql, dbParameter, pagination);
-            pagination.records = Convert.ToInt32(FindObject(countSql, dbParameter));
-            return list;
+            using (var conn = Open())
+            {
+                pagination.records = Convert.ToInt32(conn.ExecuteScalar(TSql.ToPostgres(countSql), dbParameter));
+                string order = string.IsNullOrWhiteSpace(pagination.sidx) ? "" : " ORDER BY " + pagination.sidx + " " + (pagination.sord ?? "");
+                int page = pagination.page > 0 ? pagination.page : 1;
+                string limit = pagination.rows > 0 ? " LIMIT " + pagination.rows + " OFFSET " + (page - 1) * pagination.rows : "";
+                return conn.Query<T>("SELECT * FROM (" + TSql.ToPostgres(strSql) + ") t" + order + limit, dbParameter).ToList();
+            }
         }
 
         public object FindObject(string strSql) => FindObject(strSql, null);
@@ -89,7 +84,7 @@ namespace Learun.DataBase.Repository
 
         public T FindEntity<T>(object keyValue) where T : class, new()
         {
-            var key = Columns(typeof(T)).First(p => p.GetCustomAttribute<KeyAttribute>() != null);
+            var key = Key(typeof(T));
             using (var conn = Open()) return conn.Query<T>("SELECT * FROM " + Table(typeof(T)) + " WHERE " + key.Name + "=@keyValue", new { keyValue }).FirstOrDefault();
         }
 
@@ -122,7 +117,7 @@ namespace Learun.DataBase.Repository
         /// <summary>Updates each entity by its key; as in Learun, a property left null is not written.</summary>
         public int Update<T>(List<T> entities) where T : class
         {
-            var key = Columns(typeof(T)).First(p => p.GetCustomAttribute<KeyAttribute>() != null);
+            var key = Key(typeof(T));
             int count = 0;
             using (var conn = Open())
             {
@@ -137,6 +132,8 @@ namespace Learun.DataBase.Repository
         }
 
         private static string Table(Type type) => type.GetCustomAttribute<TableAttribute>()?.Name ?? type.Name;
+
+        private static PropertyInfo Key(Type type) => Columns(type).First(p => p.GetCustomAttribute<KeyAttribute>() != null);
 
         private static IEnumerable<PropertyInfo> Columns(Type type) =>
             type.GetProperties().Where(p => p.CanRead && p.CanWrite && p.GetCustomAttribute<NotMappedAttribute>() == null);
