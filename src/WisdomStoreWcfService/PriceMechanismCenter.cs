@@ -509,7 +509,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
                         }
                         var entitysTemp = entitys.Where(n => n.ClientAddPriceGoldId == item.ClientAddPriceGoldId).FirstOrDefault();
 
-                        if (entitysTemp.PriceNameMark == 1 || entitysTemp.PriceNameMark == null)
+                        if (entitysTemp.PriceNameMark == 0 || entitysTemp.PriceNameMark == null)
                         {
                             item.PriceAddName = "货品已隐藏";
                             item.UserDefinedMark = 0;

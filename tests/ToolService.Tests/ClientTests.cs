@@ -36,7 +36,8 @@ public class ClientTests : IDisposable
     public void Dispose()
     {
         foreach (var t in new[] { "Store_CustomerMain StoreCustomerId", "Store_MachineMain MachineId", "Store_CommonAPPVersion APPVersionId",
-            "Store_CommonAPPSkin APPSkinId", "Store_CommonAPPSkinDetail APPSkinDetailId", "Store_ClientNotice ClientNoticeId" })
+            "Store_CommonAPPSkin APPSkinId", "Store_CommonAPPSkinDetail APPSkinDetailId", "Store_ClientNotice ClientNoticeId",
+            "Store_MachineMain DeviceNo", "Store_CustomerMachineLink StoreCustomerId" })
             db.ExecuteBySql("DELETE FROM " + t.Replace(" ", " WHERE ") + " LIKE 'T-%'");
         Environment.SetEnvironmentVariable("InteSignExpireTime", null);
     }
@@ -57,16 +58,18 @@ public class ClientTests : IDisposable
     }
 
     [Fact]
-    public void CustomerLogin_RefusesAnUnknownNameAWrongPasswordAndAnUnregisteredDevice()
+    public void CustomerLogin_RefusesAnUnknownNameAndAWrongPassword_RegistersANewDevice()
     {
         var main = new CustomerMain();
         var unknown = main.CustomerLogin(new ReqCustomerLogin { LoginName = "t_nobody", LoginPassword = "secret" });
         Assert.Equal((EnumCode.LogOnInfoError, "账号不成在！"), (unknown.Code, unknown.Msg));
         var wrong = main.CustomerLogin(new ReqCustomerLogin { LoginName = "t_shop", LoginPassword = "Secret" });
         Assert.Equal((EnumCode.LogOnInfoError, "账号密码不正确！", null), (wrong.Code, wrong.Msg, wrong.Data));
-        // a device in the request is not registered (its id stays empty in the code)
-        var device = main.CustomerLogin(new ReqCustomerLogin { LoginName = "t_shop", LoginPassword = "secret", ReqDevice = new ReqMachineEntity { DeviceNo = "D1" } });
-        Assert.Equal((EnumCode.LogOnInfoError, "设备信息注册异常！", null), (device.Code, device.Msg, device.Data));
+        // a new device in the request is registered, linked to the account and given back with it
+        var device = main.CustomerLogin(new ReqCustomerLogin { LoginName = "t_shop", LoginPassword = "secret", ReqDevice = new ReqMachineEntity { DeviceNo = "T-D1" } });
+        var link = new CustomerMachineLinkBLL().GetEntitysByField(t => t.StoreCustomerId == "T-SC1").Single();
+        Assert.Equal((EnumCode.Success, "T-SC1"), (device.Code, device.Data.StoreCustomerId));
+        Assert.Equal((link.MachineId, "T-D1", 1), (device.Data.Machine.MachineId, device.Data.Machine.DeviceNo, device.Data.Machine.OnlineMark));
     }
 
     [Fact]

@@ -98,7 +98,7 @@ DELETE FROM view_Store_ProductMain WHERE ProductId LIKE 'T-%';");
         Assert.Equal(new[] { "足金999:10", "足金9999:12" }, prices.Select(n => n.GoldTypePriceAddName + ":" + n.GoldPriceUnit.Value.ToString("0")));
         Assert.Equal(3, center.GetRealTimeGoldPrice(id, null, true).Count);
         var subset = center.GetCategorySubset(new CategorySubsetInput { PriceAddId = "T-PA1", AddPriceSaveId = id });
-        Assert.Equal(new[] { G999 + ":货品已隐藏", G9999 + ":倍率加价" }, subset.Select(n => n.GoldTypeId + ":" + n.PriceAddName));
+        Assert.Equal(new[] { G999 + ":克重加价", G9999 + ":货品已隐藏" }, subset.Select(n => n.GoldTypeId + ":" + n.PriceAddName));
 
         center.DeleteAddPriceSave(id);
         Assert.Null(center.GetAddPriceSaveById(id));

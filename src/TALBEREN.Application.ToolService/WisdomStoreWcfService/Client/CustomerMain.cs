@@ -80,6 +80,8 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService.Client
                         CommonMethod.Mapper<MachineMainEntity, ReqMachineEntity>(reqDevice, ref reqEntity);
                         reqEntity.EnCode = Str.GenUnique6Text();
                         reqEntity.OnlineMark =1;
+                        new MachineMainBLL().SaveEntity("", reqEntity);
+                        machineId = reqEntity.MachineId;
                         if (machineId.IsEmpty())
                         {
                             resEntity.Code = EnumCode.LogOnInfoError;
