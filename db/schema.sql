@@ -1,89 +1,90 @@
 -- The tables and views that the project's queries name, in their plainest form (a view is a plain table here).
 -- Unqualified names, in the schema dbo (the queries write dbo.name or name). Sorted by table name.
+-- Text columns are citext (stubs/tsql_functions.sql): they compare without regard to case, as under SQL Server's collation.
 SET search_path TO dbo, public;
 
 CREATE TABLE Activity_ProductPromotionDetail (
-    ProductPromotionDetailId varchar(50) PRIMARY KEY,
-    ProductPromotionMainId varchar(50),
-    ProductId varchar(50)
+    ProductPromotionDetailId citext PRIMARY KEY,
+    ProductPromotionMainId citext,
+    ProductId citext
 );
 
 CREATE TABLE Client_CustomerMain (
-    CustomerId varchar(50) PRIMARY KEY,
-    EnCode varchar(50),
+    CustomerId citext PRIMARY KEY,
+    EnCode citext,
     StoreMark int,
-    ShopGoldPriceV2SetId varchar(50),
+    ShopGoldPriceV2SetId citext,
     ShopGoldPriceV2SetMark int
 );
 
 CREATE TABLE Client_CustomerRealUser (
-    CustomerId varchar(50) PRIMARY KEY,
-    UserRealName varchar(50),
-    UserCode varchar(50),
-    UserCodeAPictures varchar(500),
+    CustomerId citext PRIMARY KEY,
+    UserRealName citext,
+    UserCode citext,
+    UserCodeAPictures citext,
     UserCategoryId int,
     LicenseCheckMark int,
-    CompanyLicensePictures varchar(500),
-    CompanyNo varchar(50),
-    CompanyName varchar(200),
-    ExpandA varchar(200),
-    ExpandTags varchar(200),
+    CompanyLicensePictures citext,
+    CompanyNo citext,
+    CompanyName citext,
+    ExpandA citext,
+    ExpandTags citext,
     CreateDate timestamp
 );
 
 CREATE TABLE Client_CustomerShippingAddress (
-    CustomerShippingAddressId varchar(50) PRIMARY KEY,
-    CustomerId varchar(50),
-    Tags varchar(100),
-    AcceptName varchar(50),
-    AcceptProvince varchar(50),
-    AcceptCity varchar(50),
-    AcceptCounty varchar(50),
-    AcceptStreet varchar(100),
-    AcceptAddress varchar(200),
-    AcceptMobile varchar(50),
+    CustomerShippingAddressId citext PRIMARY KEY,
+    CustomerId citext,
+    Tags citext,
+    AcceptName citext,
+    AcceptProvince citext,
+    AcceptCity citext,
+    AcceptCounty citext,
+    AcceptStreet citext,
+    AcceptAddress citext,
+    AcceptMobile citext,
     DefaultMark int,
     SortCode int,
     CategoryId int,
-    AcceptCodeNo varchar(50),
-    AcceptRealName varchar(50),
+    AcceptCodeNo citext,
+    AcceptRealName citext,
     RealNameMark int,
     CreateDate timestamp
 );
 
 CREATE TABLE Product_BuyCategorys (
-    BuyCategoryId varchar(50) PRIMARY KEY,
-    BuyCategoryName varchar(50)
+    BuyCategoryId citext PRIMARY KEY,
+    BuyCategoryName citext
 );
 
 CREATE TABLE Product_Category (
-    CategoryId varchar(50) PRIMARY KEY,
-    CategoryName varchar(50),
-    ParentId varchar(50),
+    CategoryId citext PRIMARY KEY,
+    CategoryName citext,
+    ParentId citext,
     SortCode int
 );
 
 CREATE TABLE Product_ProductMain (
-    ProductId varchar(50) PRIMARY KEY,
+    ProductId citext PRIMARY KEY,
     ProductIntId int,
-    GoodsNo varchar(50),
-    Title varchar(200),
-    ZhaiYao varchar(500),
-    Content text,
-    ImgUrl varchar(500),
-    VideoUrl varchar(500),
-    CategoryId varchar(50),
-    CategoryName varchar(50),
-    CategoryItemId varchar(50),
-    CategoryItemName varchar(50),
-    GoldTypeId varchar(50),
-    GoldTypeName varchar(50),
-    ClassificationId varchar(50),
-    ClassificationName varchar(50),
-    PriceMechanismId varchar(50),
-    PriceMechanismName varchar(50),
+    GoodsNo citext,
+    Title citext,
+    ZhaiYao citext,
+    Content citext,
+    ImgUrl citext,
+    VideoUrl citext,
+    CategoryId citext,
+    CategoryName citext,
+    CategoryItemId citext,
+    CategoryItemName citext,
+    GoldTypeId citext,
+    GoldTypeName citext,
+    ClassificationId citext,
+    ClassificationName citext,
+    PriceMechanismId citext,
+    PriceMechanismName citext,
     ProductPriceCategory int,
-    ScmEnCode varchar(50),
+    ScmEnCode citext,
     StockNums int,
     LockStockNums int,
     MinWeight numeric(18,3),
@@ -105,206 +106,206 @@ CREATE TABLE Product_ProductMain (
     NewMark int,
     FineMark int,
     AccessoriesMark int,
-    BuyCategoryId varchar(50),
+    BuyCategoryId citext,
     SellPriceType int,
     ProductFixedPriceMark int,
-    GoodsParameters text,
-    Tags varchar(500),
-    UnitName varchar(20),
+    GoodsParameters citext,
+    Tags citext,
+    UnitName citext,
     OrderCount int,
     SortCode int,
     DeleteMark int,
     EnabledMark int,
     CreateDate timestamp,
     Four9ToThree9Mark int,
-    BuyCategoryName varchar(100),
+    BuyCategoryName citext,
     StockQuantity int,
     MinGoldWeight numeric(18,3),
     MaxGoldWeight numeric(18,3)
 );
 
 CREATE TABLE Product_ProductStockSize (
-    ProductStockSizeId varchar(50) PRIMARY KEY,
-    ProductId varchar(50),
+    ProductStockSizeId citext PRIMARY KEY,
+    ProductId citext,
     CategoryId int,
     ValueDec numeric(18,3),
-    ValueStr varchar(50),
-    StockName varchar(50)
+    ValueStr citext,
+    StockName citext
 );
 
 CREATE TABLE Product_ProductTop (
-    ProductTopId varchar(50) PRIMARY KEY,
-    ChannelId varchar(50),
-    EnCode varchar(50),
-    FullName varchar(100),
-    ImgUrl varchar(500),
-    LinkUrl varchar(500),
+    ProductTopId citext PRIMARY KEY,
+    ChannelId citext,
+    EnCode citext,
+    FullName citext,
+    ImgUrl citext,
+    LinkUrl citext,
     SortCode int,
     EnabledMark int
 );
 
 CREATE TABLE Product_ProductTopDetail (
-    ProductTopDetailId varchar(50) PRIMARY KEY,
-    ProductTopId varchar(50),
-    ProductId varchar(50)
+    ProductTopDetailId citext PRIMARY KEY,
+    ProductTopId citext,
+    ProductId citext
 );
 
 CREATE TABLE Product_Stock (
-    StockId varchar(50) PRIMARY KEY,
-    GoodsNo varchar(50),
+    StockId citext PRIMARY KEY,
+    GoodsNo citext,
     StatusMark int,
     SizeInt int,
-    SizeStr varchar(50)
+    SizeStr citext
 );
 
 CREATE TABLE Product_Tag (
-    TagId varchar(50) PRIMARY KEY,
-    TagName varchar(50),
+    TagId citext PRIMARY KEY,
+    TagName citext,
     DeleteMark int
 );
 
 CREATE TABLE Product_TagAlbums (
-    TagAlbumsId varchar(50) PRIMARY KEY,
-    ProductId varchar(50),
-    TagItemId varchar(50)
+    TagAlbumsId citext PRIMARY KEY,
+    ProductId citext,
+    TagItemId citext
 );
 
 CREATE TABLE Product_TagItem (
-    TagItemId varchar(50) PRIMARY KEY,
-    TagId varchar(50),
-    TagItemName varchar(50),
+    TagItemId citext PRIMARY KEY,
+    TagId citext,
+    TagItemName citext,
     DeleteMark int
 );
 
 CREATE TABLE Store_ClientNotice (
-    ClientNoticeId varchar(50) PRIMARY KEY,
-    CustomerId varchar(50),
-    Title varchar(200),
-    Content text,
+    ClientNoticeId citext PRIMARY KEY,
+    CustomerId citext,
+    Title citext,
+    Content citext,
     EnabledMark int,
     CreateDate timestamp
 );
 
 CREATE TABLE Store_ClientShopSearch (
-    CustomerShopSearchId varchar(50) PRIMARY KEY,
-    CustomerId varchar(50),
+    CustomerShopSearchId citext PRIMARY KEY,
+    CustomerId citext,
     CategoryId int,
-    PriceMechanismId varchar(50),
-    GoldTypeId varchar(50),
-    ClassificationId varchar(50),
-    PriceAddId varchar(50),
+    PriceMechanismId citext,
+    GoldTypeId citext,
+    ClassificationId citext,
+    PriceAddId citext,
     PriceAddMark int,
     GoldWeightMark int,
     MaxGoldWeight numeric(18,3),
-    GoldWeightJson varchar(2000),
+    GoldWeightJson citext,
     SortCode int,
     EnabledMark int
 );
 
 CREATE TABLE Store_CommonAPPSkin (
-    APPSkinId varchar(50) PRIMARY KEY,
-    CustomerId varchar(50),
-    FullName varchar(100),
-    ImgUrl varchar(500),
+    APPSkinId citext PRIMARY KEY,
+    CustomerId citext,
+    FullName citext,
+    ImgUrl citext,
     SysMark int,
     EnabledMark int,
     SortCode int
 );
 
 CREATE TABLE Store_CommonAPPSkinDetail (
-    APPSkinDetailId varchar(50) PRIMARY KEY,
-    APPSkinId varchar(50),
-    EnCode varchar(50),
-    ImgUrl varchar(500),
+    APPSkinDetailId citext PRIMARY KEY,
+    APPSkinId citext,
+    EnCode citext,
+    ImgUrl citext,
     EnabledMark int,
     SortCode int
 );
 
 CREATE TABLE Store_CommonAPPVersion (
-    APPVersionId varchar(50) PRIMARY KEY,
-    VersionNo varchar(50),
-    DownloadUrl varchar(500),
-    Content text,
+    APPVersionId citext PRIMARY KEY,
+    VersionNo citext,
+    DownloadUrl citext,
+    Content citext,
     EnabledMark int,
     CreateDate timestamp
 );
 
 CREATE TABLE Store_CommonConfigDetail (
-    ConfigDetailId varchar(50) PRIMARY KEY,
-    ConfigCode varchar(50),
-    ParameterName varchar(100),
-    ParameterValue varchar(500),
+    ConfigDetailId citext PRIMARY KEY,
+    ConfigCode citext,
+    ParameterName citext,
+    ParameterValue citext,
     SortCode int,
     EnabledMark int
 );
 
 CREATE TABLE Store_CustomerApiLog (
-    CustomerApiLogId varchar(50) PRIMARY KEY,
-    CustomerId varchar(50),
-    StoreCustomerId varchar(50),
-    WechatId varchar(50),
+    CustomerApiLogId citext PRIMARY KEY,
+    CustomerId citext,
+    StoreCustomerId citext,
+    WechatId citext,
     Category int,
-    KeyData varchar(50),
+    KeyData citext,
     CreateDate timestamp
 );
 
 CREATE TABLE Store_CustomerCollection (
-    CustomerCollectionId varchar(50) PRIMARY KEY,
-    UserId varchar(50),
-    ProductId varchar(50)
+    CustomerCollectionId citext PRIMARY KEY,
+    UserId citext,
+    ProductId citext
 );
 
 CREATE TABLE Store_CustomerGroup (
-    GroupId varchar(50) PRIMARY KEY,
-    GroupName varchar(100),
+    GroupId citext PRIMARY KEY,
+    GroupName citext,
     EnabledMark int
 );
 
 CREATE TABLE Store_CustomerGroupLink (
-    GroupLinkId varchar(50) PRIMARY KEY,
-    GroupId varchar(50),
-    CustomerId varchar(50),
+    GroupLinkId citext PRIMARY KEY,
+    GroupId citext,
+    CustomerId citext,
     EnabledMark int
 );
 
 CREATE TABLE Store_CustomerMachineLink (
-    CustomerMachineLinkId varchar(50) PRIMARY KEY,
-    StoreCustomerId varchar(50),
-    MachineId varchar(50),
+    CustomerMachineLinkId citext PRIMARY KEY,
+    StoreCustomerId citext,
+    MachineId citext,
     EnabledMark int,
     CreateDate timestamp
 );
 
 CREATE TABLE Store_CustomerMain (
-    StoreCustomerId varchar(50) PRIMARY KEY,
-    CustomerId varchar(50),
-    LoginName varchar(50),
-    LoginPassword varchar(50),
-    PassKey varchar(50),
-    UserName varchar(50),
-    Nickname varchar(50),
-    Avatar varchar(500)
+    StoreCustomerId citext PRIMARY KEY,
+    CustomerId citext,
+    LoginName citext,
+    LoginPassword citext,
+    PassKey citext,
+    UserName citext,
+    Nickname citext,
+    Avatar citext
 );
 
 CREATE TABLE Store_CustomIgnoreScmConfig (
-    CustomIgnoreScmConfigId varchar(50) PRIMARY KEY,
-    CustomerId varchar(50),
-    ScmEncode varchar(50),
+    CustomIgnoreScmConfigId citext PRIMARY KEY,
+    CustomerId citext,
+    ScmEncode citext,
     EnabledMark int
 );
 
 CREATE TABLE Store_GroupConfig (
-    GroupConfigId varchar(50) PRIMARY KEY,
-    GroupId varchar(50),
-    ParamValue varchar(50),
+    GroupConfigId citext PRIMARY KEY,
+    GroupId citext,
+    ParamValue citext,
     EnabledMark int
 );
 
 CREATE TABLE Store_MachineMain (
-    MachineId varchar(50) PRIMARY KEY,
-    EnCode varchar(50),
-    FullName varchar(100),
-    DeviceNo varchar(100),
+    MachineId citext PRIMARY KEY,
+    EnCode citext,
+    FullName citext,
+    DeviceNo citext,
     OnlineMark int,
     EnabledMark int,
     AutoCheckLastDate timestamp,
@@ -312,37 +313,37 @@ CREATE TABLE Store_MachineMain (
 );
 
 CREATE TABLE Store_ProductTopDetails (
-    ProductTopDetailsId varchar(50) PRIMARY KEY,
-    ProductTopId varchar(50),
-    ProductId varchar(50),
-    CustomerId varchar(50),
+    ProductTopDetailsId citext PRIMARY KEY,
+    ProductTopId citext,
+    ProductId citext,
+    CustomerId citext,
     CreateDate timestamp
 );
 
 CREATE TABLE Store_ProductTops (
-    ProductTopId varchar(50) PRIMARY KEY,
-    EnCode varchar(50),
+    ProductTopId citext PRIMARY KEY,
+    EnCode citext,
     EnabledMark int
 );
 
 CREATE TABLE TalberenZJ_ClientAddPriceFees (
-    ClientAddPriceFeeId varchar(50) PRIMARY KEY,
-    ClientAddPriceGoldId varchar(50),
+    ClientAddPriceFeeId citext PRIMARY KEY,
+    ClientAddPriceGoldId citext,
     FeeCategoryId int,
     FeeCategoryMode int,
-    Nickname varchar(100),
+    Nickname citext,
     StartValue numeric(18,3),
     EndValue numeric(18,3),
     AddValue numeric(18,3),
-    Note varchar(500),
+    Note citext,
     SortCode int,
     CreateDate timestamp
 );
 
 CREATE TABLE TalberenZJ_ClientV2AddPriceGolds (
-    ClientAddPriceGoldId varchar(50) PRIMARY KEY,
-    ClientAddPriceId varchar(50),
-    GoldTypeId varchar(50),
+    ClientAddPriceGoldId citext PRIMARY KEY,
+    ClientAddPriceId citext,
+    GoldTypeId citext,
     PriceAddMode int,
     GoldPriceCategory int,
     GoldPriceUnitA numeric(18,2),
@@ -355,121 +356,121 @@ CREATE TABLE TalberenZJ_ClientV2AddPriceGolds (
     GoldWeightMark int,
     GoldWeightShopMark int,
     GroupGoldWeight numeric(18,3),
-    GoldWeightJson text,
+    GoldWeightJson citext,
     PriceNameMark int,
     CreateDate timestamp,
     ModifyDate timestamp
 );
 
 CREATE TABLE TalberenZJ_ClientV2AddPriceMain (
-    ClientAddPriceId varchar(50) PRIMARY KEY,
-    CustomerId varchar(50),
-    AddPriceSaveId varchar(50),
-    PriceAddId varchar(50),
-    PriceAddName varchar(100),
+    ClientAddPriceId citext PRIMARY KEY,
+    CustomerId citext,
+    AddPriceSaveId citext,
+    PriceAddId citext,
+    PriceAddName citext,
     CreateDate timestamp
 );
 
 CREATE TABLE TalberenZJ_ClientV2AddPriceSave (
-    AddPriceSaveId varchar(50) PRIMARY KEY,
-    CustomerId varchar(50),
-    SaveName varchar(100),
-    ReferenceId varchar(50),
+    AddPriceSaveId citext PRIMARY KEY,
+    CustomerId citext,
+    SaveName citext,
+    ReferenceId citext,
     SystemMark int,
     EnabledMark int,
     CreateDate timestamp
 );
 
 CREATE TABLE TalberenZJ_CommonV2GoldTypePriceAdd (
-    GoldTypePriceAddId varchar(50) PRIMARY KEY,
-    PriceAddId varchar(50),
-    GoldTypeId varchar(50),
-    GoldTypeName varchar(100),
-    GoldTypePriceAddName varchar(100),
+    GoldTypePriceAddId citext PRIMARY KEY,
+    PriceAddId citext,
+    GoldTypeId citext,
+    GoldTypeName citext,
+    GoldTypePriceAddName citext,
     GoldTypePriceBase numeric(18,4),
     SortCode int
 );
 
 CREATE TABLE TalberenZJ_CommonV2PriceAdd (
-    PriceAddId varchar(50) PRIMARY KEY,
+    PriceAddId citext PRIMARY KEY,
     CategoryId int,
-    PriceAddName varchar(100),
-    CoverImage varchar(500),
+    PriceAddName citext,
+    CoverImage citext,
     GoldTypeIdMark int,
-    GoldTypeIds varchar(500),
-    Note varchar(500),
+    GoldTypeIds citext,
+    Note citext,
     SortCode int
 );
 
 CREATE TABLE TalberenZJ_ProductBuyCategorys (
-    BuyCategoryId varchar(50) PRIMARY KEY,
-    BuyCategoryName varchar(100),
+    BuyCategoryId citext PRIMARY KEY,
+    BuyCategoryName citext,
     CategoryId int,
-    CoverImage varchar(500),
+    CoverImage citext,
     SortCode int
 );
 
 CREATE TABLE view_Search_BaseTags (
-    TagItemId varchar(50),
-    TagId varchar(50),
-    TagItemName varchar(50),
-    TagName varchar(50)
+    TagItemId citext,
+    TagId citext,
+    TagItemName citext,
+    TagName citext
 );
 
 CREATE TABLE view_Search_ProductAlbums (
-    ProductId varchar(50),
-    TagId varchar(50),
-    TagItemId varchar(50)
+    ProductId citext,
+    TagId citext,
+    TagItemId citext
 );
 
 CREATE TABLE view_Store_Client_CustomerPlus (
-    CustomerId varchar(50),
+    CustomerId citext,
     PlusMark int,
     PlusValue numeric(18,2),
     PlusEndDate timestamp
 );
 
 CREATE TABLE view_Store_CustomerShopPayCategoryId (
-    CustomerShopPayCategoryId varchar(50),
-    CustomerId varchar(50),
+    CustomerShopPayCategoryId citext,
+    CustomerId citext,
     Category int,
-    PayTitle varchar(100),
-    PayImgUrl varchar(500),
-    AppId varchar(100),
-    MchId varchar(100),
-    AppKey varchar(200),
-    AppSecret varchar(200),
+    PayTitle citext,
+    PayImgUrl citext,
+    AppId citext,
+    MchId citext,
+    AppKey citext,
+    AppSecret citext,
     BankCategory int,
-    BankName varchar(100),
-    BankNo varchar(100),
+    BankName citext,
+    BankNo citext,
     SortCode int,
     EnabledMark int
 );
 
 CREATE TABLE view_Store_Product_Category (
-    CategoryId varchar(50),
-    CategoryName varchar(50),
-    ParentId varchar(50),
+    CategoryId citext,
+    CategoryName citext,
+    ParentId citext,
     SortCode int
 );
 
 CREATE TABLE view_Store_Product_Certificate (
-    CertificateId varchar(50),
-    CertificateCategoryId varchar(50),
-    CertificateName varchar(100),
-    ImgUrl varchar(500)
+    CertificateId citext,
+    CertificateCategoryId citext,
+    CertificateName citext,
+    ImgUrl citext
 );
 
 CREATE TABLE view_Store_Product_CertificateAlbums (
-    CertificateAlbumsId varchar(50),
-    CertificateCategoryId varchar(50),
-    CertificatePriceId varchar(50),
-    ProductId varchar(50)
+    CertificateAlbumsId citext,
+    CertificateCategoryId citext,
+    CertificatePriceId citext,
+    ProductId citext
 );
 
 CREATE TABLE view_Store_Product_CertificateCategory (
-    CertificateCategoryId varchar(50),
-    CategoryName varchar(100),
+    CertificateCategoryId citext,
+    CategoryName citext,
     GoldMark int,
     EnableMark int,
     DeleteMark int,
@@ -477,49 +478,49 @@ CREATE TABLE view_Store_Product_CertificateCategory (
 );
 
 CREATE TABLE view_Store_Product_CertificatePrice (
-    CertificatePriceId varchar(50),
-    CertificateCategoryId varchar(50),
+    CertificatePriceId citext,
+    CertificateCategoryId citext,
     CertificatePrice numeric(18,2),
-    CertificateSonName varchar(100)
+    CertificateSonName citext
 );
 
 CREATE TABLE view_Store_Product_Classification (
-    ClassificationId varchar(50),
-    ClassificationName varchar(50),
+    ClassificationId citext,
+    ClassificationName citext,
     SortCode int
 );
 
 CREATE TABLE view_Store_Product_GoldType (
-    GoldTypeId varchar(50),
-    GoldTypeName varchar(50),
+    GoldTypeId citext,
+    GoldTypeName citext,
     SortCode int
 );
 
 CREATE TABLE view_Store_Product_ImageAlbums (
-    ImageAlbumsId varchar(50),
-    ProductId varchar(50),
-    ThumbPath varchar(500),
-    OriginalPath varchar(500),
+    ImageAlbumsId citext,
+    ProductId citext,
+    ThumbPath citext,
+    OriginalPath citext,
     SortCode int
 );
 
 CREATE TABLE view_Store_Product_Stock (
-    StockId varchar(50),
-    RKReceiptId varchar(50),
-    ProductId varchar(50),
-    GoodsNo varchar(50),
+    StockId citext,
+    RKReceiptId citext,
+    ProductId citext,
+    GoodsNo citext,
     StatusMark int,
     ReserveMark int,
-    GoldTypeId varchar(50),
-    GoldTypeName varchar(50),
-    CategoryName varchar(50),
-    ScmId varchar(50),
-    Barcode varchar(50),
-    InnerNumber varchar(50),
-    SubtotalsA varchar(50),
-    SubtotalsB varchar(50),
-    SizeStr varchar(50),
-    MainStoneName varchar(50),
+    GoldTypeId citext,
+    GoldTypeName citext,
+    CategoryName citext,
+    ScmId citext,
+    Barcode citext,
+    InnerNumber citext,
+    SubtotalsA citext,
+    SubtotalsB citext,
+    SizeStr citext,
+    MainStoneName citext,
     ExpansionMark int,
     GoldLoss numeric(18,3),
     GoldWeight numeric(18,3),
@@ -538,52 +539,52 @@ CREATE TABLE view_Store_Product_Stock (
 );
 
 CREATE TABLE view_store_Product_StockExpansion (
-    StockExpansionId varchar(50),
-    StockId varchar(50),
-    StockName varchar(50),
+    StockExpansionId citext,
+    StockId citext,
+    StockName citext,
     Weight numeric(18,3),
     Quantity int,
     SalePrice numeric(18,2)
 );
 
 CREATE TABLE view_Store_Product_Tag (
-    TagId varchar(50),
-    TagName varchar(50)
+    TagId citext,
+    TagName citext
 );
 
 CREATE TABLE view_Store_Product_TagAlbums (
-    ProductId varchar(50),
-    TagItemId varchar(50)
+    ProductId citext,
+    TagItemId citext
 );
 
 CREATE TABLE view_Store_Product_TagItem (
-    TagItemId varchar(50),
-    TagId varchar(50),
-    TagItemName varchar(50)
+    TagItemId citext,
+    TagId citext,
+    TagItemName citext
 );
 
 CREATE TABLE view_Store_ProductMain (
-    ProductId varchar(50),
+    ProductId citext,
     ProductIntId int,
-    GoodsNo varchar(50),
-    Title varchar(200),
-    ZhaiYao varchar(500),
-    Content text,
-    CoverPicture varchar(500),
-    VideoUrl varchar(500),
-    BuyCategoryId varchar(50),
-    CategoryId varchar(50),
-    CategoryName varchar(50),
-    CategoryItemId varchar(50),
-    CategoryItemName varchar(50),
-    GoldTypeId varchar(50),
-    GoldTypeName varchar(50),
-    ClassificationId varchar(50),
-    ClassificationName varchar(50),
-    PriceMechanismId varchar(50),
-    PriceMechanismName varchar(50),
+    GoodsNo citext,
+    Title citext,
+    ZhaiYao citext,
+    Content citext,
+    CoverPicture citext,
+    VideoUrl citext,
+    BuyCategoryId citext,
+    CategoryId citext,
+    CategoryName citext,
+    CategoryItemId citext,
+    CategoryItemName citext,
+    GoldTypeId citext,
+    GoldTypeName citext,
+    ClassificationId citext,
+    ClassificationName citext,
+    PriceMechanismId citext,
+    PriceMechanismName citext,
     ProductPriceCategory int,
-    ScmEnCode varchar(50),
+    ScmEnCode citext,
     StockQuantity int,
     MinGoldWeight numeric(18,3),
     MaxGoldWeight numeric(18,3),
@@ -604,61 +605,61 @@ CREATE TABLE view_Store_ProductMain (
     TopMark int,
     NewMark int,
     FineMark int,
-    GoodsParameters text,
-    Tags varchar(500),
-    TagAlbumsStr varchar(500),
-    TagsStr varchar(500),
+    GoodsParameters citext,
+    Tags citext,
+    TagAlbumsStr citext,
+    TagsStr citext,
     Four9ToThree9Mark int,
-    UnitName varchar(20),
+    UnitName citext,
     OrderCount int,
     SortCode int,
     CreateDate timestamp
 );
 
 CREATE TABLE view_Store_ProductPromotionDetail (
-    ProductPromotionDetailId varchar(50),
-    ProductPromotionMainId varchar(50),
-    ProductId varchar(50)
+    ProductPromotionDetailId citext,
+    ProductPromotionMainId citext,
+    ProductId citext
 );
 
 CREATE TABLE view_Store_ProductPromotionMain (
-    ProductPromotionMainId varchar(50),
-    Title varchar(200),
-    ImgUrl varchar(500),
+    ProductPromotionMainId citext,
+    Title citext,
+    ImgUrl citext,
     StartDate timestamp,
     EndDate timestamp,
     SortCode int
 );
 
 CREATE TABLE view_Store_ProductPromotionMain_Activity (
-    ProductPromotionMainId varchar(50),
-    Title varchar(200),
-    ImgUrl varchar(500),
+    ProductPromotionMainId citext,
+    Title citext,
+    ImgUrl citext,
     StartDate timestamp,
     EndDate timestamp
 );
 
 CREATE TABLE view_Store_Search_ProductMain (
-    ProductId varchar(50),
+    ProductId citext,
     ProductIntId int,
-    GoodsNo varchar(50),
-    Title varchar(200),
-    ZhaiYao varchar(500),
-    Content text,
-    CoverPicture varchar(500),
-    VideoUrl varchar(500),
-    CategoryId varchar(50),
-    CategoryName varchar(50),
-    CategoryItemId varchar(50),
-    CategoryItemName varchar(50),
-    GoldTypeId varchar(50),
-    GoldTypeName varchar(50),
-    ClassificationId varchar(50),
-    ClassificationName varchar(50),
-    PriceMechanismId varchar(50),
-    PriceMechanismName varchar(50),
+    GoodsNo citext,
+    Title citext,
+    ZhaiYao citext,
+    Content citext,
+    CoverPicture citext,
+    VideoUrl citext,
+    CategoryId citext,
+    CategoryName citext,
+    CategoryItemId citext,
+    CategoryItemName citext,
+    GoldTypeId citext,
+    GoldTypeName citext,
+    ClassificationId citext,
+    ClassificationName citext,
+    PriceMechanismId citext,
+    PriceMechanismName citext,
     ProductPriceCategory int,
-    ScmEnCode varchar(50),
+    ScmEnCode citext,
     StockQuantity int,
     MinGoldWeight numeric(18,3),
     MaxGoldWeight numeric(18,3),
@@ -679,11 +680,12 @@ CREATE TABLE view_Store_Search_ProductMain (
     TopMark int,
     NewMark int,
     FineMark int,
-    GoodsParameters text,
-    Tags varchar(500),
-    UnitName varchar(20),
+    GoodsParameters citext,
+    Tags citext,
+    UnitName citext,
     OrderCount int,
     SortCode int,
     CreateDate timestamp,
-    PriceAddId varchar(50)
+    PriceAddId citext,
+    BuyCategoryId citext
 );

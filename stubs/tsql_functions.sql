@@ -43,3 +43,12 @@ DROP OPERATOR IF EXISTS >= (int, text);
 CREATE OPERATOR >= (LEFTARG = int, RIGHTARG = text, FUNCTION = tsql_int_ge_text);
 DROP OPERATOR IF EXISTS <= (int, text);
 CREATE OPERATOR <= (LEFTARG = int, RIGHTARG = text, FUNCTION = tsql_int_le_text);
+-- text compares without regard to case, as under SQL Server's default collation: the text columns are citext, and a
+-- citext column compared with a text parameter (= @p, = ANY(@list)) compares as citext too
+CREATE EXTENSION IF NOT EXISTS citext SCHEMA public;
+CREATE OR REPLACE FUNCTION tsql_citext_eq_text(a citext, b text) RETURNS boolean LANGUAGE sql IMMUTABLE AS 'SELECT a = b::citext';
+CREATE OR REPLACE FUNCTION tsql_citext_ne_text(a citext, b text) RETURNS boolean LANGUAGE sql IMMUTABLE AS 'SELECT a <> b::citext';
+DROP OPERATOR IF EXISTS = (citext, text);
+CREATE OPERATOR = (LEFTARG = citext, RIGHTARG = text, FUNCTION = tsql_citext_eq_text);
+DROP OPERATOR IF EXISTS <> (citext, text);
+CREATE OPERATOR <> (LEFTARG = citext, RIGHTARG = text, FUNCTION = tsql_citext_ne_text);

@@ -4,6 +4,7 @@ using System.Linq;
 using Learun.Cache.Factory;
 using Learun.DataBase.Repository;
 using Learun.Util;
+using TALBEREN.Application.ToolEntity;
 using TALBEREN.Application.ToolEntity.WisdomStoreWcfService;
 using TALBEREN.Application.ToolService.WisdomStoreWcfService;
 using Xunit;
@@ -88,12 +89,29 @@ public class DataCenterTests : IDisposable
             "ToolWcfService_ZJDataInfo_GetPriceAddRelationList_");
     }
 
+    /// <summary>
+    /// Two products of 9999 gold (the id as EnumGoldType has it; the queries name it in upper and in lower case, as SQL Server
+    /// compares text without regard to case): P10 of the own warehouse ZYC, P11 of another supplier, shown to V1-C1 by a
+    /// setting of the mechanism 3DB23018.
+    /// </summary>
+    void Gold9999()
+    {
+        Sql($@"INSERT INTO Store_ClientShopSearch (CustomerShopSearchId, CustomerId, CategoryId, PriceMechanismId, PriceAddMark, GoldWeightMark, SortCode, EnabledMark)
+                VALUES ('V1-S7', 'V1-C1', 3, '3DB23018-1FC3-4D43-AF94-5B8B6068B0E6', 1, 0, 4, 1);
+            INSERT INTO Product_ProductMain (ProductId, Title, PriceMechanismId, GoldTypeId, GoldTypeName, CategoryId, ScmEnCode, MinWeight, MaxWeight, StockNums,
+                LockStockNums, FineMark, TopMark, NewMark, MainStoneMark, SpecialMark, SalePrice, SaleFeePrice, SaleOtherFeePrice, DeleteMark, EnabledMark, AccessoriesMark, CreateDate)
+            SELECT id, '金条', '3DB23018-1FC3-4D43-AF94-5B8B6068B0E6', '{EnumGoldType.GoldTypeId9999}', '足金', 'V1-K1', scm, 1, 2, 1, 0, 0, 0, 0, 0, 0, 10, 1, 1, 0, 1, 0, '2020-01-01'
+            FROM (VALUES ('V1-P10', 'ZYC'), ('V1-P11', 'V1S9')) v(id, scm)");
+        Forget("ToolWcfService_ZJDataInfo_GetShopSearchSetting_:V1-C1");
+    }
+
     public void Dispose()
     {
         foreach (var t in Tables)
             db.ExecuteBySql("DELETE FROM " + t.Replace(" ", " WHERE ") + " LIKE 'V1-%'");
         db.ExecuteBySql("DELETE FROM view_Store_Product_Category WHERE CategoryId='ba76a294-aac6-4355-89cb-59975b480dde'");
         db.ExecuteBySql("DELETE FROM view_Store_Product_TagItem WHERE TagItemId='fca8e846-ca65-4d90-86e8-14eea23b3a5a'");
+        Forget("ToolWcfService_ZJDataInfo_GetShopSearchSetting_:V1-C1");
     }
 
     void Sql(string sql) => db.ExecuteBySql(sql.Replace("\"\"", "\""));
@@ -321,6 +339,10 @@ public class DataCenterTests : IDisposable
         // a size range: the products with stock on sale in those sizes
         Sql("INSERT INTO Product_Stock VALUES ('V1-PS1', 'V1G1', 1, 13, '13'), ('V1-PS2', 'V1G3', 1, 16, '16'), ('V1-PS3', 'V1G3', 0, 12, '12')");
         Assert.Equal(new[] { "V1-P1" }, center.GetProductList(null, new ProductSearch { CustomerId = "V1-C1", SizeStrStart = "12", SizeStrEnd = "14" }).Select(p => p.ProductId));
+        // 9999 gold: the 999.9 tag, and Four9ToThree9Mark 1 in the own warehouse, 0 of another supplier
+        Gold9999();
+        Assert.Equal(new[] { ("V1-P10", "999.9,自有云仓", 1), ("V1-P11", "999.9,", 0) }, center.GetProductList(null, Search("V1-C1"))
+            .Where(p => p.ProductId.Length == 6).OrderBy(p => p.ProductId).Select(p => (p.ProductId, p.TagsStr, p.Four9ToThree9Mark.Value)));
     }
 
     [Fact]
@@ -380,6 +402,9 @@ public class DataCenterTests : IDisposable
         Assert.Equal(("AU750 项链", 2, 20m, 7m, 1), (p3.Title, p3.StockQuantity.Value, p3.MinSaleFeePrice.Value, p3.MinSaleOtherFeePrice.Value, p3.SpecialMark.Value));
         // a product that the customer's settings don't show is not found
         Assert.Null(center.GetProductEntity(new ProductSearch { CustomerId = "V1-C1", ProductId = new List<string> { "V1-P2" } }));
+        Gold9999();
+        var p10 = center.GetProductEntity(new ProductSearch { CustomerId = "V1-C1", ProductId = new List<string> { "V1-P10" } });
+        Assert.Equal(("999.9,自有云仓", 1), (p10.TagsStr, p10.Four9ToThree9Mark.Value));
         // the highest fee among the products of a price addition (the common V1-PA6: mechanism V1-PM2, P3 and P4)
         Assert.Equal(30m, center.GetMaxFeeProduct(new ReqPriceAddModel { PriceAddId = "V1-PA6" }).OtherFeePrice);
     }

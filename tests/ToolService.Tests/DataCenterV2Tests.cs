@@ -4,6 +4,7 @@ using System.Linq;
 using Learun.Cache.Factory;
 using Learun.DataBase.Repository;
 using Learun.Util;
+using TALBEREN.Application.ToolEntity;
 using TALBEREN.Application.ToolEntity.WisdomStoreWcfService;
 using TALBEREN.Application.ToolService.WisdomStoreWcfService;
 using Xunit;
@@ -60,11 +61,27 @@ public class DataCenterV2Tests : IDisposable
             "ToolService_DataCenterV2_GetCommonV2GoldTypePriceAdd", "ToolWcfService_ZJDataInfo_GetSearchProductMain");
     }
 
+    /// <summary>
+    /// 9999 gold (the id as EnumGoldType has it; the queries name it in upper and in lower case, as SQL Server compares text
+    /// without regard to case) in V2-C1's scheme, and two products of it: P10 of the own cloud stock V2ZY, P11 of another supplier.
+    /// </summary>
+    void Gold9999()
+    {
+        Sql($@"INSERT INTO TalberenZJ_ClientV2AddPriceGolds (ClientAddPriceGoldId, ClientAddPriceId, GoldTypeId, PriceNameMark, GoldWeightMark) VALUES
+            ('V2-G3', 'V2-M1', '{EnumGoldType.GoldTypeId9999}', 1, 0);
+            INSERT INTO Product_ProductMain (ProductId, CategoryId, BuyCategoryId, GoldTypeId, Title, MinWeight, MaxWeight, StockNums, LockStockNums, ScmEnCode,
+                FineMark, TopMark, SpecialMark, MainStoneMark, SaleFeePrice, SaleOtherFeePrice, DeleteMark, EnabledMark, AccessoriesMark, CreateDate)
+            SELECT id, 'V2-K1', 'V2-PA1', '{EnumGoldType.GoldTypeId9999}', '金条', 1, 2, 1, 0, scm, 0, 0, 0, 0, 10, 5, 0, 1, 0, now()
+            FROM (VALUES ('V2-P10', 'V2ZY'), ('V2-P11', 'V2X')) v(id, scm)");
+        Forget("ToolService_DataCenterV2_GetAllPriceMechanismDetails:V2-C1");
+    }
+
     public void Dispose()
     {
         foreach (var t in Tables)
             db.ExecuteBySql("DELETE FROM " + t.Replace(" ", " WHERE ") + " LIKE 'V2-%'");
         db.ExecuteBySql("DELETE FROM Product_BuyCategorys WHERE BuyCategoryId='" + Hot + "'");
+        db.ExecuteBySql("DELETE FROM view_Store_Product_TagItem WHERE TagItemId='fca8e846-ca65-4d90-86e8-14eea23b3a5a'");
     }
 
     void Sql(string sql) => db.ExecuteBySql(sql.Replace("\"\"", "\""));
@@ -98,6 +115,10 @@ public class DataCenterV2Tests : IDisposable
         Assert.Empty(center.GetProductList(null, new ProductSearch { CustomerId = "V2-C2" }));
         // inlays: the main-stone products among them
         Assert.Equal(new[] { ("V2-P6", 3) }, center.GetInlayProductList(null, new InlayProductSearch { CustomerId = "V2-C1" }).Select(p => (p.ProductId, p.StockNums.Value)));
+        // 9999 gold: Four9ToThree9Mark 1 in the own cloud stock, 0 of another supplier
+        Gold9999();
+        Assert.Equal(new[] { ("V2-P10", 1), ("V2-P11", 0) }, center.GetProductList(null, search).Where(p => p.ProductId.Length == 6)
+            .OrderBy(p => p.ProductId).Select(p => (p.ProductId, p.Four9ToThree9Mark.Value)));
     }
 
     [Fact]
@@ -121,6 +142,8 @@ public class DataCenterV2Tests : IDisposable
         var product = center.GetProductEntity(new ProductSearch { CustomerId = "V2-C1", ProductId = L("V2-P1") });
         Assert.Equal(("AU750 戒指", 10m, 5m, "V2-PA1"), (product.Title, product.MinSaleFeePrice.Value, product.MinSaleOtherFeePrice.Value, product.PriceAddId));
         Assert.Null(center.GetProductEntity(new ProductSearch { CustomerId = "V2-C1", ProductId = L("V2-P3") }));
+        Gold9999();
+        Assert.Equal(1, center.GetProductEntity(new ProductSearch { CustomerId = "V2-C1", ProductId = L("V2-P10") }).Four9ToThree9Mark);
         Assert.Equal(28m, center.GetMaxFeeProduct(new ReqPriceAddModel { PriceAddId = "V2-PA1" }).OtherFeePrice);
     }
 
@@ -148,6 +171,12 @@ public class DataCenterV2Tests : IDisposable
         // stock by buy category and main stone, one category asked: P1's 8 pieces 2.9 times, P6's main-stone 3 once
         Assert.Equal(new[] { ("V2-PA1", 0, 23), ("V2-PA1", 1, 3) }, center.GetProductStockNums(new ProductSearch { CustomerId = "V2-C1", CategoryId = L("V2-K1") })
             .Select(n => (n.PriceAddId, n.MainStoneMark.Value, n.Nums)).OrderBy(n => n.Item2));
+        // lucky bags (the tag fca8e846) among the searchable products that the scheme shows: P1's 8 pieces 3 times, not P3's
+        Sql(@"INSERT INTO view_Store_Search_ProductMain (ProductId, BuyCategoryId, GoldTypeId, CategoryId, ScmEnCode, MinGoldWeight, MaxGoldWeight, StockQuantity) VALUES
+            ('V2-P1', 'V2-PA1', 'V2-GT1', 'V2-K1', 'V2X', 2, 3, 8), ('V2-P3', 'V2-PA2', 'V2-GT2', 'V2-K1', 'V2X', 2, 3, 3);
+            INSERT INTO view_Store_Product_TagItem VALUES ('fca8e846-ca65-4d90-86e8-14eea23b3a5a', 'V2-TG1', '福袋');
+            INSERT INTO view_Store_Product_TagAlbums VALUES ('V2-P1', 'fca8e846-ca65-4d90-86e8-14eea23b3a5a'), ('V2-P3', 'fca8e846-ca65-4d90-86e8-14eea23b3a5a')");
+        Assert.Equal(24, center.GetProductTagsStockNums(new StoreBaseEntity { CustomerId = "V2-C1" }));
         var inlay = new InlayProductSearch { CustomerId = "V2-C1" };
         Assert.Equal(1, center.InlayProductListConditionNums(new ReqInlayProductListCondition { CustomerId = "V2-C1", ProductSearch = inlay }));
         // the search conditions of the inlays: their categories, golds and tags, then the stones and clarities of their stock
