@@ -321,6 +321,9 @@ public class DataCenterTests : IDisposable
         // a size range: the products with stock on sale in those sizes
         Sql("INSERT INTO Product_Stock VALUES ('V1-PS1', 'V1G1', 1, 13, '13'), ('V1-PS2', 'V1G3', 1, 16, '16'), ('V1-PS3', 'V1G3', 0, 12, '12')");
         Assert.Equal(new[] { "V1-P1" }, center.GetProductList(null, new ProductSearch { CustomerId = "V1-C1", SizeStrStart = "12", SizeStrEnd = "14" }).Select(p => p.ProductId));
+        // keyword tags: the products whose tags hold one of the words
+        Sql("UPDATE Product_ProductMain SET Tags='古风,素圈' WHERE ProductId='V1-P1'");
+        Assert.Equal(new[] { "V1-P1" }, center.GetProductList(null, new ProductSearch { CustomerId = "V1-C1", TagStrs = new List<string> { "古风" } }).Select(p => p.ProductId));
     }
 
     [Fact]
@@ -345,6 +348,11 @@ public class DataCenterTests : IDisposable
         IEnumerable<string> Top(string code) => center.GetInlayProductList(null, new InlayProductSearch { CustomerId = "V1-C1", MainStoneMark = 1, TopEncode = new List<string> { code } }).Select(p => p.ProductId);
         Assert.Equal(new[] { "V1-P7" }, Top("V1TOP9"));
         Assert.Empty(Top("V1TOP8"));
+        // keyword tags of the inlays
+        Sql("UPDATE Product_ProductMain SET Tags='婚戒' WHERE ProductId='V1-P7'");
+        IEnumerable<string> Tagged(string word) => center.GetInlayProductList(null, new InlayProductSearch { CustomerId = "V1-C1", MainStoneMark = 1, TagStrs = new List<string> { word } }).Select(p => p.ProductId);
+        Assert.Equal(new[] { "V1-P7" }, Tagged("婚戒"));
+        Assert.Empty(Tagged("古风"));
     }
 
     [Fact]

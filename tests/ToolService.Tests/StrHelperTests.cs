@@ -160,6 +160,11 @@ public class StrHelperTests
         sb.Clear();
         StrHelper.GetAppSqlStr("{}", sb, new DynamicParameters(), null, 4);
         Assert.Contains("and A.PriceMechanismId in ( '" + EnumPriceMechanism.PriceMechanismGF + "','" + EnumPriceMechanism.AUPriceMechanism + "' ) ) ", Flat(sb));
+
+        // keyword tags: one of the words
+        sb.Clear();
+        StrHelper.GetAppSqlStr(new ProductSearch { TagStrs = new List<string> { "古风" } }.ToJson(), sb, new DynamicParameters());
+        Assert.Contains(" AND ( 1=0 or A.Tags like @tg0 ) ", Flat(sb));
     }
 
     [Fact]

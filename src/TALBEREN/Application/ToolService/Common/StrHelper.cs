@@ -537,7 +537,7 @@ namespace TALBEREN.Application.ToolService.Common
                 #region 关键词标签搜索
                 if (search.TagStrs != null && search.TagStrs.Count > 0)
                 {
-                    sbSql.Append("\n AND ( 1=1 ");
+                    sbSql.Append("\n AND ( 1=0 ");
                     int k = 0;
                     foreach (var item in search.TagStrs)
                     {
@@ -872,7 +872,7 @@ namespace TALBEREN.Application.ToolService.Common
                 #region 关键词标签搜索
                 if (inlayProductSearch.TagStrs != null && inlayProductSearch.TagStrs.Count > 0)
                 {
-                    sbSql.Append("\n AND ( 1=1 ");
+                    sbSql.Append("\n AND ( 1=0 ");
                     int k = 0;
                     foreach (var item in inlayProductSearch.TagStrs)
                     {
@@ -1084,7 +1084,7 @@ namespace TALBEREN.Application.ToolService.Common
 
             if (search.TagStrs != null && search.TagStrs.Count > 0)
             {
-                sbSql.Append(" AND ( 1=1 ");
+                sbSql.Append(" AND ( 1=0 ");
                 int k = 0;
                 foreach (var item in search.TagStrs)
                 {
