@@ -82,15 +82,18 @@ public class DataCenterV3Tests : IDisposable
         // P4's supplier is ignored, P5 is disabled
         var list = center.GetProductList(null, new ProductSearch { CustomerId = "V3-C1" }).OrderBy(p => p.ProductId).ToList();
         Assert.Equal(new[] { "V3-P1", "V3-P2", "V3-P3", "V3-P6" }, list.Select(p => p.ProductId));
-        // 999.9 gold of own cloud stock 1, of another supplier 0, other golds 2; a main stone is special (the list doesn't read SpecialMark);
+        // 999.9 gold of own cloud stock 1, of another supplier 0, other golds 2; a main stone or SpecialMark 1 is special (惠);
         // the buy category, or 爆款 for the hot one, leads the tags
-        Assert.Equal(new[] { ("足金 手镯", 1, 0, 1, "爆款,新品,精品,自有云仓", 4), ("AU750 钻戒", 0, 1, 2, "古法,热销,惠,客供", 3), ("足金 吊坠", 1, 0, 0, "爆款,新品", 2) },
+        Assert.Equal(new[] { ("足金 手镯", 1, 0, 1, "爆款,新品,精品,自有云仓", 4), ("AU750 钻戒", 0, 1, 2, "古法,热销,惠,客供", 3), ("足金 吊坠", 1, 1, 0, "爆款,新品,惠", 2) },
             list.Take(3).Select(p => (p.Title, p.NewMark.Value, p.SpecialMark.Value, p.Four9ToThree9Mark.Value, p.TagsStr, p.StockQuantity.Value)));
         // the inlays are the main-stone products; the page's count comes from the count query
         var page = new Learun.Util.Pagination { rows = 1, page = 2, sidx = "ProductId", sord = "ASC" };
         var inlays = center.GetInlayProductList(page, new InlayProductSearch { CustomerId = "V3-C1" });
         Assert.Equal(new[] { ("V3-P6", "AU750 钻坠", 4) }, inlays.Select(p => (p.ProductId, p.Title, p.StockNums.Value)));
         Assert.Equal(2, page.records);
+        // an inlay asked by its id keeps its special mark
+        Assert.Equal(("V3-P3", 1, "爆款,新品,惠"), center.GetInlayProductList(null, new InlayProductSearch { CustomerId = "V3-C1", ProductId = L("V3-P3") })
+            .Select(p => (p.ProductId, p.SpecialMark.Value, p.TagsStr)).Single());
     }
 
     // job 3: product detail
@@ -101,7 +104,7 @@ public class DataCenterV3Tests : IDisposable
             ('V3-IM1', 'V3-P3', 'b.jpg', 2), ('V3-IM2', 'V3-P3', 'a.jpg', 1), ('V3-IM3', 'V3-P1', 'c.jpg', 0)");
         var center = new DataCenterV3();
         var product = center.GetProductEntity(new ProductSearch { CustomerId = "V3-C1", ProductId = L("V3-P3") });
-        Assert.Equal(("足金 吊坠", 0, "爆款,新品", 30m, 9m), (product.Title, product.Four9ToThree9Mark.Value, product.TagsStr, product.MinSaleFeePrice.Value, product.MinSaleOtherFeePrice.Value));
+        Assert.Equal(("足金 吊坠", 0, 1, "爆款,新品,惠", 30m, 9m), (product.Title, product.Four9ToThree9Mark.Value, product.SpecialMark.Value, product.TagsStr, product.MinSaleFeePrice.Value, product.MinSaleOtherFeePrice.Value));
         Assert.Null(center.GetProductEntity(new ProductSearch { CustomerId = "V3-C1", ProductId = L("V3-P4") }));
         Assert.Equal(new[] { "a.jpg", "b.jpg" }, center.GetProductImgList("V3-P3").Select(i => i.ThumbPath));
     }

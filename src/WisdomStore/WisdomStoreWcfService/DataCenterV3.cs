@@ -88,7 +88,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
             StringBuilder strSql = new StringBuilder();
             var dynamicParameters = new DynamicParameters();
             strSql.Append($@" SELECT ProductId,GoodsNo,Title,ImgUrl AS CoverPicture,VideoUrl
-                ,MainStoneMark,TopMark,FineMark
+                ,MainStoneMark,TopMark,FineMark,SpecialMark
                 ,BuyCategoryId AS PriceAddId,CategoryId,CategoryItemId,GoldTypeId,ClassificationId,PriceMechanismId
                 ,BuyCategoryName,CategoryName,GoldTypeName,ClassificationName,PriceMechanismName,ProductPriceCategory
                 ,ProductIntId,SortCode,OrderCount,CreateDate,ScmEnCode

@@ -29,7 +29,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
             StringBuilder s = new StringBuilder();
             DynamicParameters paramPrt = new DynamicParameters();
             s.Append(@" SELECT ProductId,GoodsNo,Title,ImgUrl AS CoverPicture,VideoUrl
-                ,MainStoneMark,TopMark,FineMark
+                ,MainStoneMark,TopMark,FineMark,SpecialMark
                 ,BuyCategoryId AS PriceAddId,CategoryId,CategoryItemId,GoldTypeId,ClassificationId,PriceMechanismId
                 ,BuyCategoryName,CategoryName,GoldTypeName,ClassificationName,PriceMechanismName,ProductPriceCategory
                 ,ProductIntId,SortCode,OrderCount,CreateDate,ScmEnCode
