@@ -335,6 +335,9 @@ public class DataCenterTests : IDisposable
         var center = new DataCenter();
         // one row a product, whatever its top details
         Assert.Equal(new[] { "V1-P1", "V1-P3" }, center.GetProductTopList(null, Search("V1-C1"), new ReqProductTopsModel()).Select(p => p.ProductId).OrderBy(id => id));
+        // a list's code: that list's products only
+        Sql("INSERT INTO Store_ProductTops VALUES ('V1-TOP', 'V1HOT', 1)");
+        Assert.Equal(new[] { "V1-P1" }, center.GetProductTopList(null, Search("V1-C1"), new ReqProductTopsModel { EnCode = "V1HOT" }).Select(p => p.ProductId));
         // the browsing history: what the customer looked at
         var history = center.GetProductHistory(null, Search("V1-C1"), new ReqBrowseProduct { Category = 1 }).ToList();
         Assert.Equal(new[] { "V1-P1" }, history.Select(p => p.ProductId));

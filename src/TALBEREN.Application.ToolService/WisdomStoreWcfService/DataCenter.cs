@@ -143,7 +143,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
                 LEFT JOIN dbo.Store_ProductTopDetails b with(NOLOCK ) ON b.ProductId=a.ProductId --{ ((data.CustomerId.IsNotEmpty())?" and b.CustomerId=@TopCustomerId " : "")} ");
             if (reqProductTops != null && reqProductTops.EnCode.IsNotEmpty())
             {
-                strSql.Append($@" left join dbo.Store_ProductTops c with(Nolock) on c.ProductTopId=b.ProductTopId and c.EnabledMark=1 ");
+                strSql.Append($"\n left join dbo.Store_ProductTops c with(Nolock) on c.ProductTopId=b.ProductTopId and c.EnabledMark=1 ");
             }
             strSql.Append(@"
   WHERE 1=1  ");

@@ -211,6 +211,11 @@ namespace TALBEREN.Application.ToolService.Common
                 }
 
             }
+            if (reqProductTops != null && reqProductTops.EnCode.IsNotEmpty())
+            {
+                sbSql.Append("\n AND c.EnCode=@TopsEnCode ");
+                parameter.Add("@TopsEnCode", reqProductTops.EnCode);
+            }
 
             if (search is not null)
             {
