@@ -455,8 +455,8 @@ public class DataCenterTests : IDisposable
         Assert.Equal(new[] { "V1-GT2" }, center.GetProductStockNums(new ProductSearch { CustomerId = "V1-C1", CategoryId = new List<string> { "V1-K2" } }).Select(n => n.GoldTypeId));
         // lucky bags (the tag fca8e846): P1's 4 pieces; P4 is an ignored supplier's
         Assert.Equal(12, center.GetProductTagsStockNums(new StoreBaseEntity { CustomerId = "V1-C1" }));
-        // the matching products (配套, P8): GetSqlStr leaves that category out of an empty search, so the count is always 0
-        Assert.Equal(0, center.GetPeiTaoProductStockNums(new StoreBaseEntity { CustomerId = "V1-C4" }));
+        // the matching products (配套): P8's 3 pieces three times
+        Assert.Equal(9, center.GetPeiTaoProductStockNums(new StoreBaseEntity { CustomerId = "V1-C4" }));
         // 首创 gold of 75a338f5 in two category items: P9's 1 piece (P8 is of that category too)
         Assert.Equal(3, center.GetShouChuangProductStockNums(new StoreBaseEntity { CustomerId = "V1-C4" }));
     }

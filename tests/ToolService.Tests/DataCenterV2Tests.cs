@@ -148,6 +148,9 @@ public class DataCenterV2Tests : IDisposable
         // stock by buy category and main stone, one category asked: P1's 8 pieces 2.9 times, P6's main-stone 3 once
         Assert.Equal(new[] { ("V2-PA1", 0, 23), ("V2-PA1", 1, 3) }, center.GetProductStockNums(new ProductSearch { CustomerId = "V2-C1", CategoryId = L("V2-K1") })
             .Select(n => (n.PriceAddId, n.MainStoneMark.Value, n.Nums)).OrderBy(n => n.Item2));
+        // the matching products (配套) that the scheme shows: 4 pieces three times
+        Sql("INSERT INTO view_Store_ProductMain (ProductId, BuyCategoryId, GoldTypeId, MinGoldWeight, MaxGoldWeight, StockQuantity, CategoryId) VALUES ('V2-P9', 'V2-PA1', 'V2-GT1', 2, 3, 4, 'ba76a294-aac6-4355-89cb-59975b480dde')");
+        Assert.Equal(12, center.GetPeiTaoProductStockNums(new StoreBaseEntity { CustomerId = "V2-C1" }));
         var inlay = new InlayProductSearch { CustomerId = "V2-C1" };
         Assert.Equal(1, center.InlayProductListConditionNums(new ReqInlayProductListCondition { CustomerId = "V2-C1", ProductSearch = inlay }));
         // the search conditions of the inlays: their categories, golds and tags, then the stones and clarities of their stock

@@ -158,7 +158,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
             strSql.Append($"   AND (a.CategoryId ='ba76a294-aac6-4355-89cb-59975b480dde' )  ");
             var settings = GetShopSearchSetting(new { data?.CustomerId }.ToJson()).Where(t => t.CategoryId == 3).ToList();
 
-            StrHelper.GetSqlStr("", strSql, null, searchSettings: settings);
+            StrHelper.GetSqlStr(new ProductSearch { Platform = 2 }.ToJson(), strSql, null, searchSettings: settings);
             return new RepositoryFactory().BaseRepository("ZJBaseDbRead").FindObject(strSql.ToString()).ToInt();
 
         }

@@ -230,7 +230,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
 
             #endregion
 
-            StrHelper.GetV2SqlStr("", strSql, null, null, prMechanisms);
+            StrHelper.GetV2SqlStr(new ProductSearch { Platform = 2 }.ToJson(), strSql, null, null, prMechanisms);
 
             return new RepositoryFactory().BaseRepository("ZJBaseDbRead").FindObject(strSql.ToString()).ToInt(); ;
         }
