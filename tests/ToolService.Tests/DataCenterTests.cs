@@ -343,6 +343,9 @@ public class DataCenterTests : IDisposable
         Gold9999();
         Assert.Equal(new[] { ("V1-P10", "999.9,自有云仓", 1), ("V1-P11", "999.9,", 0) }, center.GetProductList(null, Search("V1-C1"))
             .Where(p => p.ProductId.Length == 6).OrderBy(p => p.ProductId).Select(p => (p.ProductId, p.TagsStr, p.Four9ToThree9Mark.Value)));
+        // keyword tags: the products whose tags hold one of the words
+        Sql("UPDATE Product_ProductMain SET Tags='古风,素圈' WHERE ProductId='V1-P1'");
+        Assert.Equal(new[] { "V1-P1" }, center.GetProductList(null, new ProductSearch { CustomerId = "V1-C1", TagStrs = new List<string> { "古风" } }).Select(p => p.ProductId));
     }
 
     [Fact]
@@ -354,6 +357,9 @@ public class DataCenterTests : IDisposable
         var center = new DataCenter();
         // one row a product, whatever its top details
         Assert.Equal(new[] { "V1-P1", "V1-P3" }, center.GetProductTopList(null, Search("V1-C1"), new ReqProductTopsModel()).Select(p => p.ProductId).OrderBy(id => id));
+        // a list's code: that list's products only
+        Sql("INSERT INTO Store_ProductTops VALUES ('V1-TOP', 'V1HOT', 1)");
+        Assert.Equal(new[] { "V1-P1" }, center.GetProductTopList(null, Search("V1-C1"), new ReqProductTopsModel { EnCode = "V1HOT" }).Select(p => p.ProductId));
         // the browsing history: what the customer looked at
         var history = center.GetProductHistory(null, Search("V1-C1"), new ReqBrowseProduct { Category = 1 }).ToList();
         Assert.Equal(new[] { "V1-P1" }, history.Select(p => p.ProductId));
@@ -367,6 +373,11 @@ public class DataCenterTests : IDisposable
         IEnumerable<string> Top(string code) => center.GetInlayProductList(null, new InlayProductSearch { CustomerId = "V1-C1", MainStoneMark = 1, TopEncode = new List<string> { code } }).Select(p => p.ProductId);
         Assert.Equal(new[] { "V1-P7" }, Top("V1TOP9"));
         Assert.Empty(Top("V1TOP8"));
+        // keyword tags of the inlays
+        Sql("UPDATE Product_ProductMain SET Tags='婚戒' WHERE ProductId='V1-P7'");
+        IEnumerable<string> Tagged(string word) => center.GetInlayProductList(null, new InlayProductSearch { CustomerId = "V1-C1", MainStoneMark = 1, TagStrs = new List<string> { word } }).Select(p => p.ProductId);
+        Assert.Equal(new[] { "V1-P7" }, Tagged("婚戒"));
+        Assert.Empty(Tagged("古风"));
     }
 
     [Fact]
@@ -469,8 +480,8 @@ public class DataCenterTests : IDisposable
         Assert.Equal(new[] { "V1-GT2" }, center.GetProductStockNums(new ProductSearch { CustomerId = "V1-C1", CategoryId = new List<string> { "V1-K2" } }).Select(n => n.GoldTypeId));
         // lucky bags (the tag fca8e846): P1's 4 pieces; P4 is an ignored supplier's
         Assert.Equal(12, center.GetProductTagsStockNums(new StoreBaseEntity { CustomerId = "V1-C1" }));
-        // the matching products (配套, P8): GetSqlStr leaves that category out of an empty search, so the count is always 0
-        Assert.Equal(0, center.GetPeiTaoProductStockNums(new StoreBaseEntity { CustomerId = "V1-C4" }));
+        // the matching products (配套): P8's 3 pieces three times
+        Assert.Equal(9, center.GetPeiTaoProductStockNums(new StoreBaseEntity { CustomerId = "V1-C4" }));
         // 首创 gold of 75a338f5 in two category items: P9's 1 piece (P8 is of that category too)
         Assert.Equal(3, center.GetShouChuangProductStockNums(new StoreBaseEntity { CustomerId = "V1-C4" }));
     }

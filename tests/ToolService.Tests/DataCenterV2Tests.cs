@@ -177,6 +177,9 @@ public class DataCenterV2Tests : IDisposable
             INSERT INTO view_Store_Product_TagItem VALUES ('fca8e846-ca65-4d90-86e8-14eea23b3a5a', 'V2-TG1', '福袋');
             INSERT INTO view_Store_Product_TagAlbums VALUES ('V2-P1', 'fca8e846-ca65-4d90-86e8-14eea23b3a5a'), ('V2-P3', 'fca8e846-ca65-4d90-86e8-14eea23b3a5a')");
         Assert.Equal(24, center.GetProductTagsStockNums(new StoreBaseEntity { CustomerId = "V2-C1" }));
+        // the matching products (配套) that the scheme shows: 4 pieces three times
+        Sql("INSERT INTO view_Store_ProductMain (ProductId, BuyCategoryId, GoldTypeId, MinGoldWeight, MaxGoldWeight, StockQuantity, CategoryId) VALUES ('V2-P9', 'V2-PA1', 'V2-GT1', 2, 3, 4, 'ba76a294-aac6-4355-89cb-59975b480dde')");
+        Assert.Equal(12, center.GetPeiTaoProductStockNums(new StoreBaseEntity { CustomerId = "V2-C1" }));
         var inlay = new InlayProductSearch { CustomerId = "V2-C1" };
         Assert.Equal(1, center.InlayProductListConditionNums(new ReqInlayProductListCondition { CustomerId = "V2-C1", ProductSearch = inlay }));
         // the search conditions of the inlays: their categories, golds and tags, then the stones and clarities of their stock
