@@ -337,7 +337,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
                 {
                     sql = @"select a.PriceAddId,b.* from TalberenZJ_ClientV2AddPriceSave t  with(nolock)
                         left join TalberenZJ_ClientV2AddPriceMain a with(nolock) on a.AddPriceSaveId = t.AddPriceSaveId
-                        left join TalberenZJ_ClientV2AddPriceGolds b with(nolock) on b.ClientAddPriceId = a.ClientAddPriceId
+                        inner join TalberenZJ_ClientV2AddPriceGolds b with(nolock) on b.ClientAddPriceId = a.ClientAddPriceId
                         where t.AddPriceSaveId = @AddPriceSaveId";
 
                     var clientV2AddPriceGolds = new RepositoryFactory().BaseRepository("WSDataLink").FindList<ClientV2AddPriceGoldsModel>(sql, new { input.AddPriceSaveId });
@@ -362,7 +362,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
                     sql = @"select a.PriceAddId,b.GoldTypeId,c.* from TalberenZJ_ClientV2AddPriceSave t  with(nolock)
                             left join TalberenZJ_ClientV2AddPriceMain a with(nolock) on a.AddPriceSaveId = t.AddPriceSaveId
                             left join TalberenZJ_ClientV2AddPriceGolds b with(nolock) on b.ClientAddPriceId = a.ClientAddPriceId
-                            left join TalberenZJ_ClientAddPriceFees c with(nolock) on c.ClientAddPriceGoldId = b.ClientAddPriceGoldId
+                            inner join TalberenZJ_ClientAddPriceFees c with(nolock) on c.ClientAddPriceGoldId = b.ClientAddPriceGoldId
                             where t.AddPriceSaveId = @AddPriceSaveId";
                     var fees = new RepositoryFactory().BaseRepository("WSDataLink").FindList<ClientAddPriceFeesModel>(sql, new { input.AddPriceSaveId });
                     var feeslist = new List<ClientAddPriceFeesEntity>();

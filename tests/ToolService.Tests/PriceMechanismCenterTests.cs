@@ -108,6 +108,16 @@ DELETE FROM view_Store_ProductMain WHERE ProductId LIKE 'T-%';");
     }
 
     [Fact]
+    public void GenerateAddPrice_ACategoryWithoutGoldTypes_GetsNoGoldRowInTheCopy()
+    {
+        db.ExecuteBySql($@"INSERT INTO TalberenZJ_CommonV2PriceAdd (PriceAddId, CategoryId, PriceAddName, GoldTypeIdMark, SortCode) VALUES ('T-PA3', 0, '银', 0, 3);
+INSERT INTO TalberenZJ_ClientV2AddPriceMain (ClientAddPriceId, CustomerId, AddPriceSaveId, PriceAddId) VALUES ('T-M4', '0', '{SystemId}', 'T-PA3');");
+        string id = Generate();
+        Assert.Equal(3, center.GetAddPriceMainList(id).Count());
+        Assert.Equal(new[] { G999, G9999, "T-18K" }, center.GetAllAddPriceGolds(id).Select(n => n.GoldTypeId).OrderBy(n => n, StringComparer.Ordinal));
+    }
+
+    [Fact]
     public void ProcessGoldData_Copies999Into9999_OnlyWhereTheCategoryHoldsBoth()
     {
         var gold999 = center.GetClientV2AddPriceGolds("T-G1");
