@@ -802,6 +802,10 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
                 var sql = "select * from TalberenZJ_ClientV2AddPriceGolds t with(nolock) where t.ClientAddPriceGoldId = @ClientAddPriceGoldId";
 
                 var clientV2AddPriceGolds = new RepositoryFactory().BaseRepository("WSDataLink").FindList<ClientV2AddPriceGoldsEntity>(sql, new { input.ClientAddPriceGoldId }).FirstOrDefault();
+                if (clientV2AddPriceGolds == null)
+                {
+                    return null;
+                }
 
                 sql = "select * from TalberenZJ_ClientV2AddPriceMain t with(nolock) where t.ClientAddPriceId = @ClientAddPriceId";
                 var clientV2AddPriceMain = new RepositoryFactory().BaseRepository("WSDataLink").FindList<ClientV2AddPriceMainEntity>(sql, new { clientV2AddPriceGolds.ClientAddPriceId }).FirstOrDefault();
@@ -821,6 +825,10 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
                 else
                 {
                     entity = clientV2AddPriceGoldsAll.FirstOrDefault();
+                }
+                if (entity == null)
+                {
+                    return null;
                 }
 
                 var ClientAddPriceGoldId = clientV2AddPriceGolds?.ClientAddPriceGoldId;
