@@ -241,7 +241,7 @@ namespace TALBEREN.Application.ToolService.ToolWcfService
             string path = "/do";
             string method = "GET";
             string appcode = "YOUR_APPCODE";
-            string querys = "text=" + Msg;
+            string querys = "text=" + WebHelper.UrlEncode(Msg);
             string bodys = "";
             string url = host + path;
             HttpWebRequest httpRequest = null;
@@ -277,12 +277,14 @@ namespace TALBEREN.Application.ToolService.ToolWcfService
             }
             catch (WebException ex)
             {
-                httpResponse = (HttpWebResponse)ex.Response;
+                ex.Response?.Close();
+                return null;
             }
 
             Stream st = httpResponse.GetResponseStream();
             StreamReader reader = new StreamReader(st, Encoding.GetEncoding("utf-8"));
             string ResJson = reader.ReadToEnd();
+            httpResponse.Close();
 
             ResConsumerAddressInfo response = ResJson.ToObject<ResConsumerAddressInfo>();
             return response;

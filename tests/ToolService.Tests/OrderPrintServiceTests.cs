@@ -53,4 +53,18 @@ public class OrderPrintServiceTests : IDisposable
         Assert.Equal(new[] { "张三", "13800138000", "浙江省", "杭州市", "西湖区", "文三路100号" },
             new[] { info.person, info.phonenum, info.province, info.city, info.county, info.detail });
     }
+
+    [Fact]
+    public void GetRevisedAddress_SendsTheWholeText_WithAHashOrAmpersand()
+    {
+        var info = OrderPrintService.GetRevisedAddress("李四 13900139000 浙江省杭州市西湖区文三路100号3#楼A&B座");
+        Assert.Equal("文三路100号3#楼A&B座", info.detail);
+    }
+
+    [Fact]
+    public void GetRevisedAddress_GivesNull_WhenTheApiDoesNotAnswer()
+    {
+        address.Dispose();
+        Assert.Null(OrderPrintService.GetRevisedAddress("张三 13800138000 浙江省杭州市西湖区文三路100号"));
+    }
 }
