@@ -93,7 +93,7 @@ namespace TALBEREN.Application.ToolService.ToolWcfService
                             sb.Append("+");
                             break;
                         case '+':
-                            sb.Append("%2b");
+                            sb.Append(item);
                             break;
                         case '*':
                             sb.Append(item);
