@@ -418,6 +418,8 @@ public class DataCenterTests : IDisposable
         Assert.Equal(("999.9,自有云仓", 1), (p10.TagsStr, p10.Four9ToThree9Mark.Value));
         // the highest fee among the products of a price addition (the common V1-PA6: mechanism V1-PM2, P3 and P4)
         Assert.Equal(30m, center.GetMaxFeeProduct(new ReqPriceAddModel { PriceAddId = "V1-PA6" }).OtherFeePrice);
+        // no price addition asked: the highest fee of all products, P4's
+        Assert.Equal(30m, center.GetMaxFeeProduct().OtherFeePrice);
     }
 
     // job 4: the dictionaries of what the customer sees
@@ -437,6 +439,9 @@ public class DataCenterTests : IDisposable
         // tag items of the products that the settings show (the ignored suppliers are not left out here: P4's 婚庆)
         Assert.Equal(new[] { "V1-TI1", "V1-TI2", "V1-TI3", "fca8e846-ca65-4d90-86e8-14eea23b3a5a" }, center.GetTagItems(Search("V1-C1")).OrderBy(t => t, StringComparer.Ordinal));
         Assert.Equal(new[] { "复古", "婚庆", "福袋", "简约" }, center.GetTagItemList(Search("V1-C1")).Select(t => t.TagItemName).OrderBy(n => n, StringComparer.Ordinal));
+        // a tag item chosen: every tag item of the products that have it (P1 is also a lucky bag)
+        var chosen = new ProductSearch { CustomerId = "V1-C1", TagItemId = new List<string> { "V1-TI1" } };
+        Assert.Equal(new[] { "福袋", "简约" }, center.GetTagItemList(chosen).Select(t => t.TagItemName).OrderBy(n => n, StringComparer.Ordinal));
         Assert.Equal(new[] { "V1-TG1", "V1-TG2" }, center.GetTagsList(Search("V1-C1")).Where(t => t.TagId.StartsWith("V1-")).Select(t => t.TagId).OrderBy(t => t));
         // the search copy of every product in stock, with its computed tags
         Forget("ToolWcfService_ZJDataInfo_GetSearchProductMain");
@@ -452,6 +457,8 @@ public class DataCenterTests : IDisposable
         var center = new DataCenter();
         var sizes = center.GetProductStockSizes("{\"StockSizes\":[\"12\"],\"StoneWeights\":[],\"Claritys\":[\"VS1\"],\"Colors\":[],\"ProductId\":\"V1-P7\"}");
         Assert.Equal(new[] { "V1-Z1", "V1-Z3", "V1-Z4", "V1-Z6" }, sizes.Select(z => z.ProductStockSizeId).OrderBy(id => id));
+        // a query that names no kind keeps all of them
+        Assert.Equal(6, center.GetProductStockSizes("{\"ProductId\":\"V1-P7\"}").Count());
         var inlay = center.GetProductStockSizes(new InlayProductSearch { CustomerId = "V1-C1", MainStoneMark = 1, StockSizes = new List<string> { "14" } });
         Assert.Equal(new[] { "V1-Z2", "V1-Z3", "V1-Z4", "V1-Z5", "V1-Z6" }, inlay.Select(z => z.ProductStockSizeId).OrderBy(id => id));
         // a clarity and a colour asked keep those values of their kinds (both are ValueStr)
@@ -494,6 +501,8 @@ public class DataCenterTests : IDisposable
         var search = new InlayProductSearch { CustomerId = "V1-C1", MainStoneMark = 1 };
         var group = center.GetProductGroupModels(search).Single();
         Assert.Equal(("V1-K3", "V1-KI3", "V1-GT1", "风格", "简约"), (group.CategoryId, group.CategoryItemId, group.GoldTypeId, group.TagName, group.TagItemName));
+        // no search: the groups of what the common setting shows (V1-PM4: P8 and P9)
+        Assert.Equal(new[] { "3468aee7-05a6-4891-9981-3b368860edc7" }, center.GetProductGroupModels().Select(g => g.CategoryItemId).Distinct());
         var filters = center.InlayProductWhere(search);
         Assert.Equal(new[] { "品类", "金特色", "分类", "金成色", "风格", "主石", "颜色", "净度", "尺寸", "金重" }, filters.Select(f => f.Title));
         Assert.Equal(new[] { "12", "14" }, filters.Single(f => f.Title == "尺寸").SelectdItems.Select(i => i.Name));

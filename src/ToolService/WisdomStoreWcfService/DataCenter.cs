@@ -130,7 +130,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
 
             var list = GetTagItems(data);
             //根据TagItemId进一步筛选
-            var result = GetGlobalTagItemList(data).Where(t => list.Contains(t.TagItemId)).ToList();
+            var result = GetGlobalTagItemList(new ProductSearch()).Where(t => list.Contains(t.TagItemId)).ToList();
             return result;
         }
 

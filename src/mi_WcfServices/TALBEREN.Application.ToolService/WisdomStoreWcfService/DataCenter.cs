@@ -96,7 +96,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
             var dp = new DynamicParameters();
             List<string> sqlList = new List<string>();
 
-            List<JToken> StockSizes = queryParam["StockSizes"].ToList();
+            List<JToken> StockSizes = (queryParam["StockSizes"] ?? new JArray()).ToList();
             if (StockSizes.Count > 0)
             {
                 sqlList.Add($@"SELECT  a.*
@@ -115,7 +115,7 @@ WHERE   b.DeleteMark = 0
         AND b.EnabledMark = 1 AND a.CategoryId=21");
             }
 
-            List<JToken> StoneWeights = queryParam["StoneWeights"].ToList();
+            List<JToken> StoneWeights = (queryParam["StoneWeights"] ?? new JArray()).ToList();
             if (StoneWeights.Count > 0)
             {
                 sqlList.Add($@"SELECT  a.*
@@ -134,7 +134,7 @@ WHERE   b.DeleteMark = 0
                                 AND b.EnabledMark = 1 AND a.CategoryId=22");
             }
 
-            List<JToken> Claritys = queryParam["Claritys"].ToList();
+            List<JToken> Claritys = (queryParam["Claritys"] ?? new JArray()).ToList();
             if (Claritys.Count > 0)
             {
                 sqlList.Add($@"SELECT  a.*
@@ -152,7 +152,7 @@ FROM    Product_ProductStockSize a
 WHERE   b.DeleteMark = 0
         AND b.EnabledMark = 1 AND a.CategoryId=23");
             }
-            List<JToken> Colors = queryParam["Colors"].ToList();
+            List<JToken> Colors = (queryParam["Colors"] ?? new JArray()).ToList();
             if (Colors.Count > 0)
             {
                 sqlList.Add($@"SELECT  a.*

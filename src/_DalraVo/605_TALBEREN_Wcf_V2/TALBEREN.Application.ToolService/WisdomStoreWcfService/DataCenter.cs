@@ -91,7 +91,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
             var param = new DynamicParameters();
             sb.Append(@"  SELECT MAX(SaleOtherFeePrice+SaleFeePrice) OtherFeePrice
                 from [dbo].[view_Store_ProductMain]  A  With(NoLock) WHERE 1=1     ");
-            var priceAddRelationModel = GetPriceAddRelationList("").FirstOrDefault(t => t.PriceAddId == data.PriceAddId);
+            var priceAddRelationModel = GetPriceAddRelationList("").FirstOrDefault(t => t.PriceAddId == data?.PriceAddId);
             StrHelper.GetSqlStr("", sb, param, null, null, null, priceAddRelationModel);
             return new RepositoryFactory().BaseRepository("ZJBaseDbRead").FindList<ResProduct>(sb.ToString(), param).FirstOrDefault();
         }

@@ -173,7 +173,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
                        ) a WHERE 1=1 ");
 
             var globalTag = new List<PlusTagItems>();
-            if (data.TagItemId.IsNotEmptyList())
+            if (data != null && data.TagItemId.IsNotEmptyList())
             {
                 globalTag = GetGlobalTagItemList(data, null).ToList();
             }
@@ -181,7 +181,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
             StrHelper.GetSqlStr("", sql, p, globalTag, setting, null, null, null, data);
 
             sql.Append($" )a ");
-            if (!string.IsNullOrWhiteSpace(data.PromotionMainId))
+            if (!string.IsNullOrWhiteSpace(data?.PromotionMainId))
             {
                 sql.AppendLine($" INNER JOIN dbo.Activity_ProductPromotionDetail ac with(nolock) ON ac.ProductId = a.ProductId and ProductPromotionMainId =@PromotionMainId ");
                 p.Add("@PromotionMainId", data.PromotionMainId);
