@@ -353,16 +353,17 @@ public class DataCenterTests : IDisposable
     {
         Products();
         Sql(@"INSERT INTO Store_ProductTopDetails VALUES ('V1-TD1', 'V1-TOP', 'V1-P1', 'V1-C1', '2024-05-01'), ('V1-TD2', 'V1-TOP', 'V1-P1', 'V1-C2', '2024-05-02');
-            INSERT INTO Store_CustomerApiLog (CustomerApiLogId, CustomerId, Category, KeyData, CreateDate) VALUES ('V1-LG1', 'V1-C1', 1, 'V1-P1', now()), ('V1-LG2', 'V1-C2', 1, 'V1-P3', now())");
+            INSERT INTO Store_CustomerApiLog (CustomerApiLogId, CustomerId, Category, KeyData, CreateDate) VALUES ('V1-LG0', 'V1-C1', 1, 'V1-P1', '2020-01-01'), ('V1-LG1', 'V1-C1', 1, 'V1-P1', now()), ('V1-LG2', 'V1-C2', 1, 'V1-P3', now())");
         var center = new DataCenter();
         // one row a product, whatever its top details
         Assert.Equal(new[] { "V1-P1", "V1-P3" }, center.GetProductTopList(null, Search("V1-C1"), new ReqProductTopsModel()).Select(p => p.ProductId).OrderBy(id => id));
         // a list's code: that list's products only
         Sql("INSERT INTO Store_ProductTops VALUES ('V1-TOP', 'V1HOT', 1)");
         Assert.Equal(new[] { "V1-P1" }, center.GetProductTopList(null, Search("V1-C1"), new ReqProductTopsModel { EnCode = "V1HOT" }).Select(p => p.ProductId));
-        // the browsing history: what the customer looked at
+        // the browsing history: what the customer looked at, with the date of the last visit
         var history = center.GetProductHistory(null, Search("V1-C1"), new ReqBrowseProduct { Category = 1 }).ToList();
         Assert.Equal(new[] { "V1-P1" }, history.Select(p => p.ProductId));
+        Assert.True(history[0].CreateDate > new DateTime(2020, 1, 1));
         // the inlay list: the main-stone products, with their free stock
         var inlay = center.GetInlayProductList(new Pagination { rows = 10, page = 1, sidx = "ProductId", sord = "ASC" },
             new InlayProductSearch { CustomerId = "V1-C1", MainStoneMark = 1 }).Single();
