@@ -91,6 +91,20 @@ public class StrHelperTests
     }
 
     [Fact]
+    public void PriceAddRelationWithoutGoldTypeOrWithoutPriceMechanism()
+    {
+        var sb = new StringBuilder();
+        StrHelper.GetSqlStr("", sb, new DynamicParameters(), priceAddRelation: new PriceAddRelationModel { PriceMechanismId = EnumPriceMechanism.PriceMechanismJTJJ });
+        Assert.StartsWith(" and A.PriceMechanismId=@RelPriceMechanismId and a.CategoryItemId !='" + EnumCategoryItemId.CategoryItemIdTZJT + "' ", Flat(sb));
+
+        sb.Clear();
+        var p = new DynamicParameters();
+        StrHelper.GetSqlStr("", sb, p, priceAddRelation: new PriceAddRelationModel { GoldTypeId = "G1" });
+        Assert.StartsWith(" and A.GoldTypeId=@RelGoldTypeId ", Flat(sb));
+        Assert.Equal("G1", p.Get<string>("@RelGoldTypeId"));
+    }
+
+    [Fact]
     public void V2PriceMechanismsMerge999And9999WhenFour9ToThree9()
     {
         var settings = new List<AllPriceMechanismModel>

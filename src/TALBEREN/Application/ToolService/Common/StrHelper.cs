@@ -186,7 +186,7 @@ namespace TALBEREN.Application.ToolService.Common
                     parameter.Add("@RelPriceMechanismId", priceAddRelation.PriceMechanismId);
                     if (priceAddRelation.PriceMechanismId.ToUpper() == EnumPriceMechanism.PriceMechanismJTJJ)
                     {
-                        if (priceAddRelation.GoldTypeId.ToUpper() == EnumCategoryItemId.CategoryItemIdTZJT)
+                        if (priceAddRelation.GoldTypeId?.ToUpper() == EnumCategoryItemId.CategoryItemIdTZJT)
                         {
                             sbSql.Append(" and a.CategoryItemId =@RelGoldTypeId ");
                             parameter.Add("@RelGoldTypeId", priceAddRelation.GoldTypeId);
@@ -198,7 +198,7 @@ namespace TALBEREN.Application.ToolService.Common
                     }
                 }
 
-                if (priceAddRelation.GoldTypeId.IsNotEmpty() && priceAddRelation.PriceMechanismId.ToUpper() != EnumPriceMechanism.PriceMechanismJTJJ)
+                if (priceAddRelation.GoldTypeId.IsNotEmpty() && priceAddRelation.PriceMechanismId?.ToUpper() != EnumPriceMechanism.PriceMechanismJTJJ)
                 {
                     sbSql.Append(" and  A.GoldTypeId=@RelGoldTypeId ");
                     parameter.Add("@RelGoldTypeId", priceAddRelation.GoldTypeId);
