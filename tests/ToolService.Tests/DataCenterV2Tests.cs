@@ -122,14 +122,15 @@ public class DataCenterV2Tests : IDisposable
     }
 
     [Fact]
-    public void GetProductHistory_GivesTheProductsTheVisitorBrowsed_AtTheTimeOfTheLog()
+    public void GetProductHistory_GivesTheProductsTheVisitorBrowsed_AtTheTimeOfTheLatestLog()
     {
         Sql(@"INSERT INTO view_Store_ProductMain (ProductId, BuyCategoryId, GoldTypeId, MinGoldWeight, MaxGoldWeight, MainStoneMark, StockQuantity, CategoryId) VALUES
             ('V2-P1', 'V2-PA1', 'V2-GT1', 2, 3, 0, 8, 'V2-K1'), ('V2-P7', 'V2-PA1', 'V2-GT1', 2, 3, 0, 1, 'V2-K1'), ('V2-P8', 'V2-PA1', 'V2-GT1', 2, 3, 0, 1, 'V2-K1');
             INSERT INTO Store_CustomerApiLog VALUES ('V2-L1', 'V2-C1', 'V2-SC1', NULL, 1, 'V2-P1', '2024-05-01'),
-            ('V2-L2', 'V2-C1', 'V2-SC2', NULL, 1, 'V2-P7', '2024-05-02'), ('V2-L3', 'V2-C9', 'V2-SC1', NULL, 1, 'V2-P8', '2024-05-03')");
+            ('V2-L2', 'V2-C1', 'V2-SC2', NULL, 1, 'V2-P7', '2024-05-02'), ('V2-L3', 'V2-C9', 'V2-SC1', NULL, 1, 'V2-P8', '2024-05-03'),
+            ('V2-L4', 'V2-C1', 'V2-SC1', NULL, 1, 'V2-P1', '2024-05-04')");
         var history = new DataCenterV2().GetProductHistory(null, new ProductSearch { CustomerId = "V2-C1" }, new ReqBrowseProduct { VisitorId = "V2-SC1" }).ToList();
-        Assert.Equal(new[] { ("V2-P1", new DateTime(2024, 5, 1)) }, history.Select(p => (p.ProductId, p.CreateDate.Value)));
+        Assert.Equal(new[] { ("V2-P1", new DateTime(2024, 5, 4)) }, history.Select(p => (p.ProductId, p.CreateDate.Value)));
     }
 
     // job 3: product detail

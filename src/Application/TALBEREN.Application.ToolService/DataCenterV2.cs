@@ -113,7 +113,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
         {
             StringBuilder strSql = new StringBuilder();
             DynamicParameters dynamicParameters = new DynamicParameters();
-            strSql.Append($@" SELECT * FROM( SELECT ROW_NUMBER() OVER(partition by   a.ProductId order by   a.ProductId asc)AS Row,  a.ProductId, GoodsNo, CoverPicture,TopMark,NewMark,FineMark, A.ZhaiYao,A.CategoryId,A.GoldTypeId,PriceMechanismId,Title,a.SortCode,OrderCount,ScmEnCode,  StockQuantity , ProductIntId,MarketPrice,MainStoneMark,IIF(MainStoneMark=1 or SpecialMark=1,1,0) SpecialMark, SpecialPrice,StockShowModel,   SaleOtherFeePrice,  SaleFeePrice,CostPrice, SellPrice, MinGoldWeight, MaxGoldWeight,[AccessoryFeePrice],[OtherFeePrice],[SaleFeePriceUnit],A.VideoUrl,[SaleOtherFeePriceUnit],  SaleFeeSort, TagsStr ,b.CreateDate ,b.CustomerId
+            strSql.Append($@" SELECT * FROM( SELECT ROW_NUMBER() OVER(partition by   a.ProductId order by   b.CreateDate desc)AS Row,  a.ProductId, GoodsNo, CoverPicture,TopMark,NewMark,FineMark, A.ZhaiYao,A.CategoryId,A.GoldTypeId,PriceMechanismId,Title,a.SortCode,OrderCount,ScmEnCode,  StockQuantity , ProductIntId,MarketPrice,MainStoneMark,IIF(MainStoneMark=1 or SpecialMark=1,1,0) SpecialMark, SpecialPrice,StockShowModel,   SaleOtherFeePrice,  SaleFeePrice,CostPrice, SellPrice, MinGoldWeight, MaxGoldWeight,[AccessoryFeePrice],[OtherFeePrice],[SaleFeePriceUnit],A.VideoUrl,[SaleOtherFeePriceUnit],  SaleFeeSort, TagsStr ,b.CreateDate ,b.CustomerId
                 FROM [dbo].[view_Store_ProductMain]  A  With(NoLock)
                 LEFT JOIN dbo.Store_CustomerApiLog b(NOLOCK ) ON b.KeyData=a.ProductId {(data.CustomerId.IsNotEmpty() ? " and b.CustomerId=@HistoryCustomerId " : "")}
                 WHERE 1=1  ");
@@ -188,11 +188,11 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
             DynamicParameters dynamicParameters = new DynamicParameters();
             ProductSearch search = new ProductSearch()
             {
-                PriceAddId = new List<string>{data.PriceAddId},
+                PriceAddId = new List<string>{data?.PriceAddId},
             };
             strSql.Append(@"  SELECT MAX(SaleOtherFeePrice+SaleFeePrice) OtherFeePrice
                 from [dbo].[view_Store_ProductMain]  A  With(NoLock) WHERE 1=1     ");
-            this.GetPriceAddRelationList("").FirstOrDefault(t=>t.PriceAddId == data.PriceAddId);
+            this.GetPriceAddRelationList("").FirstOrDefault(t=>t.PriceAddId == data?.PriceAddId);
             StrHelper.GetV2SqlStr(search.ToJson(), strSql, dynamicParameters, null, null, null, null);
             return new RepositoryFactory().BaseRepository("ZJBaseDbRead").FindList<ResProduct>(strSql.ToString(), dynamicParameters).FirstOrDefault();
         }

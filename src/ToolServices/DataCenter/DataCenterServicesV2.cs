@@ -74,7 +74,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
                ,[MinWeight] AS MinGoldWeight,[MaxWeight] AS MaxGoldWeight ,a.BuyCategoryId
               FROM dbo.Product_ProductMain a WITH(NOLOCK) WHERE 1=1 AND a.EnabledMark=1  AND A.DeleteMark = 0 AND LockStockNums<A.StockNums AND A.AccessoriesMark<>1 AND A.ScmEnCode NOT IN ('ZLFNQKJ') ) a 
                 where 1=1 AND EXISTS(SELECT 1 FROM dbo.Product_Category b WITH(NOLOCK) WHERE  b.CategoryId=A.CategoryId ) ");
-            if (data.AppId.IsNotEmpty() && "22,23".Contains(data.AppId))
+            if (data.AppId.IsNotEmpty() && "22,23".Split(',').Contains(data.AppId))
             {
                 StrHelper.GetV2SqlStr(new ProductSearch { CustomerId = data.CustomerId, MainStoneMark = data?.MainStoneMark, Platform = 2 }.ToJson(), strSql);
             }
@@ -103,7 +103,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
                ,[MinWeight] AS MinGoldWeight,[MaxWeight] AS MaxGoldWeight 
               FROM dbo.Product_ProductMain a WITH(NOLOCK) WHERE 1=1 AND a.EnabledMark=1  AND A.DeleteMark = 0 AND LockStockNums<A.StockNums AND A.AccessoriesMark<>1 ) a 
                 where 1=1 AND EXISTS(SELECT * FROM dbo.Product_Category b WITH(NOLOCK) WHERE  b.CategoryId=A.CategoryId ) ");
-            if (data.AppId.IsNotEmpty() && "22,23".Contains(data.AppId))
+            if (data.AppId.IsNotEmpty() && "22,23".Split(',').Contains(data.AppId))
             {
                 StrHelper.GetV2SqlStr(data.ToJson(), strSql);
             }
@@ -146,7 +146,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
 				ELSE  2 END) Four9ToThree9Mark
                         ,[MinWeight] AS MinGoldWeight,[MaxWeight] AS MaxGoldWeight 
                         FROM dbo.Product_ProductMain a WITH(NOLOCK) WHERE 1=1 ");
-            if (baseEntity.IsNotEmpty() && baseEntity.AppId.IsNotEmpty() && "22,23".Contains(baseEntity.AppId))
+            if (baseEntity.IsNotEmpty() && baseEntity.AppId.IsNotEmpty() && "22,23".Split(',').Contains(baseEntity.AppId))
             {
                 strSql.Append(@$" AND a.EnabledMark=1 AND A.DeleteMark = 0 AND A.ScmEnCode NOT IN ('ZLFNQKJ')  ) a where 1=1 ");
                 StrHelper.GetV2SqlStr(data.ToJson(), strSql, dp);
@@ -181,7 +181,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
         public int GetProductTagsStockNums(StoreBaseEntity data)
         {
             StringBuilder strSql = new StringBuilder();
-            if (data.IsNotEmpty() && data.AppId.IsNotEmpty() && "22,23".Contains(data.AppId))
+            if (data.IsNotEmpty() && data.AppId.IsNotEmpty() && "22,23".Split(',').Contains(data.AppId))
             {
                 strSql.Append(@$"  select isnull(SUM(StockNums-LockStockNums),0)*3 as Nums  from dbo.Product_ProductMain a WITH(NOLOCK)  where 1=1  
                 AND EXISTS( select  pta.ProductId from [dbo].[view_Store_Product_TagAlbums] pta

@@ -163,6 +163,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
         /// <returns></returns>
         public IEnumerable<ResProductGroupModel> GetProductGroupModels(InlayProductSearch data = null, ProductSearch productSearch = null)
         {
+            data = data ?? new InlayProductSearch();
             DynamicParameters dp = new DynamicParameters();
             StringBuilder sb = new StringBuilder();
             sb.AppendLine(@" SELECT DISTINCT a.CategoryId,a.CategoryName,a.CategoryItemId , a.CategoryItemName , a.GoldTypeId , a.GoldTypeName , a.ClassificationId ,a.ClassificationName ,
