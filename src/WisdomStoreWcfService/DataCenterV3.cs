@@ -358,7 +358,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
             var scmParameters = new DynamicParameters();
             strSql.Append(@" SELECT ISNULL(SUM(A.StockNums-A.LockStockNums),0) AS Nums ,A.BuyCategoryId AS PriceAddId ,A.ClassificationId,A.GoldTypeId,A.PriceMechanismId,UPPER(CategoryItemId) CategoryItemId,MainStoneMark
             FROM dbo.Product_ProductMain A WITH(NOLOCK) WHERE 1=1 ");
-            strSql.Append($"\n AND A.EnabledMark = 1 AND A.DeleteMark = 0 AND A.LockStockNums<A.StockNums AND A.AccessoriesMark<>1 AND A.ScmEnCode <>'ZLFNQKJ' ");
+            strSql.Append($"\n AND A.EnabledMark = 1 AND A.DeleteMark = 0 AND A.ScmEnCode <>'ZLFNQKJ' ");
 
             if (baseEntity.IsNotEmpty() && baseEntity.AppId.IsNotEmpty() && "22,23".Contains(baseEntity.AppId))
             {

@@ -145,6 +145,17 @@ public class DataCenterV3Tests : IDisposable
             .Where(c => c.CategoryId == "V3-K1").Select(c => (c.Nums, c.StyleNums)).OrderBy(c => c.Nums));
     }
 
+    // job 6: apps 22 and 23 count the stock of accessories too, which other apps leave out
+    [Fact]
+    public void GetProductStockNums_ForApps22And23_CountsAccessories()
+    {
+        Sql(@"UPDATE Product_ProductMain SET CategoryId='V3-K2', AccessoriesMark=1 WHERE ProductId='V3-P6'");
+        var search = new ProductSearch { CustomerId = "V3-C1", MainStoneMark = 1, CategoryId = L("V3-K2") };
+        var center = new DataCenterV3();
+        Assert.Empty(center.GetProductStockNums(search));
+        Assert.Equal(new[] { 4 }, center.GetProductStockNums(search, new StoreBaseEntity { AppId = "22" }).Select(n => n.Nums));
+    }
+
     // job 7: customer data
     [Fact]
     public void GetAccountInfo_ByIdOrCode_KeepsItsAnswerForHalfAnHour()
