@@ -109,6 +109,17 @@ public class DataCenterV3Tests : IDisposable
         Assert.Equal(new[] { "a.jpg", "b.jpg" }, center.GetProductImgList("V3-P3").Select(i => i.ThumbPath));
     }
 
+    // job 3: the highest fee of a buy category; without a search no category is asked, so there is no fee
+    [Fact]
+    public void GetMaxFeeProduct_GivesTheBuyCategorysHighestFee_AndNoneWithoutASearch()
+    {
+        Sql(@"INSERT INTO view_Store_ProductMain (ProductId, BuyCategoryId, CategoryId, SaleFeePrice, SaleOtherFeePrice) VALUES
+            ('V3-P2', 'V3-PA2', 'V3-K1', 20, 8), ('V3-P6', 'V3-PA2', 'V3-K1', 10, 5)");
+        var center = new DataCenterV3();
+        Assert.Equal(28m, center.GetMaxFeeProduct(new ReqPriceAddModel { PriceAddId = "V3-PA2" }).OtherFeePrice);
+        Assert.Null(center.GetMaxFeeProduct().OtherFeePrice);
+    }
+
     // job 4: catalogue dictionaries of the products the scheme shows
     [Fact]
     public void GetGoldTypeList_AndGetResClassificationList_OfTheSchemesProducts_OrOfAPromotion()

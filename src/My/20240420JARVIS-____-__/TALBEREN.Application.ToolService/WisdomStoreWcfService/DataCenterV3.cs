@@ -78,11 +78,11 @@ AND A.EnabledMark = 1 AND A.DeleteMark = 0 AND A.LockStockNums<A.StockNums AND A
             DynamicParameters paramPrt = new DynamicParameters();
             s.Append(@"  SELECT MAX(SaleOtherFeePrice+SaleFeePrice) OtherFeePrice
                 from [dbo].[view_Store_ProductMain]  A  With(NoLock) WHERE 1=1     ");
-          var buyCategory = GetPriceAddRelationList("").FirstOrDefault(t => t.PriceAddId == data.PriceAddId);
+          var buyCategory = GetPriceAddRelationList("").FirstOrDefault(t => t.PriceAddId == data?.PriceAddId);
      
 
             ProductSearch pd = new ProductSearch();
-            pd.PriceAddId = new List<string>() { data.PriceAddId };
+            pd.PriceAddId = new List<string>() { data?.PriceAddId };
             StrHelper.GetV2SqlStr(pd.ToJson(), s,  paramPrt, null);
            return new RepositoryFactory().BaseRepository("ZJBaseDbRead").FindList<ResProduct>(s.ToString(), paramPrt).FirstOrDefault();
 
