@@ -279,7 +279,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
             var parameters = new List<DbParameter>();
             var scmParameters = new DynamicParameters();
             strSql.Append(@" SELECT SUM(A.StockNums-A.LockStockNums) Nums,SUM(1) StyleNums,A.MainStoneMark,A.CategoryId FROM dbo.Product_ProductMain A WITH (NOLOCK) WHERE 1=1  ");
-            if (data.AppId.IsNotEmpty() && "22,23".Contains(data.AppId))
+            if (data.AppId.IsNotEmpty() && "22,23".Split(',').Contains(data.AppId))
             {
                 StrHelper.GetSqlStrV3(new ProductSearch
                 {
@@ -321,7 +321,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
             var parameters = new List<DbParameter>();
             var scmParameters = new DynamicParameters();
             strSql.Append(@" SELECT ISNULL(SUM(A.StockQuantity),0) Nums,SUM(1) StyleNums,A.CategoryId,A.CategoryItemId FROM dbo.view_Store_ProductMain A WITH (NOLOCK) WHERE 1=1  ");
-            if (data.AppId.IsNotEmpty() && "22,23".Contains(data.AppId))
+            if (data.AppId.IsNotEmpty() && "22,23".Split(',').Contains(data.AppId))
             {
                 StrHelper.GetV2SqlStr(data.ToJson(), strSql, null, null,null, null,null);
             }
@@ -360,7 +360,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
             FROM dbo.Product_ProductMain A WITH(NOLOCK) WHERE 1=1 ");
             strSql.Append($"\n AND A.EnabledMark = 1 AND A.DeleteMark = 0 AND A.ScmEnCode <>'ZLFNQKJ' ");
 
-            if (baseEntity.IsNotEmpty() && baseEntity.AppId.IsNotEmpty() && "22,23".Contains(baseEntity.AppId))
+            if (baseEntity.IsNotEmpty() && baseEntity.AppId.IsNotEmpty() && "22,23".Split(',').Contains(baseEntity.AppId))
             {
                 strSql.Append($"\nAND A.EnabledMark = 1 AND A.DeleteMark = 0 AND A.ScmEnCode <>'ZLFNQKJ' ");
 
