@@ -24,7 +24,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
             if (!OwnScmCodes.IsNotEmptyList())
             {
                 OwnScmCodes = GetCommonConfigDetail("OwnScmCodes")?.Select(t => new PlusTag() { TagId = t.ParameterValue, TagName = t.ParameterName }).ToList();
-                OwnScmCodeStrs = OwnScmCodes.Select(t => t.TagId).ToList();//自营款式
+                OwnScmCodeStrs = OwnScmCodes?.Select(t => t.TagId).ToList();//自营款式
             }
         }
         #region WCF Service
@@ -244,7 +244,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
             }
             catch (Exception ex)
             {
-                return null;
+                throw;
             }
         }
 
@@ -277,7 +277,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
             }
             catch (Exception ex)
             {
-                return null;
+                throw;
             }
         }
 
