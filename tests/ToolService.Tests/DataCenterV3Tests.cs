@@ -109,6 +109,17 @@ public class DataCenterV3Tests : IDisposable
         Assert.Equal(new[] { "a.jpg", "b.jpg" }, center.GetProductImgList("V3-P3").Select(i => i.ThumbPath));
     }
 
+    // job 3: the highest fee of a buy category; without a search no category is asked, so there is no fee
+    [Fact]
+    public void GetMaxFeeProduct_GivesTheBuyCategorysHighestFee_AndNoneWithoutASearch()
+    {
+        Sql(@"INSERT INTO view_Store_ProductMain (ProductId, BuyCategoryId, CategoryId, SaleFeePrice, SaleOtherFeePrice) VALUES
+            ('V3-P2', 'V3-PA2', 'V3-K1', 20, 8), ('V3-P6', 'V3-PA2', 'V3-K1', 10, 5)");
+        var center = new DataCenterV3();
+        Assert.Equal(28m, center.GetMaxFeeProduct(new ReqPriceAddModel { PriceAddId = "V3-PA2" }).OtherFeePrice);
+        Assert.Null(center.GetMaxFeeProduct().OtherFeePrice);
+    }
+
     // job 4: catalogue dictionaries of the products the scheme shows
     [Fact]
     public void GetGoldTypeList_AndGetResClassificationList_OfTheSchemesProducts_OrOfAPromotion()
@@ -143,6 +154,17 @@ public class DataCenterV3Tests : IDisposable
         // apps 22 and 23 count every product outside the ignored suppliers, the disabled P5 too, by main stone: (5-1+2+2)*2.9 and (3+4)*2.9
         Assert.Equal(new[] { (20, 2), (23, 3) }, center.GetProductCategoryList(new StoreBaseEntity { CustomerId = "V3-C1", AppId = "22" })
             .Where(c => c.CategoryId == "V3-K1").Select(c => (c.Nums, c.StyleNums)).OrderBy(c => c.Nums));
+    }
+
+    // job 6: apps 22 and 23 count the stock of accessories too, which other apps leave out
+    [Fact]
+    public void GetProductStockNums_ForApps22And23_CountsAccessories()
+    {
+        Sql(@"UPDATE Product_ProductMain SET CategoryId='V3-K2', AccessoriesMark=1 WHERE ProductId='V3-P6'");
+        var search = new ProductSearch { CustomerId = "V3-C1", MainStoneMark = 1, CategoryId = L("V3-K2") };
+        var center = new DataCenterV3();
+        Assert.Empty(center.GetProductStockNums(search));
+        Assert.Equal(new[] { 4 }, center.GetProductStockNums(search, new StoreBaseEntity { AppId = "22" }).Select(n => n.Nums));
     }
 
     // job 7: customer data
