@@ -883,6 +883,10 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
                     var ShopGoldPriceV2SetId = "2F3562EB-D8C3-454F-8500-11C89A04634C";
                     var sql = "select * from Client_CustomerMain with(nolock) where CustomerId = @customerId";
                     Output = new RepositoryFactory().BaseRepository("WSDataLink").FindList<PriceMechanismModeModel>(sql, new { customerId }).FirstOrDefault();
+                    if (Output == null)
+                    {
+                        return null;
+                    }
                     if (Output.ShopGoldPriceV2SetId.IsEmpty())
                     {
                         EnableMode(customerId, ShopGoldPriceV2SetId);
@@ -917,6 +921,10 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
                     var ShopGoldPriceV2SetId = "2F3562EB-D8C3-454F-8500-11C89A04634C";
                     var sql = "select * from Client_CustomerMain with(nolock) where CustomerId = @customerId";
                     Output = new RepositoryFactory().BaseRepository("WSDataLink").FindList<PriceMechanismModeModel>(sql, new { customerId }).FirstOrDefault();
+                    if (Output == null)
+                    {
+                        return null;
+                    }
                     if (Output.ShopGoldPriceV2SetId.IsEmpty())
                     {
                         EnableMode(customerId, ShopGoldPriceV2SetId);

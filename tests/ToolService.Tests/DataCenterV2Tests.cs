@@ -203,6 +203,8 @@ public class DataCenterV2Tests : IDisposable
         var group = center.GetProductGroupModels(new InlayProductSearch { CustomerId = "V2-C1", PromotionMainId = "V2-PR1" }).Single();
         Assert.Equal(("V2-K1", "V2-GT1", "风格", "简约", "V2-PA1"), (group.CategoryId, group.GoldTypeId, group.TagName, group.TagItemName, group.PriceAddId));
         Assert.Empty(center.GetProductGroupModels(new InlayProductSearch { CustomerId = "V2-C1", PromotionMainId = "V2-PR2" }));
+        // with no search (its default): the groups of every product, of no customer's scheme
+        Assert.Contains(center.GetProductGroupModels(), g => g.CategoryId == "V2-K1" && g.TagItemName == "简约");
     }
 
     // job 11: price mechanism reads

@@ -178,7 +178,7 @@ INSERT INTO TalberenZJ_ClientV2AddPriceMain (ClientAddPriceId, CustomerId, AddPr
     public void Errors_UnknownIdsThrowOrGiveNothing()
     {
         Assert.Throws<NullReferenceException>(() => center.UpdateSaveName(new UpdateSaveNameInput { AddPriceSaveId = "T-NONE", SaveName = "x" }));
-        Assert.Throws<NullReferenceException>(() => center.GetMode("T-NOBODY"));
+        Assert.Null(center.GetMode("T-NOBODY"));
         Assert.Null(center.RestoreDefault(new RestoreDefaultInput { ClientAddPriceGoldId = "T-NONE" }, center.GetReferenceAddPriceSave("T-S2")));
         Assert.False(center.EnableMode("T-NOBODY", SystemId));
         Assert.False(center.DeleteAddPriceFees("T-NONE"));
