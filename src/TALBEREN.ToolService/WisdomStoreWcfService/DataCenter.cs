@@ -300,7 +300,7 @@ and t.EnabledMark = 1 and a.EnabledMark = 1 and b.EnabledMark = 1 and c.EnabledM
             }
             catch (Exception)
             {
-                return null;
+                throw;
             }
         }
         /// <summary>
@@ -337,7 +337,7 @@ and t.EnabledMark = 1 and a.EnabledMark = 1 and b.EnabledMark = 1 and c.EnabledM
             }
             catch (Exception)
             {
-                return null;
+                throw;
             }
         }
         #endregion

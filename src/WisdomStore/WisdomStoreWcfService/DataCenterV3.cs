@@ -418,7 +418,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
                 string strSql = $@"select DISTINCT b.* from TalberenZJ_ClientV2AddPriceGolds t
                                         left join TalberenZJ_ClientV2AddPriceMain a on a.ClientAddPriceId = t.ClientAddPriceId
                                         left join TalberenZJ_CommonV2PriceAdd c on c.PriceAddId = a.PriceAddId
-                                        left join TalberenZJ_CommonV2GoldTypePriceAdd b on b.PriceAddId = a.PriceAddId 
+                                        inner join TalberenZJ_CommonV2GoldTypePriceAdd b on b.PriceAddId = a.PriceAddId 
                                         and (( ISNULL(c.GoldTypeIdMark, 0)=0 ) or ( ISNULL(c.GoldTypeIdMark, 0)=1 and b.GoldTypeId = t.GoldTypeId))
                                         where a.AddPriceSaveId = @AddPriceSaveId";
                 var dynamicParameters = new DynamicParameters();

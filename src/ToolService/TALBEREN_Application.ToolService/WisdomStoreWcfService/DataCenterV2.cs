@@ -290,7 +290,7 @@ and t.EnabledMark = 1 and a.EnabledMark = 1 and b.EnabledMark = 1 and c.EnabledM
             }
             catch (Exception)
             {
-                return null;
+                throw;
             }
         }
 
@@ -330,7 +330,7 @@ and t.EnabledMark = 1 and a.EnabledMark = 1 and b.EnabledMark = 1 and c.EnabledM
             }
             catch (Exception)
             {
-                return null;
+                throw;
             }
         }
     }
