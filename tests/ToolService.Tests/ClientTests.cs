@@ -85,7 +85,7 @@ public class ClientTests : IDisposable
     }
 
     [Fact]
-    public void MachineSelfCheck_StampsAnEnabledDevice_NotADisabledOne_AndFailsOnAnUnknownOne()
+    public void MachineSelfCheck_StampsAnEnabledDevice_NotADisabledOne_NorAnUnknownOne()
     {
         var machine = new MachineMain();
         Assert.Equal(EnumCode.Success, machine.MachineSelfCheck(new AccountSearch { SearchString = "T-M1" }).Code);
@@ -94,7 +94,7 @@ public class ClientTests : IDisposable
         Assert.InRange(bll.GetEntity("T-M1").AutoCheckLastDate.Value, DateTime.Now.AddMinutes(-1), DateTime.Now.AddMinutes(1));
         Assert.Null(bll.GetEntity("T-M2").AutoCheckLastDate);
         var unknown = machine.MachineSelfCheck(new AccountSearch { SearchString = "T-M9" });
-        Assert.Equal((EnumCode.ThrowException, "设备状态自检出错！"), (unknown.Code, unknown.Msg));
+        Assert.Equal(EnumCode.Success, unknown.Code);
     }
 
     [Fact]

@@ -28,9 +28,9 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService.Client
                     {
                         entiry.AutoCheckLastDate = DateTime.Now;
                         entiry.Modify(entiry.MachineId);
+                        bll.SaveEntity(entiry.MachineId, entiry);
                     }
                 }
-                bll.SaveEntity(entiry.MachineId, entiry);
 
             }
             catch (System.Exception)
