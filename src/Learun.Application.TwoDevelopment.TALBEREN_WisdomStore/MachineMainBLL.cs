@@ -1,4 +1,6 @@
 using Learun.DataBase.Repository;
+using System;
+using System.Linq.Expressions;
 
 namespace Learun.Application.TwoDevelopment.TALBEREN_WisdomStore
 {
@@ -15,6 +17,14 @@ namespace Learun.Application.TwoDevelopment.TALBEREN_WisdomStore
         public MachineMainEntity GetEntity(string keyValue)
         {
             return BaseRepository().FindEntity<MachineMainEntity>(t => t.MachineId == keyValue);
+        }
+
+        /// <summary>
+        /// 通过条件获取实体
+        /// </summary>
+        public MachineMainEntity GetEntityByField(Expression<Func<MachineMainEntity, bool>> expression)
+        {
+            return BaseRepository().FindEntity(expression);
         }
 
         /// <summary>

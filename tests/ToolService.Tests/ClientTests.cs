@@ -73,6 +73,22 @@ public class ClientTests : IDisposable
     }
 
     [Fact]
+    public void CustomerLogin_KnowsARegisteredDeviceByItsNumber_AndRefusesOneNotLinkedToTheAccount()
+    {
+        var main = new CustomerMain();
+        var login = new ReqCustomerLogin { LoginName = "t_shop", LoginPassword = "secret", ReqDevice = new ReqMachineEntity { DeviceNo = "T-D1" } };
+        string id = main.CustomerLogin(login).Data.Machine.MachineId;
+        var again = main.CustomerLogin(login);
+        Assert.Equal((EnumCode.Success, id), (again.Code, again.Data.Machine.MachineId));
+        Assert.Single(new CustomerMachineLinkBLL().GetEntitysByField(t => t.StoreCustomerId == "T-SC1"));
+        // a device registered but not linked to this account
+        db.ExecuteBySql("UPDATE Store_MachineMain SET DeviceNo='T-D9' WHERE MachineId='T-M1'");
+        login.ReqDevice.DeviceNo = "T-D9";
+        var other = main.CustomerLogin(login);
+        Assert.Equal((EnumCode.NotRelated, "设备与账号信息不匹配！", null), (other.Code, other.Msg, other.Data));
+    }
+
+    [Fact]
     public void GetResCustomer_And_GetStoreAccountList_GiveTheCustomersAccounts()
     {
         var main = new CustomerMain();

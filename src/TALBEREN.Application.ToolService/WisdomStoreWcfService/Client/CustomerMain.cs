@@ -60,10 +60,11 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService.Client
                 {
                   
                     ReqMachineEntity reqDevice = data.ReqDevice;
+                    machineId = reqDevice.DeviceNo.IsEmpty() ? "" : new MachineMainBLL().GetEntityByField(t => t.DeviceNo == reqDevice.DeviceNo)?.MachineId;
                     // 已经注册机械设备的话 查找机械设备信息
                     if (!machineId.IsEmpty())
                     {
-                        List<CustomerMachineLinkEntity> list = new CustomerMachineLinkBLL().GetEntitysByField(t=>t.EnabledMark==1 && t.StoreCustomerId== entiry.StoreCustomerId).ToList();
+                        List<CustomerMachineLinkEntity> list = new CustomerMachineLinkBLL().GetEntitysByField(t=>t.EnabledMark==1 && t.StoreCustomerId== entiry.StoreCustomerId && t.MachineId == machineId).ToList();
                         if (list == null || list.Count == 0)
                         {
                             resEntity.Code = EnumCode.NotRelated;
@@ -88,7 +89,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService.Client
                             resEntity.Msg = "设备信息注册异常！";
                             return resEntity;
                         }
-                        CustomerMachineLinkEntity relationEntity = new CustomerMachineLinkEntity() { StoreCustomerId = entiry.StoreCustomerId, MachineId = machineId };
+                        CustomerMachineLinkEntity relationEntity = new CustomerMachineLinkEntity() { StoreCustomerId = entiry.StoreCustomerId, MachineId = machineId, EnabledMark = 1 };
                         relationEntity.Create();
                         new CustomerMachineLinkBLL().SaveEntity("", relationEntity);
                     }
