@@ -1,7 +1,7 @@
 namespace TALBEREN.Application.ToolEntity
 {
     /// <summary>
-    /// 商品分类Id（除 AUZZ 外，Id 不在现有代码中，取名称）
+    /// 商品分类Id（除 AUZZ 外，值为其名称）
     /// </summary>
     public static class EnumClassification
     {

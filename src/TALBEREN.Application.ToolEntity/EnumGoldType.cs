@@ -18,11 +18,11 @@ namespace TALBEREN.Application.ToolEntity
         /// </summary>
         public const string GoldTypeId99999 = "60e752f4-5180-432a-a1a7-44f2d1971fcc";
         /// <summary>
-        /// 铂金 PT950（Id 不在现有代码中，取名称）
+        /// 铂金 PT950（值为其名称）
         /// </summary>
         public const string GoldTypeIdPT950 = "GoldTypeIdPT950";
         /// <summary>
-        /// 成品商城（按价格机制 PriceMechanismCPSC 搜索；Id 不在现有代码中，取名称）
+        /// 成品商城（按价格机制 PriceMechanismCPSC 搜索；值为其名称）
         /// </summary>
         public const string GoldTypeIdSPSC = "GoldTypeIdSPSC";
     }

@@ -46,11 +46,11 @@ namespace TALBEREN.Application.ToolEntity
         /// </summary>
         public const string PriceMechanismHJXQ = "476FF4C6-0648-4B90-8AA7-908467E52DE7";
         /// <summary>
-        /// 按件计价（Id 不在现有代码中，取名称）
+        /// 按件计价（值为其名称）
         /// </summary>
         public const string PriceMechanismUnit = "PriceMechanismUnit";
         /// <summary>
-        /// 成品商城（金种 GoldTypeIdSPSC 对应的价格机制；Id 不在现有代码中，取名称）
+        /// 成品商城（金种 GoldTypeIdSPSC 对应的价格机制；值为其名称）
         /// </summary>
         public const string PriceMechanismCPSC = "PriceMechanismCPSC";
     }

@@ -9,7 +9,7 @@ using TALBEREN.Application.ToolEntity.WisdomStoreWcfService;
 using TALBEREN.Application.ToolService.WisdomStoreWcfService.Client;
 using Xunit;
 
-// Jobs 13 to 17: the client app's login and accounts, device self-check, app version, skins and notices.
+// The client app's login and accounts, device self-check, app version, skins and notices.
 public class ClientTests : IDisposable
 {
     readonly IRepository db = new RepositoryFactory().BaseRepository("WSDataLink");

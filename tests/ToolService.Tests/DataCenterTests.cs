@@ -9,7 +9,7 @@ using TALBEREN.Application.ToolEntity.WisdomStoreWcfService;
 using TALBEREN.Application.ToolService.WisdomStoreWcfService;
 using Xunit;
 
-// DataCenter (version 1), jobs 2 to 10, through new DataCenter() against rows that the tests insert (ids V1-...).
+// DataCenter (version 1), through new DataCenter() against rows that the tests insert (ids V1-...).
 public class DataCenterTests : IDisposable
 {
     readonly IRepository db = new RepositoryFactory().BaseRepository("WSDataLink");
@@ -126,7 +126,7 @@ public class DataCenterTests : IDisposable
         }
     }
 
-    // job 8: shop settings
+    // shop settings
     [Fact]
     public void GetShopSearchSetting_GivesTheCustomersEnabledSettingsWithTheirWeightLists_ElseTheCommonOnes()
     {
@@ -185,7 +185,7 @@ public class DataCenterTests : IDisposable
         Assert.Equal(new[] { ("a", "一"), ("b", "二") }, center.GetCommonConfigDetail("V1Code").Select(c => (c.ParameterValue, c.ParameterName)));
         Assert.Null(center.GetCommonConfigDetail(""));
     }
-    // job 4: catalogue dictionaries (the cached ones read anew)
+    // catalogue dictionaries (the cached ones read anew)
     [Fact]
     public void CatalogueDictionaries_ReadTheViews_SortedAndWithTheV2SortCodes()
     {
@@ -214,7 +214,7 @@ public class DataCenterTests : IDisposable
         Assert.Equal(new[] { "简约" }, center.GetTagItemList(new List<string> { "V1-TI1" }).Select(t => t.TagItemName));
     }
 
-    // job 3 (images) and job 9: certificates
+    // images and certificates
     [Fact]
     public void ProductImages_AndCertificates()
     {
@@ -236,7 +236,7 @@ public class DataCenterTests : IDisposable
         Assert.Empty(center.GetCertificateAlbumsOrderList(new List<string>(), "V1-CC2"));
     }
 
-    // job 5: stock
+    // stock
     [Fact]
     public void Stock_ListsTheFreeStockOfAGoodsNo_ByWeight_AndItsWeightsSizesAndInlays()
     {
@@ -262,7 +262,7 @@ public class DataCenterTests : IDisposable
         Assert.Null(center.GetStockExpansionList(null));
     }
 
-    // job 7: customer data
+    // customer data
     [Fact]
     public void CustomerData_Account_Collections_Plus_AndShippingAddresses()
     {
@@ -303,7 +303,7 @@ public class DataCenterTests : IDisposable
         Assert.Equal(("张三", "张三丰", "金店"), center.GetRalUserList("{" + mine + "}").Where(u => u.CustomerId == "V1-C1").Select(u => (u.UserRealName, u.ExpandA, u.CompanyName)).Single());
     }
 
-    // job 10: promotions
+    // promotions
     [Fact]
     public void Promotions_MainsActivitiesAndDetails()
     {
@@ -318,7 +318,7 @@ public class DataCenterTests : IDisposable
     }
     static ProductSearch Search(string customerId) => new ProductSearch { CustomerId = customerId };
 
-    // job 2: product lists
+    // product lists
     [Fact]
     public void GetProductList_GivesTheProductsTheShopSettingsShow_WithTitlesTagsAndPrices_PageByPage()
     {
@@ -403,7 +403,7 @@ public class DataCenterTests : IDisposable
         }
     }
 
-    // job 3: product detail
+    // product detail
     [Fact]
     public void GetProductEntity_AndGetMaxFeeProduct()
     {
@@ -423,7 +423,7 @@ public class DataCenterTests : IDisposable
         Assert.Equal(30m, center.GetMaxFeeProduct().OtherFeePrice);
     }
 
-    // job 4: the dictionaries of what the customer sees
+    // the dictionaries of what the customer sees
     [Fact]
     public void SearchDictionaries_ListWhatTheCustomersProductsHave()
     {
@@ -450,7 +450,7 @@ public class DataCenterTests : IDisposable
         Assert.Equal(("自有云仓", ""), (searchMain["V1-P1"], searchMain["V1-P3"]));
     }
 
-    // job 5: the stock sizes of inlay products
+    // the stock sizes of inlay products
     [Fact]
     public void GetProductStockSizes_KeepsTheValuesAskedInEachKind_AndAllOfTheKindsNotAsked()
     {
@@ -468,7 +468,7 @@ public class DataCenterTests : IDisposable
         Assert.Equal(new[] { "V1-Z1", "V1-Z2", "V1-Z3", "V1-Z4", "V1-Z6" }, inlay.Select(z => z.ProductStockSizeId).OrderBy(id => id));
     }
 
-    // job 6: counts
+    // counts
     [Fact]
     public void Counts_OfTheProductsShown_ByCategoryAndStock()
     {

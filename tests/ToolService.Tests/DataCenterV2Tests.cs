@@ -9,7 +9,7 @@ using TALBEREN.Application.ToolEntity.WisdomStoreWcfService;
 using TALBEREN.Application.ToolService.WisdomStoreWcfService;
 using Xunit;
 
-// DataCenter version 2: the jobs whose path differs from version 1, above all the customer's pricing scheme that
+// DataCenter version 2: the methods whose path differs from version 1, above all the customer's pricing scheme that
 // decides which products show (rows of ids V2-...). Customer V2-C1's scheme shows buy category V2-PA1 in gold V2-GT1
 // outside 10g to 20g; V2-PA2 is set but not shown; customer V2-C2's scheme sets nothing.
 public class DataCenterV2Tests : IDisposable
@@ -97,7 +97,7 @@ public class DataCenterV2Tests : IDisposable
 
     static List<string> L(params string[] items) => items.ToList();
 
-    // job 2: product lists
+    // product lists
     [Fact]
     public void ProductLists_ShowWhatTheSchemeShows_WithTheirTags()
     {
@@ -133,7 +133,7 @@ public class DataCenterV2Tests : IDisposable
         Assert.Equal(new[] { ("V2-P1", new DateTime(2024, 5, 4)) }, history.Select(p => (p.ProductId, p.CreateDate.Value)));
     }
 
-    // job 3: product detail
+    // product detail
     [Fact]
     public void GetProductEntity_OnlyInTheScheme_AndGetMaxFeeProduct_TheHighestFeesOfABuyCategory()
     {
@@ -148,7 +148,7 @@ public class DataCenterV2Tests : IDisposable
         Assert.Equal(28m, center.GetMaxFeeProduct(new ReqPriceAddModel { PriceAddId = "V2-PA1" }).OtherFeePrice);
     }
 
-    // job 4: the searchable products with their tags
+    // the searchable products with their tags
     [Fact]
     public void GetSearchProductMain_TagsTheBuyCategoryTheBangleClaspAndTheStock()
     {
@@ -159,7 +159,7 @@ public class DataCenterV2Tests : IDisposable
         Assert.Equal(new[] { "爆款,镯扣含金量999,自有云仓", "足金,镯扣含金量900,客供", "," }, tags);
     }
 
-    // job 6: counts and search conditions (with the stock sizes of job 5)
+    // counts and search conditions (with the stock sizes)
     [Fact]
     public void Counts_AndInlaySearchConditions_OfTheSchemesProducts()
     {
@@ -194,7 +194,7 @@ public class DataCenterV2Tests : IDisposable
             .Select(z => z.ProductStockSizeId).OrderBy(id => id));
     }
 
-    // job 10: product groups of a promotion
+    // product groups of a promotion
     [Fact]
     public void GetProductGroupModels_GivesThePromotionsInlaysWithTheirTags()
     {
@@ -207,7 +207,7 @@ public class DataCenterV2Tests : IDisposable
         Assert.Contains(center.GetProductGroupModels(), g => g.CategoryId == "V2-K1" && g.TagItemName == "简约");
     }
 
-    // job 11: price mechanism reads
+    // price mechanism reads
     [Fact]
     public void PriceMechanismReads_GiveTheSchemesGoldsWithFeesAndWeights_AndTheGoldTypePriceAdditions()
     {

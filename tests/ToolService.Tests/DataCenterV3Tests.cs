@@ -64,7 +64,7 @@ public class DataCenterV3Tests : IDisposable
 
     static List<string> L(params string[] items) => items.ToList();
 
-    // job 5 (with the inlay conditions of job 1): the stock sizes of the main-stone products that have the colour and clarity asked
+    // with the inlay conditions: the stock sizes of the main-stone products that have the colour and clarity asked
     [Fact]
     public void GetProductStockSizes_KeepsTheColourAndClarityAsked()
     {
@@ -74,7 +74,7 @@ public class DataCenterV3Tests : IDisposable
         Assert.Equal(new[] { "V3-SS1", "V3-SS4" }, sizes.Select(z => z.ProductStockSizeId).OrderBy(id => id));
     }
 
-    // job 2: product lists, each row converted
+    // product lists, each row converted
     [Fact]
     public void ProductLists_ShowTheSchemesProducts_ConvertedWithTitleMarksAndTags()
     {
@@ -96,7 +96,7 @@ public class DataCenterV3Tests : IDisposable
             .Select(p => (p.ProductId, p.SpecialMark.Value, p.TagsStr)).Single());
     }
 
-    // job 3: product detail
+    // product detail
     [Fact]
     public void GetProductEntity_ConvertsTheProduct_AndGetProductImgList_GivesItsImagesBySortCode()
     {
@@ -109,7 +109,7 @@ public class DataCenterV3Tests : IDisposable
         Assert.Equal(new[] { "a.jpg", "b.jpg" }, center.GetProductImgList("V3-P3").Select(i => i.ThumbPath));
     }
 
-    // job 3: the highest fee of a buy category; without a search no category is asked, so there is no fee
+    // the highest fee of a buy category; without a search no category is asked, so there is no fee
     [Fact]
     public void GetMaxFeeProduct_GivesTheBuyCategorysHighestFee_AndNoneWithoutASearch()
     {
@@ -120,7 +120,7 @@ public class DataCenterV3Tests : IDisposable
         Assert.Null(center.GetMaxFeeProduct().OtherFeePrice);
     }
 
-    // job 4: catalogue dictionaries of the products the scheme shows
+    // catalogue dictionaries of the products the scheme shows
     [Fact]
     public void GetGoldTypeList_AndGetResClassificationList_OfTheSchemesProducts_OrOfAPromotion()
     {
@@ -137,7 +137,7 @@ public class DataCenterV3Tests : IDisposable
         Assert.Equal(new[] { "素金" }, center.GetResClassificationList(new ProductSearch { CustomerId = "V3-C1", GoodsMark = "V3-PR1" }).Select(c => c.ClassificationName));
     }
 
-    // job 6: counts
+    // counts
     [Fact]
     public void Counts_OfTheSchemesStock_AndOfAllTheStockForApps22And23()
     {
@@ -156,7 +156,7 @@ public class DataCenterV3Tests : IDisposable
             .Where(c => c.CategoryId == "V3-K1").Select(c => (c.Nums, c.StyleNums)).OrderBy(c => c.Nums));
     }
 
-    // job 6: apps 22 and 23 count the stock of accessories too, which other apps leave out
+    // apps 22 and 23 count the stock of accessories too, which other apps leave out
     [Fact]
     public void GetProductStockNums_ForApps22And23_CountsAccessories()
     {
@@ -167,7 +167,7 @@ public class DataCenterV3Tests : IDisposable
         Assert.Equal(new[] { 4 }, center.GetProductStockNums(search, new StoreBaseEntity { AppId = "22" }).Select(n => n.Nums));
     }
 
-    // job 7: customer data
+    // customer data
     [Fact]
     public void GetAccountInfo_ByIdOrCode_KeepsItsAnswerForHalfAnHour()
     {
@@ -178,7 +178,7 @@ public class DataCenterV3Tests : IDisposable
         Assert.Equal("V3-C1", center.GetAccountInfo(null, "V3E9").CustomerId);
     }
 
-    // job 8: shop settings
+    // shop settings
     [Fact]
     public void GetCommonConfigDetail_GivesACodesEnabledDetails_AndGetShopSearchSetting_KeepsItsAnswer()
     {
@@ -194,7 +194,7 @@ public class DataCenterV3Tests : IDisposable
         Assert.Equal(new[] { "V3-PM1" }, center.GetShopSearchSetting("{\"CustomerId\":\"V3-C1\"}").Select(s => s.PriceMechanismId));
     }
 
-    // job 11: price mechanism reads
+    // price mechanism reads
     [Fact]
     public void PriceMechanismReads_GiveTheSchemesGoldsWithTheirFeesByCategory()
     {

@@ -5,7 +5,7 @@ using StandInServers;
 using TALBEREN.Application.ToolService.ToolWcfService;
 using Xunit;
 
-// Jobs 18 and 19: OrderPrintService against the stand-ins of SF Express's API and of the address API.
+// OrderPrintService against the stand-ins of SF Express's API and of the address API.
 public class OrderPrintServiceTests : IDisposable
 {
     readonly SfExpressServer sf = new SfExpressServer("sf-token");

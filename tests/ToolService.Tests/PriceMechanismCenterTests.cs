@@ -8,7 +8,7 @@ using TALBEREN.Application.ToolEntity.WisdomStoreWcfService;
 using TALBEREN.Application.ToolService.WisdomStoreWcfService;
 using Xunit;
 
-// Job 12: a customer's pricing schemes, copied from the system's scheme (CustomerId '0') and changed per gold type.
+// A customer's pricing schemes, copied from the system's scheme (CustomerId '0') and changed per gold type.
 public class PriceMechanismCenterTests : IDisposable
 {
     const string SystemId = "44D56AB5-9F3B-44E5-832B-8090FEDC4221", DefaultId = "2F3562EB-D8C3-454F-8500-11C89A04634C";
