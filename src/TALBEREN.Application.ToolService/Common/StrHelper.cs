@@ -38,13 +38,13 @@ namespace TALBEREN.Application.ToolService.Common
             if (searchSettings.IsNotEmptyList())
             {
                 strShopSettingSql.Append(" \n AND ( \n");
-                bool flag = false;
+                bool hasSettingCondition = false;
                 foreach (var item in searchSettings)
                 {
-                    if (flag) {
+                    if (hasSettingCondition) {
                         strShopSettingSql.Append( "\n\t OR ");
                     }
-                    if (!flag)flag = true;
+                    if (!hasSettingCondition)hasSettingCondition = true;
 
                     if (item.PriceMechanismId == EnumPriceMechanism.PriceMechanismJTJJ )
                     {
@@ -66,15 +66,15 @@ namespace TALBEREN.Application.ToolService.Common
                         if (shopSearchSettings.IsNotEmptyList())
                         {
                             strNotIn.Append("  AND (  ");
-                            bool flag2 = false;
+                            bool hasGoldTypeExclusion = false;
                             foreach (var goldType in shopSearchSettings)
                             {
-                                if (flag2)
+                                if (hasGoldTypeExclusion)
                                 {
                                     strNotIn.Append(" \t and ");
                                 }
-                                if (!flag2)
-                                    flag2 = true;
+                                if (!hasGoldTypeExclusion)
+                                    hasGoldTypeExclusion = true;
 
                                 strNotIn.Append("  a.GoldTypeId !='" + goldType.GoldTypeId + "' ");
                             }
@@ -1263,14 +1263,14 @@ namespace TALBEREN.Application.ToolService.Common
             if (searchSettings.IsNotEmptyList())
             {
                 strShopSettingSql.Append(" \n AND ( \n");
-                bool flag = false;
+                bool hasSettingCondition = false;
                 foreach (var item in searchSettings)
                 {
-                    if (flag)
+                    if (hasSettingCondition)
                     {
                         strShopSettingSql.Append("\n\t OR ");
                     }
-                    if (!flag) flag = true;
+                    if (!hasSettingCondition) hasSettingCondition = true;
 
                     if (item.PriceMechanismId == EnumPriceMechanism.PriceMechanismJTJJ)
                     {
@@ -1381,7 +1381,7 @@ namespace TALBEREN.Application.ToolService.Common
             if (searchSettings.IsNotEmptyList())
             {
                 strShopSettingSql.Append(" \n AND ( \n");
-                bool flag = false;
+                bool hasSettingCondition = false;
 
                 var dic = searchSettings.GroupBy(a => a.PriceAddId).Select(g => new { PriceAddId = g.Key, CntGoldTypes = g.Count(x => ((UpdatePriceMechanismInput)x).GoldTypeId == EnumGoldType.GoldTypeId999 || ((UpdatePriceMechanismInput)x).GoldTypeId == EnumGoldType.GoldTypeId9999) });
                 int Four9ToThree9Mark = 0;
@@ -1419,7 +1419,7 @@ namespace TALBEREN.Application.ToolService.Common
                             strGoldTypeIdSql.Append(" and a.GoldTypeId ='" + ((UpdatePriceMechanismInput)item).GoldTypeId + "' ");
                         }
 
-                        if (flag)
+                        if (hasSettingCondition)
                         {
                             strShopSettingSql.Append("\n\t OR");
                         }
@@ -1430,7 +1430,7 @@ namespace TALBEREN.Application.ToolService.Common
                     }
                     else
                     {
-                        if (flag)
+                        if (hasSettingCondition)
                         {
                             strShopSettingSql.Append("\n\t OR");
                         }
@@ -1441,7 +1441,7 @@ namespace TALBEREN.Application.ToolService.Common
                             " " + (((UpdatePriceMechanismInput)item).GoldWeightMark == 1 ? GetGoldWeightSearchStr(item) : "") +
                             " ) ");
                     }
-                    if (!flag) flag = true;
+                    if (!hasSettingCondition) hasSettingCondition = true;
                 }
                 strShopSettingSql.Append("\n) ");
 
