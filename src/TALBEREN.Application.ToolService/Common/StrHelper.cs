@@ -1775,16 +1775,16 @@ namespace TALBEREN.Application.ToolService.Common
                 {
                     int k = 0;
                     sbSql.Append("\n AND ( ");
-                    bool isMark = false;
+                    bool hasTagCondition = false;
                     foreach (var item in search.TagStrs)
                     {
                         if (!item.IsEmpty())
                         {
-                            if (isMark)
+                            if (hasTagCondition)
                             {
                                 sbSql.Append("\n\t or ");
                             }
-                            if (!isMark) isMark = true;
+                            if (!hasTagCondition) hasTagCondition = true;
                             sbSql.Append(" A.Tags like @tg" + k.ToString() + " ");
                             parameter.Add("@tg" + k.ToString(), "%" + item + "%");
                             k++;
@@ -2045,16 +2045,16 @@ namespace TALBEREN.Application.ToolService.Common
                 {
                     int k = 0;
                     sbSql.Append("\n AND ( ");
-                    bool isMark = false;
+                    bool hasTagCondition = false;
                     foreach (var item in inlayProductSearch.TagStrs)
                     {
                         if (!item.IsEmpty())
                         {
-                            if (isMark)
+                            if (hasTagCondition)
                             {
                                 sbSql.Append("\n\t or ");
                             }
-                            if (!isMark) isMark = true;
+                            if (!hasTagCondition) hasTagCondition = true;
                             sbSql.Append(" A.Tags like @tg" + k.ToString() + " ");
                             parameter.Add("@tg" + k.ToString(), "%" + item + "%");
                             k++;
