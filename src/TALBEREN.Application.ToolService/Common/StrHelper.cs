@@ -892,7 +892,7 @@ namespace TALBEREN.Application.ToolService.Common
                 }
                 #endregion
 
-                if (((StoreBaseEntity)inlayProductSearch).MainStoneMark.IsEmpty())
+                if (inlayProductSearch.MainStoneMark.IsEmpty())
                 {
                     if (!inlayProductSearch.ProductId.IsNotEmptyList() )
                     {
@@ -901,7 +901,7 @@ namespace TALBEREN.Application.ToolService.Common
                 }
                 else
                 {
-                    sbSql.Append($"\n AND ISNULL(a.MainStoneMark,0)={((StoreBaseEntity)inlayProductSearch).MainStoneMark} ");
+                    sbSql.Append($"\n AND ISNULL(a.MainStoneMark,0)={inlayProductSearch.MainStoneMark} ");
                 }
                 #endregion
             }
@@ -1324,10 +1324,10 @@ namespace TALBEREN.Application.ToolService.Common
         {
             StringBuilder stringBuilder = new StringBuilder();
 
-            if (((UpdatePriceMechanismInput)searchSetting).GoldWeightMark == 1 && ((UpdatePriceMechanismInput)searchSetting).CostGramWeightList.IsNotEmptyList())
+            if (searchSetting.GoldWeightMark == 1 && searchSetting.CostGramWeightList.IsNotEmptyList())
             {
                 int j = 0;
-                foreach (var item in ((UpdatePriceMechanismInput)searchSetting).CostGramWeightList)
+                foreach (var item in searchSetting.CostGramWeightList)
                 {
                     if (item.StartGold >= 0 && item.EndGold >= 0 && item.StartGold < item.EndGold)
                     {
@@ -1383,7 +1383,7 @@ namespace TALBEREN.Application.ToolService.Common
                 strShopSettingSql.Append(" \n AND ( \n");
                 bool hasSettingCondition = false;
 
-                var dic = searchSettings.GroupBy(a => a.PriceAddId).Select(g => new { PriceAddId = g.Key, CntGoldTypes = g.Count(x => ((UpdatePriceMechanismInput)x).GoldTypeId == EnumGoldType.GoldTypeId999 || ((UpdatePriceMechanismInput)x).GoldTypeId == EnumGoldType.GoldTypeId9999) });
+                var dic = searchSettings.GroupBy(a => a.PriceAddId).Select(g => new { PriceAddId = g.Key, CntGoldTypes = g.Count(x => x.GoldTypeId == EnumGoldType.GoldTypeId999 || x.GoldTypeId == EnumGoldType.GoldTypeId9999) });
                 int Four9ToThree9Mark = 0;
                 if (search is not null)
                 {
@@ -1403,29 +1403,29 @@ namespace TALBEREN.Application.ToolService.Common
 
                         if (cntGold.CntGoldTypes==2)
                         {
-                            if (((UpdatePriceMechanismInput)item).GoldTypeId == EnumGoldType.GoldTypeId999)
+                            if (item.GoldTypeId == EnumGoldType.GoldTypeId999)
                             {
-                                strGoldTypeIdSql.Append(" and ( a.GoldTypeId ='" + ((UpdatePriceMechanismInput)item).GoldTypeId + "' or  a.GoldTypeId ='" + EnumGoldType.GoldTypeId9999 + "' ) ");
+                                strGoldTypeIdSql.Append(" and ( a.GoldTypeId ='" + item.GoldTypeId + "' or  a.GoldTypeId ='" + EnumGoldType.GoldTypeId9999 + "' ) ");
                             }
                             else
                             {
-                                if (((UpdatePriceMechanismInput)item).GoldTypeId == EnumGoldType.GoldTypeId9999) { continue; }
-                                strGoldTypeIdSql.Append(" and a.GoldTypeId ='" + ((UpdatePriceMechanismInput)item).GoldTypeId + "' ");
+                                if (item.GoldTypeId == EnumGoldType.GoldTypeId9999) { continue; }
+                                strGoldTypeIdSql.Append(" and a.GoldTypeId ='" + item.GoldTypeId + "' ");
                             }
                         }
                         else if (cntGold.CntGoldTypes==1)
                         {
-                            if (((UpdatePriceMechanismInput)item).GoldTypeId == EnumGoldType.GoldTypeId9999) { continue; }
-                            strGoldTypeIdSql.Append(" and a.GoldTypeId ='" + ((UpdatePriceMechanismInput)item).GoldTypeId + "' ");
+                            if (item.GoldTypeId == EnumGoldType.GoldTypeId9999) { continue; }
+                            strGoldTypeIdSql.Append(" and a.GoldTypeId ='" + item.GoldTypeId + "' ");
                         }
 
                         if (hasSettingCondition)
                         {
                             strShopSettingSql.Append("\n\t OR");
                         }
-                        strShopSettingSql.Append(" ( 1=" + ((UpdatePriceMechanismInput)item).PriceNameMark.GetValueOrDefault() + " " +
+                        strShopSettingSql.Append(" ( 1=" + item.PriceNameMark.GetValueOrDefault() + " " +
                               " and a.BuyCategoryId='" + item.PriceAddId + "'  " + strGoldTypeIdSql.ToString() + " " +
-                              (((UpdatePriceMechanismInput)item).GoldWeightMark == 1 ? GetGoldWeightSearchStr(item) : "") +
+                              (item.GoldWeightMark == 1 ? GetGoldWeightSearchStr(item) : "") +
                               " ) ");
                     }
                     else
@@ -1435,10 +1435,10 @@ namespace TALBEREN.Application.ToolService.Common
                             strShopSettingSql.Append("\n\t OR");
                         }
 
-                        strShopSettingSql.Append(" ( 1=" + ((UpdatePriceMechanismInput)item).PriceNameMark.GetValueOrDefault() + " " +
+                        strShopSettingSql.Append(" ( 1=" + item.PriceNameMark.GetValueOrDefault() + " " +
                             " and a.BuyCategoryId='" + item.PriceAddId + "' " +
-                            (((UpdatePriceMechanismInput)item).GoldTypeId.IsEmpty() ? "" : " and a.GoldTypeId ='" + ((UpdatePriceMechanismInput)item).GoldTypeId + "' ") +
-                            " " + (((UpdatePriceMechanismInput)item).GoldWeightMark == 1 ? GetGoldWeightSearchStr(item) : "") +
+                            (item.GoldTypeId.IsEmpty() ? "" : " and a.GoldTypeId ='" + item.GoldTypeId + "' ") +
+                            " " + (item.GoldWeightMark == 1 ? GetGoldWeightSearchStr(item) : "") +
                             " ) ");
                     }
                     if (!hasSettingCondition) hasSettingCondition = true;
@@ -2064,7 +2064,7 @@ namespace TALBEREN.Application.ToolService.Common
                 }
                 #endregion
 
-                if (((StoreBaseEntity)inlayProductSearch).MainStoneMark.IsEmpty())
+                if (inlayProductSearch.MainStoneMark.IsEmpty())
                 {
                     if (!inlayProductSearch.ProductId.IsNotEmptyList())
                     {
@@ -2073,7 +2073,7 @@ namespace TALBEREN.Application.ToolService.Common
                 }
                 else
                 {
-                    sbSql.Append($"\n AND ISNULL(a.MainStoneMark,0)={((StoreBaseEntity)inlayProductSearch).MainStoneMark} ");
+                    sbSql.Append($"\n AND ISNULL(a.MainStoneMark,0)={inlayProductSearch.MainStoneMark} ");
                 }
                 #endregion
             }
