@@ -1383,7 +1383,7 @@ namespace TALBEREN.Application.ToolService.Common
                 strShopSettingSql.Append(" \n AND ( \n");
                 bool hasSettingCondition = false;
 
-                var dic = searchSettings.GroupBy(a => a.PriceAddId).Select(g => new { PriceAddId = g.Key, CntGoldTypes = g.Count(x => x.GoldTypeId == EnumGoldType.GoldTypeId999 || x.GoldTypeId == EnumGoldType.GoldTypeId9999) });
+                var goldTypeCounts = searchSettings.GroupBy(a => a.PriceAddId).Select(g => new { PriceAddId = g.Key, CntGoldTypes = g.Count(x => x.GoldTypeId == EnumGoldType.GoldTypeId999 || x.GoldTypeId == EnumGoldType.GoldTypeId9999) });
                 int Four9ToThree9Mark = 0;
                 if (search is not null)
                 {
@@ -1398,7 +1398,7 @@ namespace TALBEREN.Application.ToolService.Common
                     if (Four9ToThree9Mark.ToBool() && item.PriceAddId != "3eeb217f-6024-4f9f-8fb7-1bdb46172c47" && item.PriceAddId != "d53bd4f9-04ca-441d-aaea-6e675f5eec3e")
                     {
                         StringBuilder strGoldTypeIdSql = new StringBuilder();
-                        var cntGold = dic.FirstOrDefault(t => t.PriceAddId == item.PriceAddId);
+                        var cntGold = goldTypeCounts.FirstOrDefault(t => t.PriceAddId == item.PriceAddId);
                         if (cntGold is null) { continue; }
 
                         if (cntGold.CntGoldTypes==2)
