@@ -326,10 +326,10 @@ namespace TALBEREN.Application.ToolService.Common
                     {
                         if (search.GoldTypeItemId.Count == 1 && search.GoldTypeItemId[0] == EnumGoldType.GoldTypeIdSPSC)
                         {
-                            string scmGoldType = EnumPriceMechanism.PriceMechanismCPSC;
-                            if (scmGoldType.IsNotEmpty())
+                            string scmPriceMechanismId = EnumPriceMechanism.PriceMechanismCPSC;
+                            if (scmPriceMechanismId.IsNotEmpty())
                             {
-                                sbSql.Append("\n AND A.PriceMechanismId='" + scmGoldType + "' ");
+                                sbSql.Append("\n AND A.PriceMechanismId='" + scmPriceMechanismId + "' ");
                             }
                         }
                         else
@@ -669,10 +669,10 @@ namespace TALBEREN.Application.ToolService.Common
                     {
                         if (inlayProductSearch.GoldTypeItemId.Count == 1 && inlayProductSearch.GoldTypeItemId[0] == EnumGoldType.GoldTypeIdSPSC)
                         {
-                            string scmGoldType = EnumPriceMechanism.PriceMechanismCPSC;
-                            if (scmGoldType.IsNotEmpty())
+                            string scmPriceMechanismId = EnumPriceMechanism.PriceMechanismCPSC;
+                            if (scmPriceMechanismId.IsNotEmpty())
                             {
-                                sbSql.Append("\n AND A.PriceMechanismId='" + scmGoldType + "' ");
+                                sbSql.Append("\n AND A.PriceMechanismId='" + scmPriceMechanismId + "' ");
                             }
                         }
                         else
