@@ -38,13 +38,13 @@ namespace TALBEREN.Application.ToolService.Common
             if (searchSettings.IsNotEmptyList())
             {
                 strShopSettingSql.Append(" \n AND ( \n");
-                bool flag = false;
+                bool hasSettingCondition = false;
                 foreach (var item in searchSettings)
                 {
-                    if (flag) {
+                    if (hasSettingCondition) {
                         strShopSettingSql.Append( "\n\t OR ");
                     }
-                    if (!flag)flag = true;
+                    if (!hasSettingCondition)hasSettingCondition = true;
 
                     if (item.PriceMechanismId == EnumPriceMechanism.PriceMechanismJTJJ )
                     {
@@ -66,15 +66,15 @@ namespace TALBEREN.Application.ToolService.Common
                         if (shopSearchSettings.IsNotEmptyList())
                         {
                             strNotIn.Append("  AND (  ");
-                            bool flag2 = false;
+                            bool hasGoldTypeExclusion = false;
                             foreach (var goldType in shopSearchSettings)
                             {
-                                if (flag2)
+                                if (hasGoldTypeExclusion)
                                 {
                                     strNotIn.Append(" \t and ");
                                 }
-                                if (!flag2)
-                                    flag2 = true;
+                                if (!hasGoldTypeExclusion)
+                                    hasGoldTypeExclusion = true;
 
                                 strNotIn.Append("  a.GoldTypeId !='" + goldType.GoldTypeId + "' ");
                             }
@@ -326,10 +326,10 @@ namespace TALBEREN.Application.ToolService.Common
                     {
                         if (search.GoldTypeItemId.Count == 1 && search.GoldTypeItemId[0] == EnumGoldType.GoldTypeIdSPSC)
                         {
-                            string scmGoldType = EnumPriceMechanism.PriceMechanismCPSC;
-                            if (scmGoldType.IsNotEmpty())
+                            string scmPriceMechanismId = EnumPriceMechanism.PriceMechanismCPSC;
+                            if (scmPriceMechanismId.IsNotEmpty())
                             {
-                                sbSql.Append("\n AND A.PriceMechanismId='" + scmGoldType + "' ");
+                                sbSql.Append("\n AND A.PriceMechanismId='" + scmPriceMechanismId + "' ");
                             }
                         }
                         else
@@ -669,10 +669,10 @@ namespace TALBEREN.Application.ToolService.Common
                     {
                         if (inlayProductSearch.GoldTypeItemId.Count == 1 && inlayProductSearch.GoldTypeItemId[0] == EnumGoldType.GoldTypeIdSPSC)
                         {
-                            string scmGoldType = EnumPriceMechanism.PriceMechanismCPSC;
-                            if (scmGoldType.IsNotEmpty())
+                            string scmPriceMechanismId = EnumPriceMechanism.PriceMechanismCPSC;
+                            if (scmPriceMechanismId.IsNotEmpty())
                             {
-                                sbSql.Append("\n AND A.PriceMechanismId='" + scmGoldType + "' ");
+                                sbSql.Append("\n AND A.PriceMechanismId='" + scmPriceMechanismId + "' ");
                             }
                         }
                         else
@@ -892,7 +892,7 @@ namespace TALBEREN.Application.ToolService.Common
                 }
                 #endregion
 
-                if (((StoreBaseEntity)inlayProductSearch).MainStoneMark.IsEmpty())
+                if (inlayProductSearch.MainStoneMark.IsEmpty())
                 {
                     if (!inlayProductSearch.ProductId.IsNotEmptyList() )
                     {
@@ -901,7 +901,7 @@ namespace TALBEREN.Application.ToolService.Common
                 }
                 else
                 {
-                    sbSql.Append($"\n AND ISNULL(a.MainStoneMark,0)={((StoreBaseEntity)inlayProductSearch).MainStoneMark} ");
+                    sbSql.Append($"\n AND ISNULL(a.MainStoneMark,0)={inlayProductSearch.MainStoneMark} ");
                 }
                 #endregion
             }
@@ -1263,14 +1263,14 @@ namespace TALBEREN.Application.ToolService.Common
             if (searchSettings.IsNotEmptyList())
             {
                 strShopSettingSql.Append(" \n AND ( \n");
-                bool flag = false;
+                bool hasSettingCondition = false;
                 foreach (var item in searchSettings)
                 {
-                    if (flag)
+                    if (hasSettingCondition)
                     {
                         strShopSettingSql.Append("\n\t OR ");
                     }
-                    if (!flag) flag = true;
+                    if (!hasSettingCondition) hasSettingCondition = true;
 
                     if (item.PriceMechanismId == EnumPriceMechanism.PriceMechanismJTJJ)
                     {
@@ -1324,10 +1324,10 @@ namespace TALBEREN.Application.ToolService.Common
         {
             StringBuilder stringBuilder = new StringBuilder();
 
-            if (((UpdatePriceMechanismInput)searchSetting).GoldWeightMark == 1 && ((UpdatePriceMechanismInput)searchSetting).CostGramWeightList.IsNotEmptyList())
+            if (searchSetting.GoldWeightMark == 1 && searchSetting.CostGramWeightList.IsNotEmptyList())
             {
                 int j = 0;
-                foreach (var item in ((UpdatePriceMechanismInput)searchSetting).CostGramWeightList)
+                foreach (var item in searchSetting.CostGramWeightList)
                 {
                     if (item.StartGold >= 0 && item.EndGold >= 0 && item.StartGold < item.EndGold)
                     {
@@ -1381,9 +1381,9 @@ namespace TALBEREN.Application.ToolService.Common
             if (searchSettings.IsNotEmptyList())
             {
                 strShopSettingSql.Append(" \n AND ( \n");
-                bool flag = false;
+                bool hasSettingCondition = false;
 
-                var dic = searchSettings.GroupBy(a => a.PriceAddId).Select(g => new { PriceAddId = g.Key, CntGoldTypes = g.Count(x => ((UpdatePriceMechanismInput)x).GoldTypeId == EnumGoldType.GoldTypeId999 || ((UpdatePriceMechanismInput)x).GoldTypeId == EnumGoldType.GoldTypeId9999) });
+                var goldTypeCounts = searchSettings.GroupBy(a => a.PriceAddId).Select(g => new { PriceAddId = g.Key, CntGoldTypes = g.Count(x => x.GoldTypeId == EnumGoldType.GoldTypeId999 || x.GoldTypeId == EnumGoldType.GoldTypeId9999) });
                 int Four9ToThree9Mark = 0;
                 if (search is not null)
                 {
@@ -1398,50 +1398,50 @@ namespace TALBEREN.Application.ToolService.Common
                     if (Four9ToThree9Mark.ToBool() && item.PriceAddId != "3eeb217f-6024-4f9f-8fb7-1bdb46172c47" && item.PriceAddId != "d53bd4f9-04ca-441d-aaea-6e675f5eec3e")
                     {
                         StringBuilder strGoldTypeIdSql = new StringBuilder();
-                        var cntGold = dic.FirstOrDefault(t => t.PriceAddId == item.PriceAddId);
+                        var cntGold = goldTypeCounts.FirstOrDefault(t => t.PriceAddId == item.PriceAddId);
                         if (cntGold is null) { continue; }
 
                         if (cntGold.CntGoldTypes==2)
                         {
-                            if (((UpdatePriceMechanismInput)item).GoldTypeId == EnumGoldType.GoldTypeId999)
+                            if (item.GoldTypeId == EnumGoldType.GoldTypeId999)
                             {
-                                strGoldTypeIdSql.Append(" and ( a.GoldTypeId ='" + ((UpdatePriceMechanismInput)item).GoldTypeId + "' or  a.GoldTypeId ='" + EnumGoldType.GoldTypeId9999 + "' ) ");
+                                strGoldTypeIdSql.Append(" and ( a.GoldTypeId ='" + item.GoldTypeId + "' or  a.GoldTypeId ='" + EnumGoldType.GoldTypeId9999 + "' ) ");
                             }
                             else
                             {
-                                if (((UpdatePriceMechanismInput)item).GoldTypeId == EnumGoldType.GoldTypeId9999) { continue; }
-                                strGoldTypeIdSql.Append(" and a.GoldTypeId ='" + ((UpdatePriceMechanismInput)item).GoldTypeId + "' ");
+                                if (item.GoldTypeId == EnumGoldType.GoldTypeId9999) { continue; }
+                                strGoldTypeIdSql.Append(" and a.GoldTypeId ='" + item.GoldTypeId + "' ");
                             }
                         }
                         else if (cntGold.CntGoldTypes==1)
                         {
-                            if (((UpdatePriceMechanismInput)item).GoldTypeId == EnumGoldType.GoldTypeId9999) { continue; }
-                            strGoldTypeIdSql.Append(" and a.GoldTypeId ='" + ((UpdatePriceMechanismInput)item).GoldTypeId + "' ");
+                            if (item.GoldTypeId == EnumGoldType.GoldTypeId9999) { continue; }
+                            strGoldTypeIdSql.Append(" and a.GoldTypeId ='" + item.GoldTypeId + "' ");
                         }
 
-                        if (flag)
+                        if (hasSettingCondition)
                         {
                             strShopSettingSql.Append("\n\t OR");
                         }
-                        strShopSettingSql.Append(" ( 1=" + ((UpdatePriceMechanismInput)item).PriceNameMark.GetValueOrDefault() + " " +
+                        strShopSettingSql.Append(" ( 1=" + item.PriceNameMark.GetValueOrDefault() + " " +
                               " and a.BuyCategoryId='" + item.PriceAddId + "'  " + strGoldTypeIdSql.ToString() + " " +
-                              (((UpdatePriceMechanismInput)item).GoldWeightMark == 1 ? GetGoldWeightSearchStr(item) : "") +
+                              (item.GoldWeightMark == 1 ? GetGoldWeightSearchStr(item) : "") +
                               " ) ");
                     }
                     else
                     {
-                        if (flag)
+                        if (hasSettingCondition)
                         {
                             strShopSettingSql.Append("\n\t OR");
                         }
 
-                        strShopSettingSql.Append(" ( 1=" + ((UpdatePriceMechanismInput)item).PriceNameMark.GetValueOrDefault() + " " +
+                        strShopSettingSql.Append(" ( 1=" + item.PriceNameMark.GetValueOrDefault() + " " +
                             " and a.BuyCategoryId='" + item.PriceAddId + "' " +
-                            (((UpdatePriceMechanismInput)item).GoldTypeId.IsEmpty() ? "" : " and a.GoldTypeId ='" + ((UpdatePriceMechanismInput)item).GoldTypeId + "' ") +
-                            " " + (((UpdatePriceMechanismInput)item).GoldWeightMark == 1 ? GetGoldWeightSearchStr(item) : "") +
+                            (item.GoldTypeId.IsEmpty() ? "" : " and a.GoldTypeId ='" + item.GoldTypeId + "' ") +
+                            " " + (item.GoldWeightMark == 1 ? GetGoldWeightSearchStr(item) : "") +
                             " ) ");
                     }
-                    if (!flag) flag = true;
+                    if (!hasSettingCondition) hasSettingCondition = true;
                 }
                 strShopSettingSql.Append("\n) ");
 
@@ -1775,16 +1775,16 @@ namespace TALBEREN.Application.ToolService.Common
                 {
                     int k = 0;
                     sbSql.Append("\n AND ( ");
-                    bool isMark = false;
+                    bool hasTagCondition = false;
                     foreach (var item in search.TagStrs)
                     {
                         if (!item.IsEmpty())
                         {
-                            if (isMark)
+                            if (hasTagCondition)
                             {
                                 sbSql.Append("\n\t or ");
                             }
-                            if (!isMark) isMark = true;
+                            if (!hasTagCondition) hasTagCondition = true;
                             sbSql.Append(" A.Tags like @tg" + k.ToString() + " ");
                             parameter.Add("@tg" + k.ToString(), "%" + item + "%");
                             k++;
@@ -2045,16 +2045,16 @@ namespace TALBEREN.Application.ToolService.Common
                 {
                     int k = 0;
                     sbSql.Append("\n AND ( ");
-                    bool isMark = false;
+                    bool hasTagCondition = false;
                     foreach (var item in inlayProductSearch.TagStrs)
                     {
                         if (!item.IsEmpty())
                         {
-                            if (isMark)
+                            if (hasTagCondition)
                             {
                                 sbSql.Append("\n\t or ");
                             }
-                            if (!isMark) isMark = true;
+                            if (!hasTagCondition) hasTagCondition = true;
                             sbSql.Append(" A.Tags like @tg" + k.ToString() + " ");
                             parameter.Add("@tg" + k.ToString(), "%" + item + "%");
                             k++;
@@ -2064,7 +2064,7 @@ namespace TALBEREN.Application.ToolService.Common
                 }
                 #endregion
 
-                if (((StoreBaseEntity)inlayProductSearch).MainStoneMark.IsEmpty())
+                if (inlayProductSearch.MainStoneMark.IsEmpty())
                 {
                     if (!inlayProductSearch.ProductId.IsNotEmptyList())
                     {
@@ -2073,7 +2073,7 @@ namespace TALBEREN.Application.ToolService.Common
                 }
                 else
                 {
-                    sbSql.Append($"\n AND ISNULL(a.MainStoneMark,0)={((StoreBaseEntity)inlayProductSearch).MainStoneMark} ");
+                    sbSql.Append($"\n AND ISNULL(a.MainStoneMark,0)={inlayProductSearch.MainStoneMark} ");
                 }
                 #endregion
             }
