@@ -65,8 +65,7 @@ namespace TALBEREN.Application.ToolService.ToolWcfService
                 }
             }
 
-            string str1 = sb.ToString();
-            return str1;
+            return sb.ToString();
         }
 
         /// <summary>
@@ -105,8 +104,7 @@ namespace TALBEREN.Application.ToolService.ToolWcfService
                 }
             }
 
-            string str1 = sb.ToString();
-            return Encoding.UTF8.GetString(Convert.FromBase64String(str1));
+            return Encoding.UTF8.GetString(Convert.FromBase64String(sb.ToString()));
         }
 
         /// <summary>
@@ -286,8 +284,7 @@ namespace TALBEREN.Application.ToolService.ToolWcfService
             string ResJson = reader.ReadToEnd();
             httpResponse.Close();
 
-            ResConsumerAddressInfo response = ResJson.ToObject<ResConsumerAddressInfo>();
-            return response;
+            return ResJson.ToObject<ResConsumerAddressInfo>();
         }
 
         public static bool CheckValidationResult(object sender, X509Certificate certificate, X509Chain chain, SslPolicyErrors errors) { return errors == SslPolicyErrors.None; }
