@@ -118,26 +118,26 @@ namespace TALBEREN.Application.ToolService.ToolWcfService
             using (StringReader sr = new StringReader(msgData))
             {
                 int buff = -1;
-                int buffCode = -1;
-                bool seg = false;
+                int lastBuff = -1;
+                bool inQuotes = false;
                 while ((buff = sr.Read()) > -1)
                 {
-                    if (buffCode != '\\' && buff == '\"')
+                    if (lastBuff != '\\' && buff == '\"')
                     {
-                        if (!seg)
+                        if (!inQuotes)
                         {
-                            seg = true;
+                            inQuotes = true;
                         }
                         else
                         {
-                            seg = false;
+                            inQuotes = false;
                         }
                     }
-                    if (!char.IsWhiteSpace((char)buff) || seg)
+                    if (!char.IsWhiteSpace((char)buff) || inQuotes)
                     {
                         sb.Append((char)buff);
                     }
-                    buffCode = buff;
+                    lastBuff = buff;
                 }
             }
             return sb.ToString();
@@ -172,7 +172,7 @@ namespace TALBEREN.Application.ToolService.ToolWcfService
             pairs["timestamp"] = timeStamp;
             pairs["msgDigest"] = msgDigest;
             pairs["msgData"] = msgData;
-            string str = "";
+            string postData = "";
             if (pairs != null && pairs.Count > 0)
             {
                 StringBuilder sb = new StringBuilder();
@@ -186,9 +186,9 @@ namespace TALBEREN.Application.ToolService.ToolWcfService
                     i++;
                 }
                 byte[] requestData = Encoding.UTF8.GetBytes(sb.ToString());
-                str = Encoding.UTF8.GetString(requestData);
+                postData = Encoding.UTF8.GetString(requestData);
             }
-            return str;
+            return postData;
         }
 
         /// <summary>
@@ -214,8 +214,8 @@ namespace TALBEREN.Application.ToolService.ToolWcfService
             string timeStamp = Utils.CDtoInt(DateTime.Now).ToString();
             string msgDigest = MD5ToBase64String(WebHelper.UrlEncode(msgData + timeStamp + Config.GetValue("SFSenderToken"), true));
 
-            string str = GetSFPostData(serviceCode, timeStamp, msgDigest, msgData, 0);           
-            ApiResult model = Utils.HttpPost(Config.GetValue("SFApiUrl") ?? "https://sfapi.sf-express.com/std/service", str, Encoding.UTF8, 6000).ToObject<ApiResult>();
+            string postData = GetSFPostData(serviceCode, timeStamp, msgDigest, msgData, 0);           
+            ApiResult model = Utils.HttpPost(Config.GetValue("SFApiUrl") ?? "https://sfapi.sf-express.com/std/service", postData, Encoding.UTF8, 6000).ToObject<ApiResult>();
             if(model.apiResultCode != "A1000")
             {
                 if (model.apiResultCode == "A1006") return "NG," + model.apiErrorMsg + "，签名不正确";
