@@ -51,7 +51,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
             #endregion
             var dataModel = db.FindList<PlusTag>(strSql.ToString()).ToList();
             if (useCache)
-                redisCache.WriteCache(dataModel, redisKey, DateTime.Now.AddMinutes(60.ToInt()));
+                redisCache.WriteCache(dataModel, redisKey, DateTime.Now.AddMinutes(60));
 
             return dataModel;
         }
@@ -99,7 +99,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
             var dataModel = db.FindList<PlusTagItems>(strSql.ToString(), parameters);
 
             if (useCache)
-                redisCache.WriteCache(dataModel, redisKey, DateTime.Now.AddMinutes(60.ToInt()));
+                redisCache.WriteCache(dataModel, redisKey, DateTime.Now.AddMinutes(60));
 
             return dataModel;
         }
@@ -147,7 +147,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
             var dataModel = db.FindList<PlusTagItems>(strSql.ToString(), parameters);
 
             if (useCache)
-                redisCache.WriteCache(dataModel, redisKey, DateTime.Now.AddMinutes(60.ToInt()));
+                redisCache.WriteCache(dataModel, redisKey, DateTime.Now.AddMinutes(60));
 
             return dataModel;
         }

@@ -76,7 +76,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
                 }
                 if (isChecked)
                 {
-                    redisCache.WriteCache<List<ShopSearchSetting>>(relist, cacheKey, DateTime.Now.AddMinutes(30.ToInt()));
+                    redisCache.WriteCache<List<ShopSearchSetting>>(relist, cacheKey, DateTime.Now.AddMinutes(30));
                 }
                 return relist;
             }
