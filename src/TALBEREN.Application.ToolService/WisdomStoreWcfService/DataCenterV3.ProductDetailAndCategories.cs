@@ -98,15 +98,15 @@ AND A.EnabledMark = 1 AND A.DeleteMark = 0 AND A.LockStockNums<A.StockNums AND A
             try
             {
                 string cachekey = $"ToolWcfService_ZJDataInfo_GetAccountInfo_:" + (CustomerId.IsEmpty() ? EnCode : CustomerId);
-                var time = true;
-                if (time)
+                var useCache = true;
+                if (useCache)
                 {
                     var redisCacheValue = redisCache.GetCache<ClientCustomerMainEntity>(cachekey);
                     if (redisCacheValue != null)
                         return redisCacheValue;
                 }
                 var data =  new Learun.Application.TwoDevelopment.TALBEREN_WisdomStore.ClientCustomerMainBLL().GetAccountInfo(CustomerId, EnCode);
-                if (time)
+                if (useCache)
                     redisCache.WriteCache(data, cachekey, DateTime.Now.AddMinutes(30));
                 return data;
             }

@@ -38,8 +38,8 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
                 if (queryjson.IsEmpty()) return new List<ShopSearchSetting>();
                 var JsonData = queryjson.ToJObject();
                 var cacheKey = "ToolWcfService_ZJDataInfo_GetShopSearchSetting_:" + JsonData["CustomerId"];
-                bool isChecked = true;
-                if (isChecked)
+                bool useCache = true;
+                if (useCache)
                 {
                     var cache = redisCache.GetCache<List<ShopSearchSetting>>(cacheKey);
                     if (cache != null)
@@ -52,7 +52,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
                 var data = CustomerShopSearchBll.GetNewList(queryjson).ToList();
                 if (data == null || data.Count() == 0)
                 {
-                    isChecked = false;//没有数据就不缓存了
+                    useCache = false;//没有数据就不缓存了
                     data = GetCommShopSearchSetting();
                 }
                 var relist = new List<ShopSearchSetting>();
@@ -74,7 +74,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
                     }
                     relist.Add(rm);
                 }
-                if (isChecked)
+                if (useCache)
                 {
                     redisCache.WriteCache<List<ShopSearchSetting>>(relist, cacheKey, DateTime.Now.AddMinutes(30));
                 }
@@ -92,8 +92,8 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
             try
             {
                 var cacheKey = "ToolWcfService_ZJDataInfo_GetCommShopSearchSetting_";
-                bool isChecked = true;
-                if (isChecked)
+                bool useCache = true;
+                if (useCache)
                 {
                     var cache = webCache.GetCache<List<ShopSearchSetting>>(cacheKey);
                     if (cache != null)
@@ -123,7 +123,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
                     }
                     relist.Add(rm);
                 }
-                if (isChecked)
+                if (useCache)
                 {
                     webCache.WriteCache<List<ShopSearchSetting>>(relist, cacheKey, DateTime.Now.AddHours(1));
                 }
@@ -187,8 +187,8 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
             try
             {
                 var cacheKey = "ToolWcfService_ZJDataInfo_GetPriceAddRelationList_" + CustomerId;
-                bool isChecked = true;
-                if (isChecked)
+                bool useCache = true;
+                if (useCache)
                 {
                     var cache = redisCache.GetCache<List<PriceAddRelationModel>>(cacheKey);
                     if (cache != null)
@@ -199,7 +199,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
                 var CustomerShopSearchBll = new StoreClientShopSearchBLL();
 
                 var data = CustomerShopSearchBll.GetPriceAddRelationList(new { CustomerId = CustomerId }.ToJson()).ToList();
-                if (isChecked)
+                if (useCache)
                 {
                     redisCache.WriteCache<List<PriceAddRelationModel>>(data, cacheKey, DateTime.Now.AddMinutes(30));
                 }
@@ -226,8 +226,8 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
             try
             {
                 var cacheKey = "ToolWcfService_ZJDataInfo_GetCommonConfigDetail_" + ConfigCode;
-                bool isChecked = true;
-                if (isChecked)
+                bool useCache = true;
+                if (useCache)
                 {
                     var cache = redisCache.GetCache<List<ResConfigDetailModel>>(cacheKey);
                     if (cache != null)
@@ -236,7 +236,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
                     }
                 }
                 var data = new StoreCommonConfigDetailBLL().GetWcfList(new { ConfigCode = ConfigCode }.ToJson()).ToList();
-                if (data.IsNotEmptyList() && isChecked)
+                if (data.IsNotEmptyList() && useCache)
                 {
                     redisCache.WriteCache<List<ResConfigDetailModel>>(data, cacheKey, DateTime.Now.AddHours(2));
                 }
@@ -259,8 +259,8 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
             try
             {
                 var cacheKey = "ToolWcfService_ZJDataInfo_GetIgnoreScmConfig_" + customerId;
-                bool isChecked = true;
-                if (isChecked)
+                bool useCache = true;
+                if (useCache)
                 {
                     var cache = redisCache.GetCache<List<CustomIgnoreScmConfigEntity>>(cacheKey);
                     if (cache != null)
@@ -269,7 +269,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
                     }
                 }
                 var data = new StoreCustomIgnoreScmConfigBLL().GetList(new { CustomerId = customerId }.ToJson()).ToList();
-                if (data.IsNotEmptyList() && isChecked)
+                if (data.IsNotEmptyList() && useCache)
                 {
                     redisCache.WriteCache<List<CustomIgnoreScmConfigEntity>>(data, cacheKey, DateTime.Now.AddHours(2));
                 }
