@@ -122,21 +122,21 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
                 dynamicParameters.Add("IgnoreScmEncodes", ignoreList.Select(n => n.ScmEncode).ToList());
             }
             strSql.Append(strSqlWhere);
-            IEnumerable<ResInlayProductList> data2 = null;
+            IEnumerable<ResInlayProductList> list = null;
             if (pagination == null)
             {
-                data2 = new RepositoryFactory().BaseRepository("ZJBaseDbRead").FindList<ResInlayProductList>(strSql.ToString(), dynamicParameters);
+                list = new RepositoryFactory().BaseRepository("ZJBaseDbRead").FindList<ResInlayProductList>(strSql.ToString(), dynamicParameters);
             }
             else
             {
-                data2 = new RepositoryFactory().BaseRepository("ZJBaseDbRead").FindList<ResInlayProductList>(strSql.ToString(), dynamicParameters, pagination,
+                list = new RepositoryFactory().BaseRepository("ZJBaseDbRead").FindList<ResInlayProductList>(strSql.ToString(), dynamicParameters, pagination,
                     $" SELECT COUNT(1) FROM dbo.Product_ProductMain A WITH(NOLOCK) WHERE 1=1 {strSqlWhere.ToString()}");
             }
-            if (data2.Any())
+            if (list.Any())
             {
-                return this.GetConvertProductModel(data2);
+                return this.GetConvertProductModel(list);
             }
-            return data2;
+            return list;
         }
 
         /// <summary>
@@ -414,7 +414,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
             try
             {
                 //获取该用户的"动态加价"
-                string armMode = new PriceMechanismCenter().GetMode(customerId)?.ShopGoldPriceV2SetId;
+                string priceGoldId = new PriceMechanismCenter().GetMode(customerId)?.ShopGoldPriceV2SetId;
                 string strSql = $@"select DISTINCT b.* from TalberenZJ_ClientV2AddPriceGolds t
                                         left join TalberenZJ_ClientV2AddPriceMain a on a.ClientAddPriceId = t.ClientAddPriceId
                                         left join TalberenZJ_CommonV2PriceAdd c on c.PriceAddId = a.PriceAddId
@@ -422,7 +422,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
                                         and (( ISNULL(c.GoldTypeIdMark, 0)=0 ) or ( ISNULL(c.GoldTypeIdMark, 0)=1 and b.GoldTypeId = t.GoldTypeId))
                                         where a.AddPriceSaveId = @AddPriceSaveId";
                 var dynamicParameters = new DynamicParameters();
-                dynamicParameters.Add("AddPriceSaveId", armMode);
+                dynamicParameters.Add("AddPriceSaveId", priceGoldId);
                 return new RepositoryFactory().BaseRepository("WSDataLink").FindList<CommonV2GoldTypePriceAddEntity>(strSql, dynamicParameters);
             }
             catch (Exception)

@@ -308,15 +308,15 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
             FROM dbo.Product_ProductMain A WITH(NOLOCK) WHERE 1=1 ");
             List<AllPriceMechanismModel> allpricemechanismmodels = this.GetAllPriceMechanismDetails(data?.CustomerId);
             if (!allpricemechanismmodels.IsNotEmptyList()) return new List<ResProductList>();
-            List<PlusTagItems> relist = new List<PlusTagItems>();
+            List<PlusTagItems> tagItemList = new List<PlusTagItems>();
             if (data.TagItemId.IsNotEmptyList())
             {
-                relist = GetGlobalTagItemList(data).ToList();
+                tagItemList = GetGlobalTagItemList(data).ToList();
             }
             var where = new StringBuilder();
             where.Append(
             $"\n AND A.EnabledMark = 1 AND A.DeleteMark = 0 AND A.LockStockNums<A.StockNums AND A.AccessoriesMark<>1 AND A.ScmEnCode <>'ZLFNQKJ' ");
-            StrHelper.GetSqlStrV3(data.ToJson(), where, parameter, relist, allpricemechanismmodels, null, null, null);
+            StrHelper.GetSqlStrV3(data.ToJson(), where, parameter, tagItemList, allpricemechanismmodels, null, null, null);
             List<CustomIgnoreScmConfigEntity> ignorescmconfigs = this.GetIgnoreScmConfig(data?.CustomerId);
             if (ignorescmconfigs?.Count > 0)
             {
