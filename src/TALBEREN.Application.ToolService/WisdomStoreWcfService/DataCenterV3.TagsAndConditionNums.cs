@@ -185,9 +185,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
                 SELECT DISTINCT t1.TagItemId FROM dbo.view_Store_Product_TagAlbums t1(NOLOCK) WHERE 1=1 AND EXISTS(SELECT t1.TagItemId FROM temProduct t WHERE t.ProductId=t1.ProductId) ");
 
             #endregion
-            var dataItem = db.FindList<PlusTagItems>(strSqlId.ToString(), parameters).Select(t => t.TagItemId);
-
-            return dataItem;
+            return db.FindList<PlusTagItems>(strSqlId.ToString(), parameters).Select(t => t.TagItemId);
         }
 
 
