@@ -122,21 +122,21 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
                 dynamicParameters.Add("IgnoreScmEncodes", ignoreList.Select(n => n.ScmEncode).ToList());
             }
             strSql.Append(strSqlWhere);
-            IEnumerable<ResInlayProductList> data2 = null;
+            IEnumerable<ResInlayProductList> list = null;
             if (pagination == null)
             {
-                data2 = new RepositoryFactory().BaseRepository("ZJBaseDbRead").FindList<ResInlayProductList>(strSql.ToString(), dynamicParameters);
+                list = new RepositoryFactory().BaseRepository("ZJBaseDbRead").FindList<ResInlayProductList>(strSql.ToString(), dynamicParameters);
             }
             else
             {
-                data2 = new RepositoryFactory().BaseRepository("ZJBaseDbRead").FindList<ResInlayProductList>(strSql.ToString(), dynamicParameters, pagination,
+                list = new RepositoryFactory().BaseRepository("ZJBaseDbRead").FindList<ResInlayProductList>(strSql.ToString(), dynamicParameters, pagination,
                     $" SELECT COUNT(1) FROM dbo.Product_ProductMain A WITH(NOLOCK) WHERE 1=1 {strSqlWhere.ToString()}");
             }
-            if (data2.Any())
+            if (list.Any())
             {
-                return this.GetConvertProductModel(data2);
+                return this.GetConvertProductModel(list);
             }
-            return data2;
+            return list;
         }
 
         /// <summary>
@@ -216,43 +216,43 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
             StringBuilder strSqlWhere = new StringBuilder();
             strSqlWhere.Append($@"
                                 AND ( ");
-            bool strFirst = false;
+            bool needOr = false;
             if (data.StockSizes.IsNotEmptyList())
             {
-                strSqlWhere.Append($@"{Environment.NewLine} {(strFirst ? "\n\t OR" : "")} (t.CategoryId=21 AND t.ValueDec IN @StockSizeValues)");
+                strSqlWhere.Append($@"{Environment.NewLine} {(needOr ? "\n\t OR" : "")} (t.CategoryId=21 AND t.ValueDec IN @StockSizeValues)");
                 dynamicParameters.Add("StockSizeValues", data.StockSizes);
             }
             else
             {
-                strSqlWhere.Append($@"{Environment.NewLine} {(strFirst ? "\n\t OR" : "")} (t.CategoryId=21) ");
+                strSqlWhere.Append($@"{Environment.NewLine} {(needOr ? "\n\t OR" : "")} (t.CategoryId=21) ");
             }
-            strFirst = true;
+            needOr = true;
             if (data.StoneWeights.IsNotEmptyList())
             {
-                strSqlWhere.Append($@"{Environment.NewLine} {(strFirst ? "\n\t OR" : "")} (t.CategoryId=22 AND t.ValueDec IN @StoneWeightValues)");
+                strSqlWhere.Append($@"{Environment.NewLine} {(needOr ? "\n\t OR" : "")} (t.CategoryId=22 AND t.ValueDec IN @StoneWeightValues)");
                 dynamicParameters.Add("StoneWeightValues", data.StoneWeights);
             }
             else
             {
-                strSqlWhere.Append($@"{Environment.NewLine} {(strFirst ? "\n\t OR" : "")} (t.CategoryId=22) ");
+                strSqlWhere.Append($@"{Environment.NewLine} {(needOr ? "\n\t OR" : "")} (t.CategoryId=22) ");
             }
             if (data.Claritys.IsNotEmptyList())
             {
-                strSqlWhere.Append($@"{Environment.NewLine} {(strFirst ? "\n\t OR" : "")} (t.CategoryId=23 AND t.ValueStr IN @ClarityValues)");
+                strSqlWhere.Append($@"{Environment.NewLine} {(needOr ? "\n\t OR" : "")} (t.CategoryId=23 AND t.ValueStr IN @ClarityValues)");
                 dynamicParameters.Add("ClarityValues", data.Claritys);
             }
             else
             {
-                strSqlWhere.Append($@"{Environment.NewLine} {(strFirst ? "\n\t OR" : "")} (t.CategoryId=23) ");
+                strSqlWhere.Append($@"{Environment.NewLine} {(needOr ? "\n\t OR" : "")} (t.CategoryId=23) ");
             }
             if (data.Colors.IsNotEmptyList())
             {
-                strSqlWhere.Append($@"{Environment.NewLine} {(strFirst ? "\n\t OR" : "")} (t.CategoryId=24 AND t.ValueStr IN @ColorValues)");
+                strSqlWhere.Append($@"{Environment.NewLine} {(needOr ? "\n\t OR" : "")} (t.CategoryId=24 AND t.ValueStr IN @ColorValues)");
                 dynamicParameters.Add("ColorValues", data.Colors);
             }
             else
             {
-                strSqlWhere.Append($@"{Environment.NewLine} {(strFirst ? "\n\t OR" : "")} (t.CategoryId=24) ");
+                strSqlWhere.Append($@"{Environment.NewLine} {(needOr ? "\n\t OR" : "")} (t.CategoryId=24) ");
             }
             strSqlWhere.Append($@"
                                 ) ");
@@ -414,7 +414,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
             try
             {
                 //获取该用户的"动态加价"
-                string armMode = new PriceMechanismCenter().GetMode(customerId)?.ShopGoldPriceV2SetId;
+                string priceGoldId = new PriceMechanismCenter().GetMode(customerId)?.ShopGoldPriceV2SetId;
                 string strSql = $@"select DISTINCT b.* from TalberenZJ_ClientV2AddPriceGolds t
                                         left join TalberenZJ_ClientV2AddPriceMain a on a.ClientAddPriceId = t.ClientAddPriceId
                                         left join TalberenZJ_CommonV2PriceAdd c on c.PriceAddId = a.PriceAddId
@@ -422,7 +422,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
                                         and (( ISNULL(c.GoldTypeIdMark, 0)=0 ) or ( ISNULL(c.GoldTypeIdMark, 0)=1 and b.GoldTypeId = t.GoldTypeId))
                                         where a.AddPriceSaveId = @AddPriceSaveId";
                 var dynamicParameters = new DynamicParameters();
-                dynamicParameters.Add("AddPriceSaveId", armMode);
+                dynamicParameters.Add("AddPriceSaveId", priceGoldId);
                 return new RepositoryFactory().BaseRepository("WSDataLink").FindList<CommonV2GoldTypePriceAddEntity>(strSql, dynamicParameters);
             }
             catch (Exception)

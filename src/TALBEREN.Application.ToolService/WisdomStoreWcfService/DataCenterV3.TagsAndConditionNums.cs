@@ -51,7 +51,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
             #endregion
             var dataModel = db.FindList<PlusTag>(strSql.ToString()).ToList();
             if (useCache)
-                redisCache.WriteCache(dataModel, redisKey, DateTime.Now.AddMinutes(60.ToInt()));
+                redisCache.WriteCache(dataModel, redisKey, DateTime.Now.AddMinutes(60));
 
             return dataModel;
         }
@@ -99,7 +99,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
             var dataModel = db.FindList<PlusTagItems>(strSql.ToString(), parameters);
 
             if (useCache)
-                redisCache.WriteCache(dataModel, redisKey, DateTime.Now.AddMinutes(60.ToInt()));
+                redisCache.WriteCache(dataModel, redisKey, DateTime.Now.AddMinutes(60));
 
             return dataModel;
         }
@@ -147,7 +147,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
             var dataModel = db.FindList<PlusTagItems>(strSql.ToString(), parameters);
 
             if (useCache)
-                redisCache.WriteCache(dataModel, redisKey, DateTime.Now.AddMinutes(60.ToInt()));
+                redisCache.WriteCache(dataModel, redisKey, DateTime.Now.AddMinutes(60));
 
             return dataModel;
         }
@@ -185,9 +185,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
                 SELECT DISTINCT t1.TagItemId FROM dbo.view_Store_Product_TagAlbums t1(NOLOCK) WHERE 1=1 AND EXISTS(SELECT t1.TagItemId FROM temProduct t WHERE t.ProductId=t1.ProductId) ");
 
             #endregion
-            var dataItem = db.FindList<PlusTagItems>(strSqlId.ToString(), parameters).Select(t => t.TagItemId);
-
-            return dataItem;
+            return db.FindList<PlusTagItems>(strSqlId.ToString(), parameters).Select(t => t.TagItemId);
         }
 
 
