@@ -78,7 +78,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
             if (!data.CategoryId.IsNotEmptyList() || !data.CategoryItemId.IsNotEmptyList())
             {
                 //品类
-                var temp1 = resData.GroupBy(g =>
+                var categories = resData.GroupBy(g =>
                           new { CategoryId = g.CategoryId, CategoryName = g.CategoryName }).Where(w => w.Key.CategoryId.IsNotEmpty())
                           .Select(s => new SearchItem()
                           {
@@ -87,14 +87,14 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
                           }).ToList();
 
                 //显示处理
-                if (temp1.IsNotEmptyList())
+                if (categories.IsNotEmptyList())
                 {
                     ls.Add(new ProductListConditionModel()
                     {
                         Title = "品类",
                         SearchType = WSearchType.Selectd.ToString(),
                         SearchKey = WSearchKey.CategoryId.ToString(),
-                        SelectdItems = temp1,
+                        SelectdItems = categories,
                         Sort = sort,
                         IsRefresh = 1
                     });
@@ -104,7 +104,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
             //金特色
             if (data.HideKeys == null || !data.HideKeys.Contains(WSearchKey.ClassificationId.ToString()))
             {
-                var temp2 = resData.GroupBy(g => new { ClassificationId = g.ClassificationId, ClassificationName = g.ClassificationName })
+                var classifications = resData.GroupBy(g => new { ClassificationId = g.ClassificationId, ClassificationName = g.ClassificationName })
                .Where(w => w.Key.ClassificationId.IsNotEmpty())
                .OrderBy(t => t.Key.ClassificationName)
                .Select(s => new SearchItem()
@@ -112,7 +112,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
                    Id = s.Key.ClassificationId,
                    Name = s.Key.ClassificationName
                }).ToList();
-                if (temp2.Count > 0)
+                if (classifications.Count > 0)
                 {
                     ls.Add(new ProductListConditionModel()
                     {
@@ -120,7 +120,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
                         Title = "金特色",
                         SearchKey = WSearchKey.ClassificationId.ToString(),
                         Sort = sort,
-                        SelectdItems = temp2,
+                        SelectdItems = classifications,
                     });
                     sort++;
                 }
@@ -133,7 +133,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
             if (data.HideKeys == null || !data.HideKeys.Contains(WSearchKey.CategoryItemId.ToString()))
             {
 
-                var temp3 = resData.GroupBy(g => new { CategoryItemId = g.CategoryItemId, CategoryItemName = g.CategoryItemName })
+                var categoryItems = resData.GroupBy(g => new { CategoryItemId = g.CategoryItemId, CategoryItemName = g.CategoryItemName })
                                      .Where(w => w.Key.CategoryItemId.IsNotEmpty())
                                       .OrderBy(t => t.Key.CategoryItemName)
 
@@ -142,7 +142,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
                         Id = s.Key.CategoryItemId,
                         Name = s.Key.CategoryItemName
                     }).ToList();
-                if (temp3.IsNotEmptyList())
+                if (categoryItems.IsNotEmptyList())
                 {
                     ls.Add(new ProductListConditionModel()
                     {
@@ -150,7 +150,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
                         Title = "分类",
                         SearchKey = WSearchKey.CategoryItemId.ToString(),
                         Sort = sort,
-                        SelectdItems = temp3
+                        SelectdItems = categoryItems
                     });
                     sort++;
                 }
@@ -158,7 +158,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
             //金成色
             if (data.HideKeys == null || !data.HideKeys.Contains(WSearchKey.GoldTypeItemId.ToString()))
             {
-                var temp4 = resData.GroupBy(g => new { GoldTypeId = g.GoldTypeId, GoldTypeName = g.GoldTypeName })
+                var goldTypes = resData.GroupBy(g => new { GoldTypeId = g.GoldTypeId, GoldTypeName = g.GoldTypeName })
                 .Where(w => w.Key.GoldTypeId.IsNotEmpty())
                   .OrderBy(t => t.Key.GoldTypeName)
                 .Select(s => new SearchItem()
@@ -166,7 +166,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
                     Id = s.Key.GoldTypeId,
                     Name = s.Key.GoldTypeName
                 }).ToList();
-                if (temp4.Count > 0)
+                if (goldTypes.Count > 0)
                 {
                     ls.Add(new ProductListConditionModel()
                     {
@@ -175,7 +175,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
                         Title = "金成色",
                         SearchKey = WSearchKey.GoldTypeItemId.ToString(),
                         Sort = sort,
-                        SelectdItems = temp4,
+                        SelectdItems = goldTypes,
                     });
                     sort++;
                 }
@@ -189,7 +189,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
                    .ToList();
                 foreach (var tag in tags)
                 {
-                    var temp5 = resData.Where(w => w.TagId == tag.Key.TagId).GroupBy(g => new { TagItemId = g.TagItemId, TagItemName = g.TagItemName })
+                    var tagItems = resData.Where(w => w.TagId == tag.Key.TagId).GroupBy(g => new { TagItemId = g.TagItemId, TagItemName = g.TagItemName })
                    .Where(w => w.Key.TagItemId.IsNotEmpty())
                    .Select(s => new SearchItem()
                    {
@@ -203,7 +203,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
                         SearchKey = WSearchKey.TagItemId.ToString(),
                         Title = tag.Key.TagName,
                         Sort = sort,
-                        SelectdItems = temp5,
+                        SelectdItems = tagItems,
                     });
                     sort++;
                 }
@@ -222,14 +222,14 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
                 //主石
                 if (data.HideKeys == null || !data.HideKeys.Contains(WSearchKey.StoneWeights.ToString()))
                 {
-                    var temp6 = sizes.Where(w => w.CategoryId == 22).GroupBy(g => new { ValueDec = g.ValueDec, StockName = g.StockName })
+                    var stoneWeights = sizes.Where(w => w.CategoryId == 22).GroupBy(g => new { ValueDec = g.ValueDec, StockName = g.StockName })
                         .OrderBy(t => t.Key.ValueDec)
                         .Select(s => new SearchItem()
                         {
                             Id = s.Key.ValueDec.Value.ToString("G0"),
                             Name = s.Key.StockName
                         }).ToList();
-                    if (temp6.Count > 0)
+                    if (stoneWeights.Count > 0)
                     {
                         ls.Add(new ProductListConditionModel()
                         {
@@ -237,7 +237,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
                             Title = "主石",
                             SearchKey = WSearchKey.StoneWeights.ToString(),
                             Sort = sort,
-                            SelectdItems = temp6,
+                            SelectdItems = stoneWeights,
                         });
                         sort++;
                     }
@@ -248,7 +248,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
                 //颜色
                 if (data.HideKeys == null || !data.HideKeys.Contains(WSearchKey.Colors.ToString()))
                 {
-                    var temp7 = sizes.Where(w => w.CategoryId == 24).GroupBy(g =>
+                    var colors = sizes.Where(w => w.CategoryId == 24).GroupBy(g =>
                              new { ValueStr = g.ValueStr, StockName = g.StockName })
                              .Select(s => new SearchItem()
                              {
@@ -257,7 +257,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
                              })
                              .OrderBy(o => o.Name)
                              .ToList();
-                    if (temp7.Count > 0)
+                    if (colors.Count > 0)
                     {
                         ls.Add(new ProductListConditionModel()
                         {
@@ -265,7 +265,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
                             Title = "颜色",
                             SearchKey = WSearchKey.Colors.ToString(),
                             Sort = sort,
-                            SelectdItems = temp7,
+                            SelectdItems = colors,
                         });
                         sort++;
                     }
@@ -273,7 +273,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
                 //净度
                 if (data.HideKeys == null || !data.HideKeys.Contains(WSearchKey.Claritys.ToString()))
                 {
-                    var temp8 = sizes.Where(w => w.CategoryId == 23)
+                    var claritys = sizes.Where(w => w.CategoryId == 23)
                        .GroupBy(g => new { ValueStr = g.ValueStr, StockName = g.StockName })
                       .Select(s => new SearchItem()
                       {
@@ -282,7 +282,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
                       })
                       .OrderBy(o => Learun.Util.Sort.ClaritysSort.GetSortCode(o.Name))
                          .ToList();
-                    if (temp8.Count > 0)
+                    if (claritys.Count > 0)
                     {
                         ls.Add(new ProductListConditionModel()
                         {
@@ -290,7 +290,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
                             Title = "净度",
                             SearchKey = WSearchKey.Claritys.ToString(),
                             Sort = sort,
-                            SelectdItems = temp8,
+                            SelectdItems = claritys,
                         });
                         sort++;
                     }
@@ -298,14 +298,14 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
                 //尺寸
                 if (data.HideKeys == null || !data.HideKeys.Contains(WSearchKey.StockSizes.ToString()))
                 {
-                    var temp9 = sizes.Where(w => w.CategoryId == 21).GroupBy(g => new { ValueDec = g.ValueDec, StockName = g.StockName })
+                    var stockSizes = sizes.Where(w => w.CategoryId == 21).GroupBy(g => new { ValueDec = g.ValueDec, StockName = g.StockName })
                         .OrderBy(t => t.Key.ValueDec)
                         .Select(s => new SearchItem()
                         {
                             Id = s.Key.ValueDec.Value.ToString("G0"),
                             Name = $"{(data.CategoryId.IsNotEmptyList() ? (data.CategoryId.Exists(e => e == "00becac6-1526-4e55-86aa-056cc26cec6d") ? s.Key.ValueDec.Value.ToString("G0") + "#" : s.Key.ValueDec.Value.ToString("G0")) : s.Key.ValueDec.Value.ToString("G0"))}"
                         }).ToList();
-                    if (temp9.Count > 0)
+                    if (stockSizes.Count > 0)
                     {
                         ls.Add(new ProductListConditionModel()
                         {
@@ -313,7 +313,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
                             Title = "尺寸",
                             SearchKey = WSearchKey.StockSizes.ToString(),
                             Sort = sort,
-                            SelectdItems = temp9,
+                            SelectdItems = stockSizes,
                         });
                         sort++;
                     }
