@@ -177,7 +177,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
             {
                 globalTag = GetGlobalTagItemList(data, null).ToList();
             }
-            var setting = GetShopSearchSetting(new { CustomerId = data?.CustomerId }.ToJson()).Where(t => t.CategoryId == 3).ToList();
+            var setting = GetShopSearchSetting(new { CustomerId = data?.CustomerId }.ToJson()).Where(t => t.CategoryId == (int)CategoryEnum.认证墙).ToList();
             StrHelper.GetSqlStr("", sql, p, globalTag, setting, null, null, null, data);
 
             sql.Append($" )a ");

@@ -39,7 +39,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
             }
             else
             {
-                var settings = GetShopSearchSetting(new { data?.CustomerId }.ToJson()).Where(t => t.CategoryId == 3).ToList();
+                var settings = GetShopSearchSetting(new { data?.CustomerId }.ToJson()).Where(t => t.CategoryId == (int)CategoryEnum.认证墙).ToList();
                 StrHelper.GetSqlStr(data.ToJson(), strSql, null, searchSettings: settings);
             }
             strSql.Append("   group by A.CategoryId,A.MainStoneMark ");
@@ -65,7 +65,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
             }
             else
             {
-                var settings = GetShopSearchSetting(new { data?.CustomerId }.ToJson()).Where(t => t.CategoryId == 3).ToList();
+                var settings = GetShopSearchSetting(new { data?.CustomerId }.ToJson()).Where(t => t.CategoryId == (int)CategoryEnum.认证墙).ToList();
                 StrHelper.GetSqlStr(data.ToJson(), strSql, null, searchSettings: settings);
             }
 
@@ -96,7 +96,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
             else
             {
                 strSql.Append(" AND a.EnabledMark=1 AND A.DeleteMark = 0 AND LockStockNums<A.StockNums AND A.AccessoriesMark<>1 AND A.ScmEnCode NOT IN ('ZLFNQKJ')  ) a where 1=1 ");
-                var settings = GetShopSearchSetting(new { data?.CustomerId }.ToJson()).Where(t => t.CategoryId == 3).ToList();
+                var settings = GetShopSearchSetting(new { data?.CustomerId }.ToJson()).Where(t => t.CategoryId == (int)CategoryEnum.认证墙).ToList();
                 StrHelper.GetSqlStr(data.ToJson(), strSql, parameter, searchSettings: settings);
             }
             var ignoreScmConfig = GetIgnoreScmConfig(data?.CustomerId);
@@ -132,7 +132,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
 		            INNER JOIN [dbo].[view_Store_Product_TagItem] pti on pta.TagItemId = pti.TagItemId AND pti.TagItemId in ('fca8e846-ca65-4d90-86e8-14eea23b3a5a')
 		            WHERE 1=1 AND a.ProductId=pta.ProductId) ");
 
-                var settings = GetShopSearchSetting(new { data?.CustomerId }.ToJson()).Where(t => t.CategoryId == 3).ToList();
+                var settings = GetShopSearchSetting(new { data?.CustomerId }.ToJson()).Where(t => t.CategoryId == (int)CategoryEnum.认证墙).ToList();
                 StrHelper.GetSqlStr("", strSql, null, searchSettings: settings);
             }
 
@@ -156,7 +156,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
             strSql.Append($" select isnull(SUM(a.StockQuantity),0)*3 as Nums  from [dbo].[view_Store_ProductMain] a where 1=1 ");
 
             strSql.Append($"   AND (a.CategoryId ='ba76a294-aac6-4355-89cb-59975b480dde' )  ");
-            var settings = GetShopSearchSetting(new { data?.CustomerId }.ToJson()).Where(t => t.CategoryId == 3).ToList();
+            var settings = GetShopSearchSetting(new { data?.CustomerId }.ToJson()).Where(t => t.CategoryId == (int)CategoryEnum.认证墙).ToList();
 
             StrHelper.GetSqlStr(new ProductSearch { Platform = 2 }.ToJson(), strSql, null, searchSettings: settings);
             return new RepositoryFactory().BaseRepository("ZJBaseDbRead").FindObject(strSql.ToString()).ToInt();
@@ -173,7 +173,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
             var strSql = new StringBuilder();
             strSql.Append($" select isnull(SUM(a.StockQuantity),0)*3 as Nums  from [dbo].[view_Store_ProductMain] a where 1=1 ");
             strSql.Append($"  and CategoryItemId in ('3468aee7-05a6-4891-9981-3b368860edc7','b2bdd173-bd8d-4800-8a06-ad6c623790d8') and GoldTypeId='75a338f5-0cce-4815-bc13-137efe216164'  ");
-            var settings = GetShopSearchSetting(new { data?.CustomerId }.ToJson()).Where(t => t.CategoryId == 3).ToList();
+            var settings = GetShopSearchSetting(new { data?.CustomerId }.ToJson()).Where(t => t.CategoryId == (int)CategoryEnum.认证墙).ToList();
             StrHelper.GetSqlStr("", strSql, null, searchSettings: settings);
             return new RepositoryFactory().BaseRepository("ZJBaseDbRead").FindObject(strSql.ToString()).ToInt();
 

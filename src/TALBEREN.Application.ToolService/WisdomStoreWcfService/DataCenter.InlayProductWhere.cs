@@ -49,7 +49,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
                             ) a WHERE 1=1 ");
 
                 //获取是否显示展示设置
-                var extendWhereSetting = GetShopSearchSetting(new { data?.CustomerId }.ToJson()).Where(t => t.CategoryId == 3).ToList();
+                var extendWhereSetting = GetShopSearchSetting(new { data?.CustomerId }.ToJson()).Where(t => t.CategoryId == (int)CategoryEnum.认证墙).ToList();
 
                 ToolService.Common.StrHelper.GetSqlStr("", sql, parameter, null, extendWhereSetting, null, null, null, data);
 

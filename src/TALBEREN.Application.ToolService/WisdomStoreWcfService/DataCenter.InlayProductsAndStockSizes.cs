@@ -67,7 +67,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
               --LEFT JOIN [dbo].[Activity_ProductPromotionDetail] d WITH(NOLOCK)  ON a.productid=d.productid   
                WHERE 1=1  AND LockStockNums<A.StockNums  AND A.DeleteMark = 0 AND A.EnabledMark = 1 AND A.AccessoriesMark<>1 AND A.ScmEnCode NOT IN ('ZLFNQKJ')
                 ) a where 1=1   ");
-            List<ShopSearchSetting> MarkSetting = GetShopSearchSetting(new { CustomerId = data?.CustomerId }.ToJson()).Where(t => t.CategoryId == 3).ToList();
+            List<ShopSearchSetting> MarkSetting = GetShopSearchSetting(new { CustomerId = data?.CustomerId }.ToJson()).Where(t => t.CategoryId == (int)CategoryEnum.认证墙).ToList();
             List<PlusTagItems> plusTagItems = new List<PlusTagItems>();
             if (data.TagItemId != null && data.TagItemId.Count > 0)
             {

@@ -40,7 +40,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
 
             var shopSearchSetting = GetShopSearchSetting(new { CustomerId = data?.CustomerId }.ToJson()).Where
 
-                                    (t => t.CategoryId == 3).ToList();
+                                    (t => t.CategoryId == (int)CategoryEnum.认证墙).ToList();
 
             StrHelper.GetSqlStr(data.ToJson(), strSql, parameter, null, shopSearchSetting, null, null, null, null);
 
@@ -82,7 +82,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
 
 
             var shopSearchSetting = GetShopSearchSetting(new { CustomerId = data?.CustomerId }.ToJson()).Where
-                                    (t => t.CategoryId == 3).ToList();
+                                    (t => t.CategoryId == (int)CategoryEnum.认证墙).ToList();
 
 
             StrHelper.GetSqlStr(data.ToJson(), strSql, parameter, null, shopSearchSetting, null, null, null, null);
@@ -294,7 +294,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
             }
             //橱窗配置产品
            var shopSearchSetting = GetShopSearchSetting(new { CustomerId = data?.CustomerId }.ToJson()).Where
-                                    (t => t.CategoryId == 3).ToList();
+                                    (t => t.CategoryId == (int)CategoryEnum.认证墙).ToList();
 
             
             StrHelper.GetSqlStr(data.ToJson(), strSql, parameter, tagItems, shopSearchSetting, null, null, null, null);
@@ -362,7 +362,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
             }
             //橱窗配置产品
             var shopSearchSetting = GetShopSearchSetting(new { CustomerId = data?.CustomerId }.ToJson()).Where
-                                    (t => t.CategoryId == 3).ToList();
+                                    (t => t.CategoryId == (int)CategoryEnum.认证墙).ToList();
 
             StrHelper.GetSqlStr(data.ProductSearch.ToJson(), strSql, parameter, tagItems, shopSearchSetting, null, null, null, null);
 
@@ -405,7 +405,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
             }
             //橱窗配置产品
             var shopSearchSetting = GetShopSearchSetting(new { CustomerId = data?.CustomerId }.ToJson()).Where
-                                    (t => t.CategoryId == 3).ToList();
+                                    (t => t.CategoryId == (int)CategoryEnum.认证墙).ToList();
 
             StrHelper.GetSqlStr("", strSql, parameter, tagItems, shopSearchSetting, null, null, null, data.ProductSearch);
 

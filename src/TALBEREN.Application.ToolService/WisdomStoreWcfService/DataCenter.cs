@@ -69,7 +69,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
                 WHERE 1=1  AND LockStockNums<A.StockNums  AND A.DeleteMark = 0 AND A.EnabledMark = 1 AND A.AccessoriesMark<>1 AND A.ScmEnCode NOT IN ('ZLFNQKJ')) a WHERE 1=1  ");
 
             //获取店铺设置
-            var shopSearchSettingList = GetShopSearchSetting(new { CustomerId = data?.CustomerId }.ToJson()).Where(t => t.CategoryId == 3).ToList();
+            var shopSearchSettingList = GetShopSearchSetting(new { CustomerId = data?.CustomerId }.ToJson()).Where(t => t.CategoryId == (int)CategoryEnum.认证墙).ToList();
             //标签名称
             var tagItemList = new List<PlusTagItems>();
             if (data.TagItemId.IsNotEmptyList())
@@ -148,7 +148,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
             strSql.Append(@"
   WHERE 1=1  ");
             //获取店铺设置
-            var shopSearchSettingList = GetShopSearchSetting(new { CustomerId = data?.CustomerId }.ToJson()).Where(t => t.CategoryId == 3).ToList();
+            var shopSearchSettingList = GetShopSearchSetting(new { CustomerId = data?.CustomerId }.ToJson()).Where(t => t.CategoryId == (int)CategoryEnum.认证墙).ToList();
             StrHelper.GetSqlStr(data.ToJson(), strSql, parameter, null, shopSearchSettingList, null, null, reqProductTops);
 
             var ignoreScmConfigList = GetIgnoreScmConfig(data?.CustomerId);
@@ -187,7 +187,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
                 LEFT JOIN dbo.Store_CustomerApiLog b(NOLOCK ) ON b.KeyData=a.ProductId { ((data.CustomerId.IsNotEmpty()) ? " and b.CustomerId=@LogCustomerId " : "")}
                 WHERE 1=1  ");
             //获取店铺设置
-            var shopSearchSettingList = GetShopSearchSetting(new { CustomerId = data?.CustomerId }.ToJson()).Where(t => t.CategoryId == 3).ToList();
+            var shopSearchSettingList = GetShopSearchSetting(new { CustomerId = data?.CustomerId }.ToJson()).Where(t => t.CategoryId == (int)CategoryEnum.认证墙).ToList();
             StrHelper.GetSqlStr(data.ToJson(), strSql, parameter, null, shopSearchSettingList, browseProduct);
             strSql.Append(" ) t where Row = 1 ");
             if (pagination == null)
