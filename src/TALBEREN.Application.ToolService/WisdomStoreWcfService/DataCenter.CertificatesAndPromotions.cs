@@ -190,8 +190,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
                 LEFT JOIN dbo.Product_TagAlbums b with(nolock) ON a.ProductId = b.ProductId 
                 LEFT JOIN dbo.Product_TagItem c with(nolock) ON b.TagItemId = c.TagItemId AND c.DeleteMark = 0 
                 LEFT JOIN dbo.Product_Tag d with(nolock) ON c.TagId = d.TagId AND d.DeleteMark = 0 ");
-            var getList = new RepositoryFactory().BaseRepository("ZJBaseDbRead").FindList<ResProductGroupModel>(sql.ToString(), p);
-            return getList.ToList();
+            return new RepositoryFactory().BaseRepository("ZJBaseDbRead").FindList<ResProductGroupModel>(sql.ToString(), p).ToList();
         }
     }
 }

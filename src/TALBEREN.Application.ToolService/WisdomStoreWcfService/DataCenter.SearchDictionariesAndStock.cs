@@ -97,9 +97,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
                     var sb = new StringBuilder();
                     sb.Append(" select * from [dbo].view_Search_BaseTags a where 1=1 ");
                     var repD = new RepositoryFactory().BaseRepository("ZJBaseDbRead");
-                    var results = repD.FindList<PlusTagItems>(sb.ToString());
-                    var resultValues = results.ToHashSet();
-                    var result = resultValues.ToHashSet();
+                    var result = repD.FindList<PlusTagItems>(sb.ToString()).ToHashSet();
                     redisCache.WriteCache(result, redisKey, DateTime.Now.AddMinutes(120.ToInt()));//120
                     return result;
                 }
@@ -358,8 +356,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
             sb.Append("  and  (  ISNULL(ReserveMark,0)=0  ) ");
             sb.Append(" order by  GoldWeight asc,Barcode asc ");
             var repD = new RepositoryFactory().BaseRepository("ZJBaseDbRead");
-            var database = repD.FindList<StockEntity>(sb.ToString(), dp);
-            return database;
+            return repD.FindList<StockEntity>(sb.ToString(), dp);
         }
 
         /// <summary>
@@ -391,8 +388,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
                 }
             }
             var repD = new RepositoryFactory().BaseRepository("ZJBaseDbRead");
-            var database = repD.FindList<StockEntity>(sb.ToString(), dp);
-            return database;
+            return repD.FindList<StockEntity>(sb.ToString(), dp);
         }
 
         public IEnumerable<string> PlusProductStockGoldWeightStrs(ReqProductStockCondition data)
@@ -493,8 +489,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
             {
                 sb.Append(" AND StockId in (" + list.GetWhereIds() + ") ");
                 var repD = new RepositoryFactory().BaseRepository("ZJBaseDbRead");
-                var database = repD.FindList<StockExpansionEntity>(sb.ToString(), dp);
-                return database.OrderByDescending(y => y.SalePrice).Distinct();
+                return repD.FindList<StockExpansionEntity>(sb.ToString(), dp).OrderByDescending(y => y.SalePrice).Distinct();
             }
             return null;
         }
@@ -515,8 +510,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
                 sb.Append(@" SELECT  t.CustomerCollectionId, t.UserId, t.ProductId FROM Store_CustomerCollection t with (nolock) where 1=1 and UserId=@UserId ");
                 dp.Add("@UserId", userId ?? "");
                 var repD = new RepositoryFactory().BaseRepository("WSDataLink");
-                var database = repD.FindList<CustomerCollectionEntity>(sb.ToString(), dp).ToList();
-                return database;
+                return repD.FindList<CustomerCollectionEntity>(sb.ToString(), dp).ToList();
             }
             catch (Exception)
             {

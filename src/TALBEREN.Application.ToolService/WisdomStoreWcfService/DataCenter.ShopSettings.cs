@@ -202,8 +202,7 @@ and t.EnabledMark = 1 and a.EnabledMark = 1 and b.EnabledMark = 1 and c.EnabledM
 
             var db = new Learun.DataBase.Repository.RepositoryFactory().BaseRepository("ZJBaseDbRead");
 
-            var result = db.FindList<ResCustomerPayCategoryModel>(strSql.ToString(), new { CustomerShopPayCategoryId = CustomerShopPayCategoryId }).FirstOrDefault();
-            return result;
+            return db.FindList<ResCustomerPayCategoryModel>(strSql.ToString(), new { CustomerShopPayCategoryId = CustomerShopPayCategoryId }).FirstOrDefault();
         }
         #endregion
 
@@ -258,8 +257,7 @@ and t.EnabledMark = 1 and a.EnabledMark = 1 and b.EnabledMark = 1 and c.EnabledM
 
             var db = new Learun.DataBase.Repository.RepositoryFactory().BaseRepository("ZJBaseDbRead");
 
-            var result = db.FindList<ResRecommendCategory>(strSql.ToString(), new { ChannelId = ChannelId }).ToList();
-            return result;
+            return db.FindList<ResRecommendCategory>(strSql.ToString(), new { ChannelId = ChannelId }).ToList();
         }
         #endregion
 

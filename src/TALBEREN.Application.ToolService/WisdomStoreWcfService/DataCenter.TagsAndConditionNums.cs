@@ -130,8 +130,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
 
             var list = GetTagItems(data);
             //根据TagItemId进一步筛选
-            var result = GetGlobalTagItemList(new ProductSearch()).Where(t => list.Contains(t.TagItemId)).ToList();
-            return result;
+            return GetGlobalTagItemList(new ProductSearch()).Where(t => list.Contains(t.TagItemId)).ToList();
         }
 
 
@@ -373,8 +372,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
             }
 
 
-            var list = new RepositoryFactory().BaseRepository("ZJBaseDbRead").FindObject(strSql.ToString(), parameter).ToInt();
-            return list;
+            return new RepositoryFactory().BaseRepository("ZJBaseDbRead").FindObject(strSql.ToString(), parameter).ToInt();
         }
 
         /// <summary>
@@ -416,8 +414,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
             }
             #endregion
 
-            var list = new RepositoryFactory().BaseRepository("ZJBaseDbRead").FindObject(strSql.ToString(), parameter).ToInt();
-            return list;
+            return new RepositoryFactory().BaseRepository("ZJBaseDbRead").FindObject(strSql.ToString(), parameter).ToInt();
         }
         #endregion
     }
