@@ -57,7 +57,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
                     sb.Append(" select * from [dbo].view_Store_Product_Category a where 1=1 Order by SortCode  ");
                     var repD = new RepositoryFactory().BaseRepository("ZJBaseDbRead");
                     var result = repD.FindList<CategoryModel>(sb.ToString()).ToHashSet();
-                    redisCache.WriteCache(result, redisKey, DateTime.Now.AddMinutes(120.ToInt()));//120
+                    redisCache.WriteCache(result, redisKey, DateTime.Now.AddMinutes(120));//120
                     return result;
                 }
             }
@@ -98,7 +98,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
                     sb.Append(" select * from [dbo].view_Search_BaseTags a where 1=1 ");
                     var repD = new RepositoryFactory().BaseRepository("ZJBaseDbRead");
                     var result = repD.FindList<PlusTagItems>(sb.ToString()).ToHashSet();
-                    redisCache.WriteCache(result, redisKey, DateTime.Now.AddMinutes(120.ToInt()));//120
+                    redisCache.WriteCache(result, redisKey, DateTime.Now.AddMinutes(120));//120
                     return result;
                 }
             }
@@ -139,7 +139,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
                     sb.Append(" select * from [dbo].view_Store_Product_GoldType a where 1=1   Order by a.SortCode  ");
                     var repD = new RepositoryFactory().BaseRepository("ZJBaseDbRead");
                     var result = repD.FindList<GoldTypeEntity>(sb.ToString()).ToHashSet();
-                    redisCache.WriteCache(result, redisKey, DateTime.Now.AddMinutes(120.ToInt()));//120
+                    redisCache.WriteCache(result, redisKey, DateTime.Now.AddMinutes(120));//120
                     return result;
                 }
             }
@@ -180,7 +180,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
                     sb.Append(" select * from [dbo].view_Store_Product_Classification a where 1=1  Order by a.SortCode  ");
                     var repD = new RepositoryFactory().BaseRepository("ZJBaseDbRead");
                     var result = repD.FindList<ClassificationModel>(sb.ToString()).ToHashSet();
-                    redisCache.WriteCache(result, redisKey, DateTime.Now.AddMinutes(120.ToInt()));//120
+                    redisCache.WriteCache(result, redisKey, DateTime.Now.AddMinutes(120));//120
                     return result;
                 }
             }
@@ -223,7 +223,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
                     sb.Append(" select * from [dbo].view_Search_ProductAlbums a where 1=1 ");
                     var repD = new RepositoryFactory().BaseRepository("ZJBaseDbRead");
                     var result = repD.FindList<ResProductAlbums>(sb.ToString()).ToHashSet();
-                    webCache.WriteCache(result, redisKey, DateTime.Now.AddMinutes(30.ToInt()));
+                    webCache.WriteCache(result, redisKey, DateTime.Now.AddMinutes(30));
                     return result;
                 }
             }
@@ -259,7 +259,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
                         if (resultValue != null)
                         {
                             new Task(() => {
-                                webCache.WriteCache(resultValue, redisKey, DateTime.Now.AddMinutes(30.ToInt()));
+                                webCache.WriteCache(resultValue, redisKey, DateTime.Now.AddMinutes(30));
                             }).Start();
                             return resultValue;
                         }
@@ -308,7 +308,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
                         from [dbo].view_Store_Search_ProductMain a where 1=1 ");
                     var repD = new RepositoryFactory().BaseRepository("ZJBaseDbRead");
                     var result = repD.FindList<SearchProductMainModel>(sb.ToString()).ToHashSet();
-                    webCache.WriteCache(result, redisKey, DateTime.Now.AddMinutes(30.ToInt()));
+                    webCache.WriteCache(result, redisKey, DateTime.Now.AddMinutes(30));
                     return result;
                 }
             }
@@ -456,7 +456,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
                          ORDER BY GoodsNo ");
                     var repD = new RepositoryFactory().BaseRepository("ZJBaseDbRead");
                     var result = repD.FindList<ResStockGoldWeightModel>(sb.ToString()).ToHashSet();
-                    webCache.WriteCache(result, redisKey, DateTime.Now.AddMinutes(30.ToInt()));
+                    webCache.WriteCache(result, redisKey, DateTime.Now.AddMinutes(30));
                     return result;
                 }
             }

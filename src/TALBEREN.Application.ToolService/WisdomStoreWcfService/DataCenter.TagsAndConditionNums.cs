@@ -166,7 +166,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
 
             if (isCached)
             {
-                redisCache.WriteCache(result, redisKey, DateTime.Now.AddMinutes(60.ToInt()));
+                redisCache.WriteCache(result, redisKey, DateTime.Now.AddMinutes(60));
             }
             return result;
         }
@@ -216,7 +216,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
             var result = db.FindList<PlusTagItems>(strSql.ToString(), parameter);
             if (isCached)
             {
-                redisCache.WriteCache(result, redisKey, DateTime.Now.AddMinutes(60.ToInt()));
+                redisCache.WriteCache(result, redisKey, DateTime.Now.AddMinutes(60));
             }
             return result;
         }
@@ -260,7 +260,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
             var result = db.FindList<PlusTagItems>(strSql.ToString(), parameter);
             if (isCached)
             {
-                redisCache.WriteCache(result, redisKey, DateTime.Now.AddMinutes(60.ToInt()));
+                redisCache.WriteCache(result, redisKey, DateTime.Now.AddMinutes(60));
             }
             return result;
         }
