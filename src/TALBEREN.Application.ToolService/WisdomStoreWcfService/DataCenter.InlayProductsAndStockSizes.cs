@@ -67,13 +67,13 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
               --LEFT JOIN [dbo].[Activity_ProductPromotionDetail] d WITH(NOLOCK)  ON a.productid=d.productid   
                WHERE 1=1  AND LockStockNums<A.StockNums  AND A.DeleteMark = 0 AND A.EnabledMark = 1 AND A.AccessoriesMark<>1 AND A.ScmEnCode NOT IN ('ZLFNQKJ')
                 ) a where 1=1   ");
-            List<ShopSearchSetting> MarkSetting = GetShopSearchSetting(new { CustomerId = data?.CustomerId }.ToJson()).Where(t => t.CategoryId == (int)CategoryEnum.认证墙).ToList();
+            List<ShopSearchSetting> searchSettings = GetShopSearchSetting(new { CustomerId = data?.CustomerId }.ToJson()).Where(t => t.CategoryId == (int)CategoryEnum.认证墙).ToList();
             List<PlusTagItems> plusTagItems = new List<PlusTagItems>();
             if (data.TagItemId != null && data.TagItemId.Count > 0)
             {
                 plusTagItems = GetGlobalTagItemList(data).ToList();
             }
-            StrHelper.GetSqlStr("", sb, dp, Tags: plusTagItems, searchSettings: MarkSetting, inlayProductSearch: data);
+            StrHelper.GetSqlStr("", sb, dp, Tags: plusTagItems, searchSettings: searchSettings, inlayProductSearch: data);
             List<CustomIgnoreScmConfigEntity> ignoreScmConfigs = GetIgnoreScmConfig(data?.CustomerId);
             if (ignoreScmConfigs?.Count > 0)
             {
@@ -218,46 +218,46 @@ WHERE   b.DeleteMark = 0
 
             StringBuilder stone = new StringBuilder();
             stone.Append("\n AND ( \n");
-            bool first = false;
+            bool isOrFlag = false;
 
             if (data.StockSizes.IsNotEmptyList())
             {
-                stone.Append($@"  {(first ? "\n\t OR" : "")} (t.CategoryId=21 AND t.ValueDec IN @StockSizeValues)");
+                stone.Append($@"  {(isOrFlag ? "\n\t OR" : "")} (t.CategoryId=21 AND t.ValueDec IN @StockSizeValues)");
                 dp.Add("@StockSizeValues", data.StockSizes);
             }
             else
             {
-                stone.Append($" {(first ? "\n\t OR" : "")}    (t.CategoryId=21) ");
+                stone.Append($" {(isOrFlag ? "\n\t OR" : "")}    (t.CategoryId=21) ");
             }
-            first = true;
+            isOrFlag = true;
 
             if (data.StoneWeights.IsNotEmptyList())
             {
-                stone.Append($@"  {(first ? "\n\t OR" : "")} (t.CategoryId=22 AND t.ValueDec IN @StoneWeightValues)");
+                stone.Append($@"  {(isOrFlag ? "\n\t OR" : "")} (t.CategoryId=22 AND t.ValueDec IN @StoneWeightValues)");
                 dp.Add("@StoneWeightValues", data.StoneWeights);
             }
             else
             {
-                stone.Append($" {(first ? "\n\t OR" : "")}    (t.CategoryId=22) ");
+                stone.Append($" {(isOrFlag ? "\n\t OR" : "")}    (t.CategoryId=22) ");
             }
 
             if (data.Claritys.IsNotEmptyList())
             {
-                stone.Append($@"  {(first ? "\n\t OR" : "")} (t.CategoryId=23 AND t.ValueStr IN @ClarityValues)");
+                stone.Append($@"  {(isOrFlag ? "\n\t OR" : "")} (t.CategoryId=23 AND t.ValueStr IN @ClarityValues)");
                 dp.Add("@ClarityValues", data.Claritys);
             }
             else
             {
-                stone.Append($" {(first ? "\n\t OR" : "")}    (t.CategoryId=23) ");
+                stone.Append($" {(isOrFlag ? "\n\t OR" : "")}    (t.CategoryId=23) ");
             }
             if (data.Colors.IsNotEmptyList())
             {
-                stone.Append($@"  {(first ? "\n\t OR" : "")} (t.CategoryId=24 AND t.ValueStr IN @ColorValues)");
+                stone.Append($@"  {(isOrFlag ? "\n\t OR" : "")} (t.CategoryId=24 AND t.ValueStr IN @ColorValues)");
                 dp.Add("@ColorValues", data.Colors);
             }
             else
             {
-                stone.Append($" {(first ? "\n\t OR" : "")}    (t.CategoryId=24) ");
+                stone.Append($" {(isOrFlag ? "\n\t OR" : "")}    (t.CategoryId=24) ");
             }
             stone.Append("\n ) ");
 
