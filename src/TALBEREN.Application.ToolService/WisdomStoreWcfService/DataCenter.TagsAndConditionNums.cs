@@ -108,9 +108,9 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
                 db = new RepositoryFactory().BaseRepository("ZJBaseDbRead");
             }
             
-            var listTagItemList = GetTagItemList(data).Select(t => t.TagId).ToList();
+            var tagIds = GetTagItemList(data).Select(t => t.TagId).ToList();
             var tagList = GetGlobalTagList(data).Where(t => {
-                return listTagItemList.Contains(t.TagId);
+                return tagIds.Contains(t.TagId);
                 }).Distinct();
             return tagList;
         }
