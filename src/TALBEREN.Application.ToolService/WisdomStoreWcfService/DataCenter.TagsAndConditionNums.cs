@@ -53,7 +53,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
             strSql.Append("  group by  A.CategoryItemId ,B.CategoryName,B.SortCode  ");
             strSql.Append(" Order by B.SortCode  ");
 
-            return new RepositoryFactory().BaseRepository("ZJBaseDbRead").FindList<CategoryModel>(strSql.ToString(), parameter); ;
+            return new RepositoryFactory().BaseRepository("ZJBaseDbRead").FindList<CategoryModel>(strSql.ToString(), parameter);
 
         }
         #endregion
@@ -95,7 +95,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
             strSql.Append(") select distinct  ClassificationId,ClassificationName from temProduct  WITH (NOLOCK) where ClassificationId is not null  ");
 
 
-            return new RepositoryFactory().BaseRepository("ZJBaseDbRead").FindList<ResClassification>(strSql.ToString(), parameter); ;
+            return new RepositoryFactory().BaseRepository("ZJBaseDbRead").FindList<ResClassification>(strSql.ToString(), parameter);
 
         }
         #endregion
