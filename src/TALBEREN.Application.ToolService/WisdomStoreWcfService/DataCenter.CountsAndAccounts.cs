@@ -18,7 +18,6 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
         public IEnumerable<ProductCategorysModel> GetProductCategoryList(StoreBaseEntity data)
         {
             var strSql = new StringBuilder();
-            var dp = new List<DbParameter>();
             strSql.Append($@"  
                         select isnull(SUM(A.[StockQuantity]),0)*(IIF(a.MainStoneMark=1,1,3)) as Nums,SUM(1) StyleNums ,a.CategoryId from (SELECT  a.ProductId,A.CategoryItemId,A.CategoryName,A.GoldTypeName,a.ClassificationName, GoodsNo,A.CategoryId,[GoldTypeId],PriceMechanismId,A.PriceMechanismName,A.ProductPriceCategory ,a.SortCode,OrderCount,ScmEnCode,   ([StockNums]-LockStockNums)  AS StockQuantity , ProductIntId,ClassificationId,MainStoneMark,SpecialMark , SpecialPrice,StockShowModel
 	           ,(CASE WHEN ( a.GoldTypeId ='93BA8AAC-5F13-4D3C-8E41-448189DE4F12' AND A.CategoryId!='29991ff3-24bf-44a5-b4f7-65891a474186'  AND A.ScmEnCode {(Learun.Util.Extensions.IsNotEmptyList(SelfScmCodes) ? " in (" + SelfScmCodes.Select(t => t.TagId).ToList().GetWhereIds() + " ) " : "='ZYC'")})  THEN  1
@@ -49,7 +48,6 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
         public IEnumerable<ProductCategorysModel> GetProductCategoryItemList(StoreBaseEntity data)
         {
             var strSql = new StringBuilder();
-            var dp = new List<DbParameter>();
             strSql.Append($@"  
                         select isnull(SUM(A.[StockQuantity]),0)*(IIF(a.MainStoneMark=1,1,3)) as Nums,SUM(1) StyleNums ,a.CategoryId ,a.CategoryItemId from (SELECT  a.ProductId,A.CategoryItemId,A.CategoryName,A.GoldTypeName,a.ClassificationName, GoodsNo,A.CategoryId,[GoldTypeId],PriceMechanismId,A.PriceMechanismName,A.ProductPriceCategory ,a.SortCode,OrderCount,ScmEnCode,   ([StockNums]-LockStockNums)  AS StockQuantity , ProductIntId,ClassificationId,MainStoneMark,SpecialMark , SpecialPrice,StockShowModel
 	            ,(CASE WHEN ( a.GoldTypeId ='93BA8AAC-5F13-4D3C-8E41-448189DE4F12' AND A.CategoryId!='29991ff3-24bf-44a5-b4f7-65891a474186'  AND A.ScmEnCode {(Learun.Util.Extensions.IsNotEmptyList(SelfScmCodes) ? " in (" + SelfScmCodes.Select(t => t.TagId).ToList().GetWhereIds() + " ) " : "='ZYC'")})  THEN  1
