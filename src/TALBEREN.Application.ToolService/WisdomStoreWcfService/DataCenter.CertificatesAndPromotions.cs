@@ -28,22 +28,22 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
         /// <returns></returns>
         public List<CertificateCategoryEntity> GetCertificateCategoryList(string CertificateCategoryId)
         {
-            var tag_prefix = "ToolWcfService_ZJDataInfo_GetCertificateCategoryList_";
-            var getCache = redisCache.GetCache<List<CertificateCategoryEntity>>(tag_prefix);
-            if (getCache != null)
+            var cacheKey = "ToolWcfService_ZJDataInfo_GetCertificateCategoryList_";
+            var cachedList = redisCache.GetCache<List<CertificateCategoryEntity>>(cacheKey);
+            if (cachedList != null)
             {
                 if (CertificateCategoryId.IsNotEmpty())
                 {
-                    return getCache.Where(t => t.CertificateCategoryId == CertificateCategoryId).ToList();
+                    return cachedList.Where(t => t.CertificateCategoryId == CertificateCategoryId).ToList();
                 }
-                return getCache;
+                return cachedList;
             }
             var strSql = new StringBuilder();
             strSql.Append($" select *  from [dbo].[view_Store_Product_CertificateCategory] t  where 1=1 ");
             var list = new RepositoryFactory().BaseRepository("ZJBaseDbRead").FindList<CertificateCategoryEntity>(strSql.ToString()).ToList();
             if (list.IsNotEmptyList())
             {
-                redisCache.WriteCache(list, tag_prefix, DateTime.Now.AddMinutes(60));
+                redisCache.WriteCache(list, cacheKey, DateTime.Now.AddMinutes(60));
             }
             if (CertificateCategoryId.IsNotEmpty())
             {
