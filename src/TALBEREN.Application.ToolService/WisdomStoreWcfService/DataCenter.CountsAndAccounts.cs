@@ -20,8 +20,8 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
             var strSql = new StringBuilder();
             strSql.Append($@"  
                         select isnull(SUM(A.[StockQuantity]),0)*(IIF(a.MainStoneMark=1,1,3)) as Nums,SUM(1) StyleNums ,a.CategoryId from (SELECT  a.ProductId,A.CategoryItemId,A.CategoryName,A.GoldTypeName,a.ClassificationName, GoodsNo,A.CategoryId,[GoldTypeId],PriceMechanismId,A.PriceMechanismName,A.ProductPriceCategory ,a.SortCode,OrderCount,ScmEnCode,   ([StockNums]-LockStockNums)  AS StockQuantity , ProductIntId,ClassificationId,MainStoneMark,SpecialMark , SpecialPrice,StockShowModel
-	           ,(CASE WHEN ( a.GoldTypeId ='93BA8AAC-5F13-4D3C-8E41-448189DE4F12' AND A.CategoryId!='29991ff3-24bf-44a5-b4f7-65891a474186'  AND A.ScmEnCode {(Learun.Util.Extensions.IsNotEmptyList(SelfScmCodes) ? " in (" + SelfScmCodes.Select(t => t.TagId).ToList().GetWhereIds() + " ) " : "='ZYC'")})  THEN  1
-				WHEN ( a.GoldTypeId ='93BA8AAC-5F13-4D3C-8E41-448189DE4F12' AND A.ScmEnCode {(Learun.Util.Extensions.IsNotEmptyList(SelfScmCodes) ? " not in (" + SelfScmCodes.Select(t => t.TagId).ToList().GetWhereIds() + " ) " : "!='ZYC'")} ) THEN 0
+	           ,(CASE WHEN ( a.GoldTypeId ='93BA8AAC-5F13-4D3C-8E41-448189DE4F12' AND A.CategoryId!='29991ff3-24bf-44a5-b4f7-65891a474186'  AND A.ScmEnCode {(SelfScmCodes.IsNotEmptyList() ? " in (" + SelfScmCodes.Select(t => t.TagId).ToList().GetWhereIds() + " ) " : "='ZYC'")})  THEN  1
+				WHEN ( a.GoldTypeId ='93BA8AAC-5F13-4D3C-8E41-448189DE4F12' AND A.ScmEnCode {(SelfScmCodes.IsNotEmptyList() ? " not in (" + SelfScmCodes.Select(t => t.TagId).ToList().GetWhereIds() + " ) " : "!='ZYC'")} ) THEN 0
 				ELSE  2 END) Four9ToThree9Mark
                ,[MinWeight] AS MinGoldWeight,[MaxWeight] AS MaxGoldWeight 
               FROM dbo.Product_ProductMain a WITH(NOLOCK) WHERE 1=1 AND a.EnabledMark=1  AND A.DeleteMark = 0 AND LockStockNums<A.StockNums AND A.AccessoriesMark<>1 AND A.ScmEnCode NOT IN ('ZLFNQKJ') ) a 
@@ -50,8 +50,8 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
             var strSql = new StringBuilder();
             strSql.Append($@"  
                         select isnull(SUM(A.[StockQuantity]),0)*(IIF(a.MainStoneMark=1,1,3)) as Nums,SUM(1) StyleNums ,a.CategoryId ,a.CategoryItemId from (SELECT  a.ProductId,A.CategoryItemId,A.CategoryName,A.GoldTypeName,a.ClassificationName, GoodsNo,A.CategoryId,[GoldTypeId],PriceMechanismId,A.PriceMechanismName,A.ProductPriceCategory ,a.SortCode,OrderCount,ScmEnCode,   ([StockNums]-LockStockNums)  AS StockQuantity , ProductIntId,ClassificationId,MainStoneMark,SpecialMark , SpecialPrice,StockShowModel
-	            ,(CASE WHEN ( a.GoldTypeId ='93BA8AAC-5F13-4D3C-8E41-448189DE4F12' AND A.CategoryId!='29991ff3-24bf-44a5-b4f7-65891a474186'  AND A.ScmEnCode {(Learun.Util.Extensions.IsNotEmptyList(SelfScmCodes) ? " in (" + SelfScmCodes.Select(t => t.TagId).ToList().GetWhereIds() + " ) " : "='ZYC'")})  THEN  1
-				WHEN ( a.GoldTypeId ='93BA8AAC-5F13-4D3C-8E41-448189DE4F12' AND A.ScmEnCode {(Learun.Util.Extensions.IsNotEmptyList(SelfScmCodes) ? " not in (" + SelfScmCodes.Select(t => t.TagId).ToList().GetWhereIds() + " ) " : "!='ZYC'")} ) THEN 0
+	            ,(CASE WHEN ( a.GoldTypeId ='93BA8AAC-5F13-4D3C-8E41-448189DE4F12' AND A.CategoryId!='29991ff3-24bf-44a5-b4f7-65891a474186'  AND A.ScmEnCode {(SelfScmCodes.IsNotEmptyList() ? " in (" + SelfScmCodes.Select(t => t.TagId).ToList().GetWhereIds() + " ) " : "='ZYC'")})  THEN  1
+				WHEN ( a.GoldTypeId ='93BA8AAC-5F13-4D3C-8E41-448189DE4F12' AND A.ScmEnCode {(SelfScmCodes.IsNotEmptyList() ? " not in (" + SelfScmCodes.Select(t => t.TagId).ToList().GetWhereIds() + " ) " : "!='ZYC'")} ) THEN 0
 				ELSE  2 END) Four9ToThree9Mark
                ,[MinWeight] AS MinGoldWeight,[MaxWeight] AS MaxGoldWeight 
               FROM dbo.Product_ProductMain a WITH(NOLOCK) WHERE 1=1 AND a.EnabledMark=1  AND A.DeleteMark = 0 AND LockStockNums<A.StockNums AND A.AccessoriesMark<>1 ) a 
@@ -81,8 +81,8 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
             var parameter = new DynamicParameters();
             strSql.Append($@" select isnull(SUM(a.StockQuantity),0)*(IIF(a.MainStoneMark=1,1,3)) as Nums ,a.ClassificationId ,a.GoldTypeId,a.PriceMechanismId,UPPER(CategoryItemId) CategoryItemId,MainStoneMark
                         FROM  (SELECT  a.ProductId,A.CategoryItemId,A.CategoryName,A.GoldTypeName,a.ClassificationName, GoodsNo,A.CategoryId,[GoldTypeId],PriceMechanismId,A.PriceMechanismName,A.ProductPriceCategory ,a.SortCode,OrderCount,ScmEnCode,   ([StockNums]-LockStockNums)  AS StockQuantity , ProductIntId,ClassificationId,MainStoneMark,SpecialMark , SpecialPrice,StockShowModel
-	                    ,(CASE WHEN ( a.GoldTypeId ='93BA8AAC-5F13-4D3C-8E41-448189DE4F12' AND A.CategoryId!='29991ff3-24bf-44a5-b4f7-65891a474186'  AND A.ScmEnCode {(Learun.Util.Extensions.IsNotEmptyList(SelfScmCodes) ? " in (" + SelfScmCodes.Select(t => t.TagId).ToList().GetWhereIds() + " ) " : "='ZYC'")})  THEN  1
-				WHEN ( a.GoldTypeId ='93BA8AAC-5F13-4D3C-8E41-448189DE4F12' AND A.ScmEnCode {(Learun.Util.Extensions.IsNotEmptyList(SelfScmCodes) ? " not in (" + SelfScmCodes.Select(t => t.TagId).ToList().GetWhereIds() + " ) " : "!='ZYC'")} ) THEN 0
+	                    ,(CASE WHEN ( a.GoldTypeId ='93BA8AAC-5F13-4D3C-8E41-448189DE4F12' AND A.CategoryId!='29991ff3-24bf-44a5-b4f7-65891a474186'  AND A.ScmEnCode {(SelfScmCodes.IsNotEmptyList() ? " in (" + SelfScmCodes.Select(t => t.TagId).ToList().GetWhereIds() + " ) " : "='ZYC'")})  THEN  1
+				WHEN ( a.GoldTypeId ='93BA8AAC-5F13-4D3C-8E41-448189DE4F12' AND A.ScmEnCode {(SelfScmCodes.IsNotEmptyList() ? " not in (" + SelfScmCodes.Select(t => t.TagId).ToList().GetWhereIds() + " ) " : "!='ZYC'")} ) THEN 0
 				ELSE  2 END) Four9ToThree9Mark
                         ,[MinWeight] AS MinGoldWeight,[MaxWeight] AS MaxGoldWeight 
                         FROM dbo.Product_ProductMain a WITH(NOLOCK) WHERE 1=1 ");
