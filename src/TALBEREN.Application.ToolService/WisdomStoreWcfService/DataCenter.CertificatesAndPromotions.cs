@@ -28,22 +28,22 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
         /// <returns></returns>
         public List<CertificateCategoryEntity> GetCertificateCategoryList(string CertificateCategoryId)
         {
-            var tag_prefix = "ToolWcfService_ZJDataInfo_GetCertificateCategoryList_";
-            var getCache = redisCache.GetCache<List<CertificateCategoryEntity>>(tag_prefix);
-            if (getCache != null)
+            var cacheKey = "ToolWcfService_ZJDataInfo_GetCertificateCategoryList_";
+            var cachedList = redisCache.GetCache<List<CertificateCategoryEntity>>(cacheKey);
+            if (cachedList != null)
             {
                 if (CertificateCategoryId.IsNotEmpty())
                 {
-                    return getCache.Where(t => t.CertificateCategoryId == CertificateCategoryId).ToList();
+                    return cachedList.Where(t => t.CertificateCategoryId == CertificateCategoryId).ToList();
                 }
-                return getCache;
+                return cachedList;
             }
             var strSql = new StringBuilder();
             strSql.Append($" select *  from [dbo].[view_Store_Product_CertificateCategory] t  where 1=1 ");
             var list = new RepositoryFactory().BaseRepository("ZJBaseDbRead").FindList<CertificateCategoryEntity>(strSql.ToString()).ToList();
             if (list.IsNotEmptyList())
             {
-                redisCache.WriteCache(list, tag_prefix, DateTime.Now.AddMinutes(60));
+                redisCache.WriteCache(list, cacheKey, DateTime.Now.AddMinutes(60));
             }
             if (CertificateCategoryId.IsNotEmpty())
             {
@@ -177,7 +177,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
             {
                 globalTag = GetGlobalTagItemList(data, null).ToList();
             }
-            var setting = GetShopSearchSetting(new { CustomerId = data?.CustomerId }.ToJson()).Where(t => t.CategoryId == 3).ToList();
+            var setting = GetShopSearchSetting(new { CustomerId = data?.CustomerId }.ToJson()).Where(t => t.CategoryId == (int)CategoryEnum.认证墙).ToList();
             StrHelper.GetSqlStr("", sql, p, globalTag, setting, null, null, null, data);
 
             sql.Append($" )a ");
@@ -190,8 +190,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
                 LEFT JOIN dbo.Product_TagAlbums b with(nolock) ON a.ProductId = b.ProductId 
                 LEFT JOIN dbo.Product_TagItem c with(nolock) ON b.TagItemId = c.TagItemId AND c.DeleteMark = 0 
                 LEFT JOIN dbo.Product_Tag d with(nolock) ON c.TagId = d.TagId AND d.DeleteMark = 0 ");
-            var getList = new RepositoryFactory().BaseRepository("ZJBaseDbRead").FindList<ResProductGroupModel>(sql.ToString(), p);
-            return getList.ToList();
+            return new RepositoryFactory().BaseRepository("ZJBaseDbRead").FindList<ResProductGroupModel>(sql.ToString(), p).ToList();
         }
     }
 }

@@ -18,11 +18,10 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
         public IEnumerable<ProductCategorysModel> GetProductCategoryList(StoreBaseEntity data)
         {
             var strSql = new StringBuilder();
-            var dp = new List<DbParameter>();
             strSql.Append($@"  
                         select isnull(SUM(A.[StockQuantity]),0)*(IIF(a.MainStoneMark=1,1,3)) as Nums,SUM(1) StyleNums ,a.CategoryId from (SELECT  a.ProductId,A.CategoryItemId,A.CategoryName,A.GoldTypeName,a.ClassificationName, GoodsNo,A.CategoryId,[GoldTypeId],PriceMechanismId,A.PriceMechanismName,A.ProductPriceCategory ,a.SortCode,OrderCount,ScmEnCode,   ([StockNums]-LockStockNums)  AS StockQuantity , ProductIntId,ClassificationId,MainStoneMark,SpecialMark , SpecialPrice,StockShowModel
-	           ,(CASE WHEN ( a.GoldTypeId ='93BA8AAC-5F13-4D3C-8E41-448189DE4F12' AND A.CategoryId!='29991ff3-24bf-44a5-b4f7-65891a474186'  AND A.ScmEnCode {(Learun.Util.Extensions.IsNotEmptyList(SelfScmCodes) ? " in (" + SelfScmCodes.Select(t => t.TagId).ToList().GetWhereIds() + " ) " : "='ZYC'")})  THEN  1
-				WHEN ( a.GoldTypeId ='93BA8AAC-5F13-4D3C-8E41-448189DE4F12' AND A.ScmEnCode {(Learun.Util.Extensions.IsNotEmptyList(SelfScmCodes) ? " not in (" + SelfScmCodes.Select(t => t.TagId).ToList().GetWhereIds() + " ) " : "!='ZYC'")} ) THEN 0
+	           ,(CASE WHEN ( a.GoldTypeId ='93BA8AAC-5F13-4D3C-8E41-448189DE4F12' AND A.CategoryId!='29991ff3-24bf-44a5-b4f7-65891a474186'  AND A.ScmEnCode {(SelfScmCodes.IsNotEmptyList() ? " in (" + SelfScmCodes.Select(t => t.TagId).ToList().GetWhereIds() + " ) " : "='ZYC'")})  THEN  1
+				WHEN ( a.GoldTypeId ='93BA8AAC-5F13-4D3C-8E41-448189DE4F12' AND A.ScmEnCode {(SelfScmCodes.IsNotEmptyList() ? " not in (" + SelfScmCodes.Select(t => t.TagId).ToList().GetWhereIds() + " ) " : "!='ZYC'")} ) THEN 0
 				ELSE  2 END) Four9ToThree9Mark
                ,[MinWeight] AS MinGoldWeight,[MaxWeight] AS MaxGoldWeight 
               FROM dbo.Product_ProductMain a WITH(NOLOCK) WHERE 1=1 AND a.EnabledMark=1  AND A.DeleteMark = 0 AND LockStockNums<A.StockNums AND A.AccessoriesMark<>1 AND A.ScmEnCode NOT IN ('ZLFNQKJ') ) a 
@@ -39,7 +38,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
             }
             else
             {
-                var settings = GetShopSearchSetting(new { data?.CustomerId }.ToJson()).Where(t => t.CategoryId == 3).ToList();
+                var settings = GetShopSearchSetting(new { data?.CustomerId }.ToJson()).Where(t => t.CategoryId == (int)CategoryEnum.认证墙).ToList();
                 StrHelper.GetSqlStr(data.ToJson(), strSql, null, searchSettings: settings);
             }
             strSql.Append("   group by A.CategoryId,A.MainStoneMark ");
@@ -49,11 +48,10 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
         public IEnumerable<ProductCategorysModel> GetProductCategoryItemList(StoreBaseEntity data)
         {
             var strSql = new StringBuilder();
-            var dp = new List<DbParameter>();
             strSql.Append($@"  
                         select isnull(SUM(A.[StockQuantity]),0)*(IIF(a.MainStoneMark=1,1,3)) as Nums,SUM(1) StyleNums ,a.CategoryId ,a.CategoryItemId from (SELECT  a.ProductId,A.CategoryItemId,A.CategoryName,A.GoldTypeName,a.ClassificationName, GoodsNo,A.CategoryId,[GoldTypeId],PriceMechanismId,A.PriceMechanismName,A.ProductPriceCategory ,a.SortCode,OrderCount,ScmEnCode,   ([StockNums]-LockStockNums)  AS StockQuantity , ProductIntId,ClassificationId,MainStoneMark,SpecialMark , SpecialPrice,StockShowModel
-	            ,(CASE WHEN ( a.GoldTypeId ='93BA8AAC-5F13-4D3C-8E41-448189DE4F12' AND A.CategoryId!='29991ff3-24bf-44a5-b4f7-65891a474186'  AND A.ScmEnCode {(Learun.Util.Extensions.IsNotEmptyList(SelfScmCodes) ? " in (" + SelfScmCodes.Select(t => t.TagId).ToList().GetWhereIds() + " ) " : "='ZYC'")})  THEN  1
-				WHEN ( a.GoldTypeId ='93BA8AAC-5F13-4D3C-8E41-448189DE4F12' AND A.ScmEnCode {(Learun.Util.Extensions.IsNotEmptyList(SelfScmCodes) ? " not in (" + SelfScmCodes.Select(t => t.TagId).ToList().GetWhereIds() + " ) " : "!='ZYC'")} ) THEN 0
+	            ,(CASE WHEN ( a.GoldTypeId ='93BA8AAC-5F13-4D3C-8E41-448189DE4F12' AND A.CategoryId!='29991ff3-24bf-44a5-b4f7-65891a474186'  AND A.ScmEnCode {(SelfScmCodes.IsNotEmptyList() ? " in (" + SelfScmCodes.Select(t => t.TagId).ToList().GetWhereIds() + " ) " : "='ZYC'")})  THEN  1
+				WHEN ( a.GoldTypeId ='93BA8AAC-5F13-4D3C-8E41-448189DE4F12' AND A.ScmEnCode {(SelfScmCodes.IsNotEmptyList() ? " not in (" + SelfScmCodes.Select(t => t.TagId).ToList().GetWhereIds() + " ) " : "!='ZYC'")} ) THEN 0
 				ELSE  2 END) Four9ToThree9Mark
                ,[MinWeight] AS MinGoldWeight,[MaxWeight] AS MaxGoldWeight 
               FROM dbo.Product_ProductMain a WITH(NOLOCK) WHERE 1=1 AND a.EnabledMark=1  AND A.DeleteMark = 0 AND LockStockNums<A.StockNums AND A.AccessoriesMark<>1 ) a 
@@ -65,7 +63,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
             }
             else
             {
-                var settings = GetShopSearchSetting(new { data?.CustomerId }.ToJson()).Where(t => t.CategoryId == 3).ToList();
+                var settings = GetShopSearchSetting(new { data?.CustomerId }.ToJson()).Where(t => t.CategoryId == (int)CategoryEnum.认证墙).ToList();
                 StrHelper.GetSqlStr(data.ToJson(), strSql, null, searchSettings: settings);
             }
 
@@ -83,8 +81,8 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
             var parameter = new DynamicParameters();
             strSql.Append($@" select isnull(SUM(a.StockQuantity),0)*(IIF(a.MainStoneMark=1,1,3)) as Nums ,a.ClassificationId ,a.GoldTypeId,a.PriceMechanismId,UPPER(CategoryItemId) CategoryItemId,MainStoneMark
                         FROM  (SELECT  a.ProductId,A.CategoryItemId,A.CategoryName,A.GoldTypeName,a.ClassificationName, GoodsNo,A.CategoryId,[GoldTypeId],PriceMechanismId,A.PriceMechanismName,A.ProductPriceCategory ,a.SortCode,OrderCount,ScmEnCode,   ([StockNums]-LockStockNums)  AS StockQuantity , ProductIntId,ClassificationId,MainStoneMark,SpecialMark , SpecialPrice,StockShowModel
-	                    ,(CASE WHEN ( a.GoldTypeId ='93BA8AAC-5F13-4D3C-8E41-448189DE4F12' AND A.CategoryId!='29991ff3-24bf-44a5-b4f7-65891a474186'  AND A.ScmEnCode {(Learun.Util.Extensions.IsNotEmptyList(SelfScmCodes) ? " in (" + SelfScmCodes.Select(t => t.TagId).ToList().GetWhereIds() + " ) " : "='ZYC'")})  THEN  1
-				WHEN ( a.GoldTypeId ='93BA8AAC-5F13-4D3C-8E41-448189DE4F12' AND A.ScmEnCode {(Learun.Util.Extensions.IsNotEmptyList(SelfScmCodes) ? " not in (" + SelfScmCodes.Select(t => t.TagId).ToList().GetWhereIds() + " ) " : "!='ZYC'")} ) THEN 0
+	                    ,(CASE WHEN ( a.GoldTypeId ='93BA8AAC-5F13-4D3C-8E41-448189DE4F12' AND A.CategoryId!='29991ff3-24bf-44a5-b4f7-65891a474186'  AND A.ScmEnCode {(SelfScmCodes.IsNotEmptyList() ? " in (" + SelfScmCodes.Select(t => t.TagId).ToList().GetWhereIds() + " ) " : "='ZYC'")})  THEN  1
+				WHEN ( a.GoldTypeId ='93BA8AAC-5F13-4D3C-8E41-448189DE4F12' AND A.ScmEnCode {(SelfScmCodes.IsNotEmptyList() ? " not in (" + SelfScmCodes.Select(t => t.TagId).ToList().GetWhereIds() + " ) " : "!='ZYC'")} ) THEN 0
 				ELSE  2 END) Four9ToThree9Mark
                         ,[MinWeight] AS MinGoldWeight,[MaxWeight] AS MaxGoldWeight 
                         FROM dbo.Product_ProductMain a WITH(NOLOCK) WHERE 1=1 ");
@@ -96,7 +94,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
             else
             {
                 strSql.Append(" AND a.EnabledMark=1 AND A.DeleteMark = 0 AND LockStockNums<A.StockNums AND A.AccessoriesMark<>1 AND A.ScmEnCode NOT IN ('ZLFNQKJ')  ) a where 1=1 ");
-                var settings = GetShopSearchSetting(new { data?.CustomerId }.ToJson()).Where(t => t.CategoryId == 3).ToList();
+                var settings = GetShopSearchSetting(new { data?.CustomerId }.ToJson()).Where(t => t.CategoryId == (int)CategoryEnum.认证墙).ToList();
                 StrHelper.GetSqlStr(data.ToJson(), strSql, parameter, searchSettings: settings);
             }
             var ignoreScmConfig = GetIgnoreScmConfig(data?.CustomerId);
@@ -132,7 +130,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
 		            INNER JOIN [dbo].[view_Store_Product_TagItem] pti on pta.TagItemId = pti.TagItemId AND pti.TagItemId in ('fca8e846-ca65-4d90-86e8-14eea23b3a5a')
 		            WHERE 1=1 AND a.ProductId=pta.ProductId) ");
 
-                var settings = GetShopSearchSetting(new { data?.CustomerId }.ToJson()).Where(t => t.CategoryId == 3).ToList();
+                var settings = GetShopSearchSetting(new { data?.CustomerId }.ToJson()).Where(t => t.CategoryId == (int)CategoryEnum.认证墙).ToList();
                 StrHelper.GetSqlStr("", strSql, null, searchSettings: settings);
             }
 
@@ -156,7 +154,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
             strSql.Append($" select isnull(SUM(a.StockQuantity),0)*3 as Nums  from [dbo].[view_Store_ProductMain] a where 1=1 ");
 
             strSql.Append($"   AND (a.CategoryId ='ba76a294-aac6-4355-89cb-59975b480dde' )  ");
-            var settings = GetShopSearchSetting(new { data?.CustomerId }.ToJson()).Where(t => t.CategoryId == 3).ToList();
+            var settings = GetShopSearchSetting(new { data?.CustomerId }.ToJson()).Where(t => t.CategoryId == (int)CategoryEnum.认证墙).ToList();
 
             StrHelper.GetSqlStr(new ProductSearch { Platform = 2 }.ToJson(), strSql, null, searchSettings: settings);
             return new RepositoryFactory().BaseRepository("ZJBaseDbRead").FindObject(strSql.ToString()).ToInt();
@@ -173,7 +171,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
             var strSql = new StringBuilder();
             strSql.Append($" select isnull(SUM(a.StockQuantity),0)*3 as Nums  from [dbo].[view_Store_ProductMain] a where 1=1 ");
             strSql.Append($"  and CategoryItemId in ('3468aee7-05a6-4891-9981-3b368860edc7','b2bdd173-bd8d-4800-8a06-ad6c623790d8') and GoldTypeId='75a338f5-0cce-4815-bc13-137efe216164'  ");
-            var settings = GetShopSearchSetting(new { data?.CustomerId }.ToJson()).Where(t => t.CategoryId == 3).ToList();
+            var settings = GetShopSearchSetting(new { data?.CustomerId }.ToJson()).Where(t => t.CategoryId == (int)CategoryEnum.认证墙).ToList();
             StrHelper.GetSqlStr("", strSql, null, searchSettings: settings);
             return new RepositoryFactory().BaseRepository("ZJBaseDbRead").FindObject(strSql.ToString()).ToInt();
 

@@ -57,7 +57,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
                     sb.Append(" select * from [dbo].view_Store_Product_Category a where 1=1 Order by SortCode  ");
                     var repD = new RepositoryFactory().BaseRepository("ZJBaseDbRead");
                     var result = repD.FindList<CategoryModel>(sb.ToString()).ToHashSet();
-                    redisCache.WriteCache(result, redisKey, DateTime.Now.AddMinutes(120.ToInt()));//120
+                    redisCache.WriteCache(result, redisKey, DateTime.Now.AddMinutes(120));//120
                     return result;
                 }
             }
@@ -97,10 +97,8 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
                     var sb = new StringBuilder();
                     sb.Append(" select * from [dbo].view_Search_BaseTags a where 1=1 ");
                     var repD = new RepositoryFactory().BaseRepository("ZJBaseDbRead");
-                    var results = repD.FindList<PlusTagItems>(sb.ToString());
-                    var resultValues = results.ToHashSet();
-                    var result = resultValues.ToHashSet();
-                    redisCache.WriteCache(result, redisKey, DateTime.Now.AddMinutes(120.ToInt()));//120
+                    var result = repD.FindList<PlusTagItems>(sb.ToString()).ToHashSet();
+                    redisCache.WriteCache(result, redisKey, DateTime.Now.AddMinutes(120));//120
                     return result;
                 }
             }
@@ -141,7 +139,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
                     sb.Append(" select * from [dbo].view_Store_Product_GoldType a where 1=1   Order by a.SortCode  ");
                     var repD = new RepositoryFactory().BaseRepository("ZJBaseDbRead");
                     var result = repD.FindList<GoldTypeEntity>(sb.ToString()).ToHashSet();
-                    redisCache.WriteCache(result, redisKey, DateTime.Now.AddMinutes(120.ToInt()));//120
+                    redisCache.WriteCache(result, redisKey, DateTime.Now.AddMinutes(120));//120
                     return result;
                 }
             }
@@ -182,7 +180,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
                     sb.Append(" select * from [dbo].view_Store_Product_Classification a where 1=1  Order by a.SortCode  ");
                     var repD = new RepositoryFactory().BaseRepository("ZJBaseDbRead");
                     var result = repD.FindList<ClassificationModel>(sb.ToString()).ToHashSet();
-                    redisCache.WriteCache(result, redisKey, DateTime.Now.AddMinutes(120.ToInt()));//120
+                    redisCache.WriteCache(result, redisKey, DateTime.Now.AddMinutes(120));//120
                     return result;
                 }
             }
@@ -225,7 +223,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
                     sb.Append(" select * from [dbo].view_Search_ProductAlbums a where 1=1 ");
                     var repD = new RepositoryFactory().BaseRepository("ZJBaseDbRead");
                     var result = repD.FindList<ResProductAlbums>(sb.ToString()).ToHashSet();
-                    webCache.WriteCache(result, redisKey, DateTime.Now.AddMinutes(30.ToInt()));
+                    webCache.WriteCache(result, redisKey, DateTime.Now.AddMinutes(30));
                     return result;
                 }
             }
@@ -261,7 +259,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
                         if (resultValue != null)
                         {
                             new Task(() => {
-                                webCache.WriteCache(resultValue, redisKey, DateTime.Now.AddMinutes(30.ToInt()));
+                                webCache.WriteCache(resultValue, redisKey, DateTime.Now.AddMinutes(30));
                             }).Start();
                             return resultValue;
                         }
@@ -310,7 +308,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
                         from [dbo].view_Store_Search_ProductMain a where 1=1 ");
                     var repD = new RepositoryFactory().BaseRepository("ZJBaseDbRead");
                     var result = repD.FindList<SearchProductMainModel>(sb.ToString()).ToHashSet();
-                    webCache.WriteCache(result, redisKey, DateTime.Now.AddMinutes(30.ToInt()));
+                    webCache.WriteCache(result, redisKey, DateTime.Now.AddMinutes(30));
                     return result;
                 }
             }
@@ -358,8 +356,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
             sb.Append("  and  (  ISNULL(ReserveMark,0)=0  ) ");
             sb.Append(" order by  GoldWeight asc,Barcode asc ");
             var repD = new RepositoryFactory().BaseRepository("ZJBaseDbRead");
-            var database = repD.FindList<StockEntity>(sb.ToString(), dp);
-            return database;
+            return repD.FindList<StockEntity>(sb.ToString(), dp);
         }
 
         /// <summary>
@@ -391,8 +388,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
                 }
             }
             var repD = new RepositoryFactory().BaseRepository("ZJBaseDbRead");
-            var database = repD.FindList<StockEntity>(sb.ToString(), dp);
-            return database;
+            return repD.FindList<StockEntity>(sb.ToString(), dp);
         }
 
         public IEnumerable<string> PlusProductStockGoldWeightStrs(ReqProductStockCondition data)
@@ -460,7 +456,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
                          ORDER BY GoodsNo ");
                     var repD = new RepositoryFactory().BaseRepository("ZJBaseDbRead");
                     var result = repD.FindList<ResStockGoldWeightModel>(sb.ToString()).ToHashSet();
-                    webCache.WriteCache(result, redisKey, DateTime.Now.AddMinutes(30.ToInt()));
+                    webCache.WriteCache(result, redisKey, DateTime.Now.AddMinutes(30));
                     return result;
                 }
             }
@@ -493,8 +489,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
             {
                 sb.Append(" AND StockId in (" + list.GetWhereIds() + ") ");
                 var repD = new RepositoryFactory().BaseRepository("ZJBaseDbRead");
-                var database = repD.FindList<StockExpansionEntity>(sb.ToString(), dp);
-                return database.OrderByDescending(y => y.SalePrice).Distinct();
+                return repD.FindList<StockExpansionEntity>(sb.ToString(), dp).OrderByDescending(y => y.SalePrice).Distinct();
             }
             return null;
         }
@@ -515,8 +510,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
                 sb.Append(@" SELECT  t.CustomerCollectionId, t.UserId, t.ProductId FROM Store_CustomerCollection t with (nolock) where 1=1 and UserId=@UserId ");
                 dp.Add("@UserId", userId ?? "");
                 var repD = new RepositoryFactory().BaseRepository("WSDataLink");
-                var database = repD.FindList<CustomerCollectionEntity>(sb.ToString(), dp).ToList();
-                return database;
+                return repD.FindList<CustomerCollectionEntity>(sb.ToString(), dp).ToList();
             }
             catch (Exception)
             {

@@ -40,7 +40,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
 
             var shopSearchSetting = GetShopSearchSetting(new { CustomerId = data?.CustomerId }.ToJson()).Where
 
-                                    (t => t.CategoryId == 3).ToList();
+                                    (t => t.CategoryId == (int)CategoryEnum.认证墙).ToList();
 
             StrHelper.GetSqlStr(data.ToJson(), strSql, parameter, null, shopSearchSetting, null, null, null, null);
 
@@ -53,7 +53,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
             strSql.Append("  group by  A.CategoryItemId ,B.CategoryName,B.SortCode  ");
             strSql.Append(" Order by B.SortCode  ");
 
-            return new RepositoryFactory().BaseRepository("ZJBaseDbRead").FindList<CategoryModel>(strSql.ToString(), parameter); ;
+            return new RepositoryFactory().BaseRepository("ZJBaseDbRead").FindList<CategoryModel>(strSql.ToString(), parameter);
 
         }
         #endregion
@@ -82,7 +82,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
 
 
             var shopSearchSetting = GetShopSearchSetting(new { CustomerId = data?.CustomerId }.ToJson()).Where
-                                    (t => t.CategoryId == 3).ToList();
+                                    (t => t.CategoryId == (int)CategoryEnum.认证墙).ToList();
 
 
             StrHelper.GetSqlStr(data.ToJson(), strSql, parameter, null, shopSearchSetting, null, null, null, null);
@@ -95,7 +95,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
             strSql.Append(") select distinct  ClassificationId,ClassificationName from temProduct  WITH (NOLOCK) where ClassificationId is not null  ");
 
 
-            return new RepositoryFactory().BaseRepository("ZJBaseDbRead").FindList<ResClassification>(strSql.ToString(), parameter); ;
+            return new RepositoryFactory().BaseRepository("ZJBaseDbRead").FindList<ResClassification>(strSql.ToString(), parameter);
 
         }
         #endregion
@@ -108,9 +108,9 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
                 db = new RepositoryFactory().BaseRepository("ZJBaseDbRead");
             }
             
-            var listTagItemList = GetTagItemList(data).Select(t => t.TagId).ToList();
+            var tagIds = GetTagItemList(data).Select(t => t.TagId).ToList();
             var tagList = GetGlobalTagList(data).Where(t => {
-                return listTagItemList.Contains(t.TagId);
+                return tagIds.Contains(t.TagId);
                 }).Distinct();
             return tagList;
         }
@@ -130,8 +130,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
 
             var list = GetTagItems(data);
             //根据TagItemId进一步筛选
-            var result = GetGlobalTagItemList(new ProductSearch()).Where(t => list.Contains(t.TagItemId)).ToList();
-            return result;
+            return GetGlobalTagItemList(new ProductSearch()).Where(t => list.Contains(t.TagItemId)).ToList();
         }
 
 
@@ -167,7 +166,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
 
             if (isCached)
             {
-                redisCache.WriteCache(result, redisKey, DateTime.Now.AddMinutes(60.ToInt()));
+                redisCache.WriteCache(result, redisKey, DateTime.Now.AddMinutes(60));
             }
             return result;
         }
@@ -217,7 +216,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
             var result = db.FindList<PlusTagItems>(strSql.ToString(), parameter);
             if (isCached)
             {
-                redisCache.WriteCache(result, redisKey, DateTime.Now.AddMinutes(60.ToInt()));
+                redisCache.WriteCache(result, redisKey, DateTime.Now.AddMinutes(60));
             }
             return result;
         }
@@ -261,7 +260,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
             var result = db.FindList<PlusTagItems>(strSql.ToString(), parameter);
             if (isCached)
             {
-                redisCache.WriteCache(result, redisKey, DateTime.Now.AddMinutes(60.ToInt()));
+                redisCache.WriteCache(result, redisKey, DateTime.Now.AddMinutes(60));
             }
             return result;
         }
@@ -294,7 +293,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
             }
             //橱窗配置产品
            var shopSearchSetting = GetShopSearchSetting(new { CustomerId = data?.CustomerId }.ToJson()).Where
-                                    (t => t.CategoryId == 3).ToList();
+                                    (t => t.CategoryId == (int)CategoryEnum.认证墙).ToList();
 
             
             StrHelper.GetSqlStr(data.ToJson(), strSql, parameter, tagItems, shopSearchSetting, null, null, null, null);
@@ -362,7 +361,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
             }
             //橱窗配置产品
             var shopSearchSetting = GetShopSearchSetting(new { CustomerId = data?.CustomerId }.ToJson()).Where
-                                    (t => t.CategoryId == 3).ToList();
+                                    (t => t.CategoryId == (int)CategoryEnum.认证墙).ToList();
 
             StrHelper.GetSqlStr(data.ProductSearch.ToJson(), strSql, parameter, tagItems, shopSearchSetting, null, null, null, null);
 
@@ -373,8 +372,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
             }
 
 
-            var list = new RepositoryFactory().BaseRepository("ZJBaseDbRead").FindObject(strSql.ToString(), parameter).ToInt();
-            return list;
+            return new RepositoryFactory().BaseRepository("ZJBaseDbRead").FindObject(strSql.ToString(), parameter).ToInt();
         }
 
         /// <summary>
@@ -405,7 +403,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
             }
             //橱窗配置产品
             var shopSearchSetting = GetShopSearchSetting(new { CustomerId = data?.CustomerId }.ToJson()).Where
-                                    (t => t.CategoryId == 3).ToList();
+                                    (t => t.CategoryId == (int)CategoryEnum.认证墙).ToList();
 
             StrHelper.GetSqlStr("", strSql, parameter, tagItems, shopSearchSetting, null, null, null, data.ProductSearch);
 
@@ -416,8 +414,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
             }
             #endregion
 
-            var list = new RepositoryFactory().BaseRepository("ZJBaseDbRead").FindObject(strSql.ToString(), parameter).ToInt();
-            return list;
+            return new RepositoryFactory().BaseRepository("ZJBaseDbRead").FindObject(strSql.ToString(), parameter).ToInt();
         }
         #endregion
     }
