@@ -216,43 +216,43 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
             StringBuilder strSqlWhere = new StringBuilder();
             strSqlWhere.Append($@"
                                 AND ( ");
-            bool needOr = false;
+            bool isOrFlag = false;
             if (data.StockSizes.IsNotEmptyList())
             {
-                strSqlWhere.Append($@"{Environment.NewLine} {(needOr ? "\n\t OR" : "")} (t.CategoryId=21 AND t.ValueDec IN @StockSizeValues)");
+                strSqlWhere.Append($@"{Environment.NewLine} {(isOrFlag ? "\n\t OR" : "")} (t.CategoryId=21 AND t.ValueDec IN @StockSizeValues)");
                 dynamicParameters.Add("StockSizeValues", data.StockSizes);
             }
             else
             {
-                strSqlWhere.Append($@"{Environment.NewLine} {(needOr ? "\n\t OR" : "")} (t.CategoryId=21) ");
+                strSqlWhere.Append($@"{Environment.NewLine} {(isOrFlag ? "\n\t OR" : "")} (t.CategoryId=21) ");
             }
-            needOr = true;
+            isOrFlag = true;
             if (data.StoneWeights.IsNotEmptyList())
             {
-                strSqlWhere.Append($@"{Environment.NewLine} {(needOr ? "\n\t OR" : "")} (t.CategoryId=22 AND t.ValueDec IN @StoneWeightValues)");
+                strSqlWhere.Append($@"{Environment.NewLine} {(isOrFlag ? "\n\t OR" : "")} (t.CategoryId=22 AND t.ValueDec IN @StoneWeightValues)");
                 dynamicParameters.Add("StoneWeightValues", data.StoneWeights);
             }
             else
             {
-                strSqlWhere.Append($@"{Environment.NewLine} {(needOr ? "\n\t OR" : "")} (t.CategoryId=22) ");
+                strSqlWhere.Append($@"{Environment.NewLine} {(isOrFlag ? "\n\t OR" : "")} (t.CategoryId=22) ");
             }
             if (data.Claritys.IsNotEmptyList())
             {
-                strSqlWhere.Append($@"{Environment.NewLine} {(needOr ? "\n\t OR" : "")} (t.CategoryId=23 AND t.ValueStr IN @ClarityValues)");
+                strSqlWhere.Append($@"{Environment.NewLine} {(isOrFlag ? "\n\t OR" : "")} (t.CategoryId=23 AND t.ValueStr IN @ClarityValues)");
                 dynamicParameters.Add("ClarityValues", data.Claritys);
             }
             else
             {
-                strSqlWhere.Append($@"{Environment.NewLine} {(needOr ? "\n\t OR" : "")} (t.CategoryId=23) ");
+                strSqlWhere.Append($@"{Environment.NewLine} {(isOrFlag ? "\n\t OR" : "")} (t.CategoryId=23) ");
             }
             if (data.Colors.IsNotEmptyList())
             {
-                strSqlWhere.Append($@"{Environment.NewLine} {(needOr ? "\n\t OR" : "")} (t.CategoryId=24 AND t.ValueStr IN @ColorValues)");
+                strSqlWhere.Append($@"{Environment.NewLine} {(isOrFlag ? "\n\t OR" : "")} (t.CategoryId=24 AND t.ValueStr IN @ColorValues)");
                 dynamicParameters.Add("ColorValues", data.Colors);
             }
             else
             {
-                strSqlWhere.Append($@"{Environment.NewLine} {(needOr ? "\n\t OR" : "")} (t.CategoryId=24) ");
+                strSqlWhere.Append($@"{Environment.NewLine} {(isOrFlag ? "\n\t OR" : "")} (t.CategoryId=24) ");
             }
             strSqlWhere.Append($@"
                                 ) ");
