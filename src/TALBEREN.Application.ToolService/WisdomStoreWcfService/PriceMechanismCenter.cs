@@ -123,9 +123,9 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
                             t.SortCode";
 
 
-                var outPut1 = new RepositoryFactory().BaseRepository("WSDataLink").FindList<BuyCategoryModel>(sql, new { addPriceSaveId }).ToList();
+                var categories = new RepositoryFactory().BaseRepository("WSDataLink").FindList<BuyCategoryModel>(sql, new { addPriceSaveId }).ToList();
 
-                var entitys = outPut1.Where(n => n.GoldTypeIdMark != 1);
+                var entitys = categories.Where(n => n.GoldTypeIdMark != 1);
 
                 sql = @"select t.ClientAddPriceId,t.ClientAddPriceGoldId,t.PriceAddMode,a.PriceAddId,a.CustomerId from TalberenZJ_ClientV2AddPriceGolds  t with(nolock)
                     left join TalberenZJ_ClientV2AddPriceMain a with(nolock) on a.ClientAddPriceId = t.ClientAddPriceId
@@ -135,20 +135,20 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
                     ) and a.AddPriceSaveId = @addPriceSaveId";
 
                 //这个只是临时查询手动加价货品 
-                var outPut2 = new RepositoryFactory().BaseRepository("WSDataLink").FindList<ProductCategorysAddPriceGoldsModel>(sql, new { clientAddPriceIds = entitys.Select(n => n.ClientAddPriceId).Distinct().ToList(), addPriceSaveId });
-                var PriceAddMode = GetAddPriceSaveIsSystem(addPriceSaveId);
+                var manualAddPriceGolds = new RepositoryFactory().BaseRepository("WSDataLink").FindList<ProductCategorysAddPriceGoldsModel>(sql, new { clientAddPriceIds = entitys.Select(n => n.ClientAddPriceId).Distinct().ToList(), addPriceSaveId });
+                var systemMark = GetAddPriceSaveIsSystem(addPriceSaveId);
                 //这里列表里看不一样
-                var outPut3 = GetAllAddPriceGoldsAndSystem(addPriceSaveId).WhereIF(four9ToThree9Mark, n => n.PriceAddId != "ab71decb-957c-472f-a16a-99bc3a07b641"
+                var allGolds = GetAllAddPriceGoldsAndSystem(addPriceSaveId).WhereIF(four9ToThree9Mark, n => n.PriceAddId != "ab71decb-957c-472f-a16a-99bc3a07b641"
                 ).WhereIF(four9ToThree9Mark, n => n.GoldTypeId != "93ba8aac-5f13-4d3c-8e41-448189de4f12").ToList();
-                var outPut4 = outPut3.Where(n => n.CustomerId != "0").ToList();
-                var outPut5 = outPut3.Where(n => n.CustomerId == "0").ToList();
+                var customerGolds = allGolds.Where(n => n.CustomerId != "0").ToList();
+                var systemGolds = allGolds.Where(n => n.CustomerId == "0").ToList();
 
-                if (outPut4.Count != outPut5.Count)
+                if (customerGolds.Count != systemGolds.Count)
                 {
                     // 创建字典加速查找
-                    var dict = outPut4.ToDictionary(n => new { n.PriceAddId, GoldTypeId = n.GoldTypeId ?? "" });
+                    var dict = customerGolds.ToDictionary(n => new { n.PriceAddId, GoldTypeId = n.GoldTypeId ?? "" });
 
-                    outPut4 = outPut5.Select(item =>
+                    customerGolds = systemGolds.Select(item =>
                     {
                         if (dict.TryGetValue(new { item.PriceAddId, GoldTypeId = item.GoldTypeId ?? "" }, out var replace))
                         {
@@ -167,17 +167,17 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
 
 
                 // 后面的foreach是种复杂的业务规则
-                foreach (var item in outPut1)
+                foreach (var item in categories)
                 {
-                    var itemsPlus = outPut4.Where(n => n.PriceAddId == item.PriceAddId).ToList();
+                    var categoryGolds = customerGolds.Where(n => n.PriceAddId == item.PriceAddId).ToList();
                     if (item.GoldTypeIdMark != 1)
                     {
-                        var provider = outPut2.Where(n => n.PriceAddId == item.PriceAddId).FirstOrDefault();
-                        item.ClientAddPriceGoldId = provider?.ClientAddPriceGoldId;
+                        var manualAddPriceGold = manualAddPriceGolds.Where(n => n.PriceAddId == item.PriceAddId).FirstOrDefault();
+                        item.ClientAddPriceGoldId = manualAddPriceGold?.ClientAddPriceGoldId;
                     }
                     else
                     {
-                        if (itemsPlus.Count == itemsPlus.Sum(n => n.UserDefinedMark))
+                        if (categoryGolds.Count == categoryGolds.Sum(n => n.UserDefinedMark))
                         {
                             item.UserDefinedMark = 1;
                         }
@@ -201,9 +201,9 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
                                 break;
 
                         }
-                        if (PriceAddMode != 1)
+                        if (systemMark != 1)
                         {
-                            if (!itemsPlus.Any(n => n.PriceNameMark == 1))
+                            if (!categoryGolds.Any(n => n.PriceNameMark == 1))
                             {
                                 item.PriceAddName = "货品已隐藏";
                                 item.UserDefinedMark = 0;
@@ -220,22 +220,22 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
                             {
                                 item.PriceAddMode = item.PriceAddMode ?? 0;
                                 item.PriceAddName = "查看设置";
-                                if (PriceAddMode != 1)
+                                if (systemMark != 1)
                                 {
                                     //查看是否添加复杂的金种
-                                    if (itemsPlus.Count() == 0)
+                                    if (categoryGolds.Count() == 0)
                                     {
                                         item.PriceAddName = "未设置";
                                     }
                                     else
                                     {
                                         // 判断是否不存在PriceNameMark等于1
-                                        if (!itemsPlus.Any(n => n.PriceNameMark == 1))
+                                        if (!categoryGolds.Any(n => n.PriceNameMark == 1))
                                         {
                                             item.PriceAddName = "货品已隐藏";
                                         }
                                         //判断是是否有咱没有添加的-木有加价过的
-                                        if (itemsPlus.Any(n => n.UserDefinedMark == 0))
+                                        if (categoryGolds.Any(n => n.UserDefinedMark == 0))
                                         {
                                             item.PriceAddName = "未设置";
                                         }
@@ -246,7 +246,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
                     }
                     item.UserDefinedMark = item.UserDefinedMark ?? 0;
                 }
-                return outPut1;
+                return categories;
             }
             catch (Exception e)
             {
@@ -284,11 +284,11 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
                             where a.AddPriceSaveId = @addPriceSaveId  
 							group by a.CustomerId,a.PriceAddId,t.CategoryId,a.ClientAddPriceId,t.PriceAddName,t.CoverImage,t.GoldTypeIdMark,t.GoldTypeIds,t.Note,t.SortCode
 							ORDER BY t.SortCode";
-                var outPut1 = new RepositoryFactory().BaseRepository("WSDataLink").FindList<BuyCategoryModel>(sql, new { addPriceSaveId }).ToList();
+                var categories = new RepositoryFactory().BaseRepository("WSDataLink").FindList<BuyCategoryModel>(sql, new { addPriceSaveId }).ToList();
 
-                redisCache.WriteCache(outPut1, key, DateTime.Now.AddHours(1));
+                redisCache.WriteCache(categories, key, DateTime.Now.AddHours(1));
 
-                return outPut1;
+                return categories;
 
 
             }
