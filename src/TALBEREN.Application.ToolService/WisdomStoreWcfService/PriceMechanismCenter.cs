@@ -461,13 +461,13 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
                             left join TalberenZJ_ClientV2AddPriceGolds b with(nolock) on a.ClientAddPriceId = b.ClientAddPriceId
                             where a.PriceAddId = @PriceAddId and a.AddPriceSaveId = @AddPriceSaveId";
 
-                var list = new RepositoryFactory().BaseRepository("WSDataLink").FindList<CategorySubsetOutput>(sql.ToFormat("t"), new { input.PriceAddId, input.AddPriceSaveId });
+                var goldTypes = new RepositoryFactory().BaseRepository("WSDataLink").FindList<CategorySubsetOutput>(sql.ToFormat("t"), new { input.PriceAddId, input.AddPriceSaveId });
 
-                var list1 = new RepositoryFactory().BaseRepository("WSDataLink").FindList<CategorySubsetOutput>(sql.ToFormat("b"), new { input.PriceAddId, input.AddPriceSaveId });
+                var clientGolds = new RepositoryFactory().BaseRepository("WSDataLink").FindList<CategorySubsetOutput>(sql.ToFormat("b"), new { input.PriceAddId, input.AddPriceSaveId });
 
                 string ClientAddPriceId = string.Empty;
 
-                if (list.Count() > list1.Count())
+                if (goldTypes.Count() > clientGolds.Count())
                 {
                     sql = @"select * from TalberenZJ_ClientV2AddPriceMain with(nolock) where PriceAddId = @PriceAddId and  AddPriceSaveId = @AddPriceSaveId";
 
@@ -476,16 +476,16 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
                     ClientAddPriceId = ClientAddPriceMain?.ClientAddPriceId;
                 }
 
-                var entitys = GetAllAddPriceGolds(input.AddPriceSaveId);
+                var allGolds = GetAllAddPriceGolds(input.AddPriceSaveId);
 
-                foreach (var item in list)
+                foreach (var item in goldTypes)
                 {
-                    var items = list1.Where(n => n.GoldTypeId == item.GoldTypeId).FirstOrDefault();
-                    item.ClientAddPriceGoldId = items?.ClientAddPriceGoldId;
-                    item.PriceAddMode = items?.PriceAddMode;
-                    item.PriceAddName = items?.PriceAddName;
-                    item.UserDefinedMark = items?.UserDefinedMark;
-                    item.ClientAddPriceId = items?.ClientAddPriceId ?? ClientAddPriceId;
+                    var clientGold = clientGolds.Where(n => n.GoldTypeId == item.GoldTypeId).FirstOrDefault();
+                    item.ClientAddPriceGoldId = clientGold?.ClientAddPriceGoldId;
+                    item.PriceAddMode = clientGold?.PriceAddMode;
+                    item.PriceAddName = clientGold?.PriceAddName;
+                    item.UserDefinedMark = clientGold?.UserDefinedMark;
+                    item.ClientAddPriceId = clientGold?.ClientAddPriceId ?? ClientAddPriceId;
 
                     if (item.UserDefinedMark == 1)
                     {
@@ -507,9 +507,9 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
                                 break;
 
                         }
-                        var entitysTemp = entitys.Where(n => n.ClientAddPriceGoldId == item.ClientAddPriceGoldId).FirstOrDefault();
+                        var savedGold = allGolds.Where(n => n.ClientAddPriceGoldId == item.ClientAddPriceGoldId).FirstOrDefault();
 
-                        if (entitysTemp.PriceNameMark == 0 || entitysTemp.PriceNameMark == null)
+                        if (savedGold.PriceNameMark == 0 || savedGold.PriceNameMark == null)
                         {
                             item.PriceAddName = "货品已隐藏";
                             item.UserDefinedMark = 0;
@@ -521,7 +521,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
                     }
                 }
 
-                return list.OrderBy(n => n.SortCode);
+                return goldTypes.OrderBy(n => n.SortCode);
 
             }
             catch (Exception e)
