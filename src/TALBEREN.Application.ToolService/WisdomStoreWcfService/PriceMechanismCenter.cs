@@ -545,17 +545,17 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
                 var sql = @"select t.* from TalberenZJ_CommonV2GoldTypePriceAdd t with(nolock)
                             left join TalberenZJ_ClientV2AddPriceMain a with(nolock) on a.PriceAddId = t.PriceAddId
                             where a.ClientAddPriceId = @ClientAddPriceId";
-                var Entity = new RepositoryFactory().BaseRepository("WSDataLink").FindList<CommonV2GoldTypePriceAddEntity>(sql, new { input.ClientAddPriceId }).WhereIF(input.GoldTypeId.IsNotEmpty(), n => n.GoldTypeId == input.GoldTypeId).FirstOrDefault();
+                var goldTypePriceAdd = new RepositoryFactory().BaseRepository("WSDataLink").FindList<CommonV2GoldTypePriceAddEntity>(sql, new { input.ClientAddPriceId }).WhereIF(input.GoldTypeId.IsNotEmpty(), n => n.GoldTypeId == input.GoldTypeId).FirstOrDefault();
 
 
                 sql = @"select a.CategoryId,t.AddPriceSaveId from TalberenZJ_ClientV2AddPriceMain t with(nolock)
                             left join TalberenZJ_CommonV2PriceAdd a with(nolock)  on a.PriceAddId = t.PriceAddId
                             where ClientAddPriceId = @ClientAddPriceId";
-                var Test1 = new RepositoryFactory().BaseRepository("WSDataLink").FindList<dynamic>(sql, new { input.ClientAddPriceId }).FirstOrDefault();
+                var addPriceMain = new RepositoryFactory().BaseRepository("WSDataLink").FindList<dynamic>(sql, new { input.ClientAddPriceId }).FirstOrDefault();
 
-                entity.GoldTypePriceBase = Entity?.GoldTypePriceBase;
-                entity.CategoryId = Test1?.CategoryId;
-                entity.AddPriceSaveId = Test1?.AddPriceSaveId;
+                entity.GoldTypePriceBase = goldTypePriceAdd?.GoldTypePriceBase;
+                entity.CategoryId = addPriceMain?.CategoryId;
+                entity.AddPriceSaveId = addPriceMain?.AddPriceSaveId;
                 if (input.ClientAddPriceGoldId.IsEmpty())
                 {
                     entity.ClientAddPriceId = input.ClientAddPriceId;
@@ -581,10 +581,10 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
 
                 else
                 {
-                    var inputEntity = GetClientV2AddPriceGolds(input.ClientAddPriceGoldId);
-                    if (inputEntity != null)
+                    var addPriceGold = GetClientV2AddPriceGolds(input.ClientAddPriceGoldId);
+                    if (addPriceGold != null)
                     {
-                        CommonMethod.Mapper(inputEntity, ref entity);
+                        CommonMethod.Mapper(addPriceGold, ref entity);
                     }
 
                     var entityList = GetPriceMechanismIntervalList(input.ClientAddPriceGoldId);
@@ -594,15 +594,15 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
 
                     entity.CostAccessoriesList = entityList?.Where(n => n.FeeCategoryId == 2).OrderBy(n => n.SortCode).ToList();
                     entity.CostRateList = entityList?.Where(n => n.FeeCategoryId == 3).OrderBy(n => n.SortCode).ToList();
-                    if (!inputEntity.IsEmpty() && inputEntity.GoldWeightJson.IsNotEmpty())
+                    if (!addPriceGold.IsEmpty() && addPriceGold.GoldWeightJson.IsNotEmpty())
                     {
-                        entity.CostGramWeightList = JsonConvert.DeserializeObject<List<GoldWeightModel>>(inputEntity.GoldWeightJson);
+                        entity.CostGramWeightList = JsonConvert.DeserializeObject<List<GoldWeightModel>>(addPriceGold.GoldWeightJson);
                     }
 
 
 
                 }
-                entity.MaxWorkFee = (Entity != null && !Entity.PriceAddId.IsEmpty()) ? GetMaxFeeProduct(Entity?.PriceAddId,input?.GoldTypeId) : 0;
+                entity.MaxWorkFee = (goldTypePriceAdd != null && !goldTypePriceAdd.PriceAddId.IsEmpty()) ? GetMaxFeeProduct(goldTypePriceAdd?.PriceAddId,input?.GoldTypeId) : 0;
                 return entity;
             }
             catch (Exception e)
