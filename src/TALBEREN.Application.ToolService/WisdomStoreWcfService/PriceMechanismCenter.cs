@@ -625,12 +625,12 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
                 List<ClientAddPriceFeesEntity> entities = new List<ClientAddPriceFeesEntity>();
                 foreach (var item in input)
                 {
-                    ClientAddPriceFeesEntity entity1 = new ClientAddPriceFeesEntity();
-                    CommonMethod.Mapper(item, ref entity1);
-                    if (entity1.AddValue != null)
+                    ClientAddPriceFeesEntity feeEntity = new ClientAddPriceFeesEntity();
+                    CommonMethod.Mapper(item, ref feeEntity);
+                    if (feeEntity.AddValue != null)
                     {
 
-                        entities.Add(entity1);
+                        entities.Add(feeEntity);
                     }
                 }
 
@@ -847,11 +847,11 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
 
                 foreach (var item in entityList)
                 {
-                    ClientAddPriceFeesEntity entity1 = new ClientAddPriceFeesEntity();
-                    CommonMethod.Mapper(item, ref entity1);
-                    entity1.ClientAddPriceGoldId = ClientAddPriceGoldId;
+                    ClientAddPriceFeesEntity feeEntity = new ClientAddPriceFeesEntity();
+                    CommonMethod.Mapper(item, ref feeEntity);
+                    feeEntity.ClientAddPriceGoldId = ClientAddPriceGoldId;
 
-                    feesEntities.Add(entity1);
+                    feesEntities.Add(feeEntity);
                 }
 
                 DeleteAddPriceFees(ClientAddPriceGoldId);
@@ -1174,13 +1174,13 @@ order by c.SortCode";
             try
             {
 
-                var entitys = GetAllAddPriceGolds("44D56AB5-9F3B-44E5-832B-8090FEDC4221").WhereIF(four9ToThree9Mark, n => n.PriceAddId != "3eeb217f-6024-4f9f-8fb7-1bdb46172c47"
+                var referenceGolds = GetAllAddPriceGolds("44D56AB5-9F3B-44E5-832B-8090FEDC4221").WhereIF(four9ToThree9Mark, n => n.PriceAddId != "3eeb217f-6024-4f9f-8fb7-1bdb46172c47"
                 ).WhereIF(four9ToThree9Mark, n => n.PriceAddId != "d53bd4f9-04ca-441d-aaea-6e675f5eec3e"
                 ).WhereIF(four9ToThree9Mark, n => n.GoldTypeId != "93ba8aac-5f13-4d3c-8e41-448189de4f12");
 
-                var entitys1 = GetAllAddPriceGolds(addPriceSaveId);
+                var saveGolds = GetAllAddPriceGolds(addPriceSaveId);
 
-                if (entitys.Count() <= entitys1.Count())
+                if (referenceGolds.Count() <= saveGolds.Count())
                 {
                     return true;
                 }
@@ -1207,13 +1207,13 @@ order by c.SortCode";
                          {0}
                          AND A.CategoryId !='ba76a294-aac6-4355-89cb-59975b480dde' ";
 
-                var temp = "and a.BuyCategoryId = @priceAddId";
+                var filterSql = "and a.BuyCategoryId = @priceAddId";
                 if(goldTypeId.IsNotEmpty())
                 {
-                    temp += " and a.GoldTypeId = @goldTypeId";
+                    filterSql += " and a.GoldTypeId = @goldTypeId";
                 }
 
-                var result = new RepositoryFactory().BaseRepository("ZJBaseDbRead").FindList<string>(sql.ToFormat(temp), new { priceAddId, goldTypeId }).FirstOrDefault();
+                var result = new RepositoryFactory().BaseRepository("ZJBaseDbRead").FindList<string>(sql.ToFormat(filterSql), new { priceAddId, goldTypeId }).FirstOrDefault();
                 if(result.IsNotEmpty())
                 {
                     return result.ToDecimalOrNull();
@@ -1286,7 +1286,7 @@ order by c.SortCode";
                             where a.CustomerId = @customerId or a.CustomerId='0' 
                             order by  CategoryId,SortCode";
                 var output = new RepositoryFactory().BaseRepository("WSDataLink").FindList<ProductBuyCategorysModel>(sql, new { customerId });
-                var Temp = output.Where(n => n.CustomerId == customerId).GroupBy(n => new { n.BuyCategoryId, n.BuyCategoryName, n.CategoryId, n.CoverImage, n.CustomerId, n.SortCode }).Select(n => new ProductBuyCategorysModel
+                var customerCategories = output.Where(n => n.CustomerId == customerId).GroupBy(n => new { n.BuyCategoryId, n.BuyCategoryName, n.CategoryId, n.CoverImage, n.CustomerId, n.SortCode }).Select(n => new ProductBuyCategorysModel
                 {
                     BuyCategoryId = n.Key.BuyCategoryId,
                     BuyCategoryName = n.Key.BuyCategoryName,
@@ -1298,9 +1298,9 @@ order by c.SortCode";
                 });
 
                 var DefaultSource = output.Where(n => n.CustomerId == "0");
-                List<string> hideIds = Temp.Where(n => n.PriceNameMark == 0).Select(n => n.BuyCategoryId).ToList();
+                List<string> hideIds = customerCategories.Where(n => n.PriceNameMark == 0).Select(n => n.BuyCategoryId).ToList();
                 //创建dict
-                var dict = Temp.ToDictionary(n => n.BuyCategoryId);
+                var dict = customerCategories.ToDictionary(n => n.BuyCategoryId);
 
                 //替换DefaultSource
                 return DefaultSource.Where(n => !hideIds.Contains(n.BuyCategoryId)).Select(item =>
@@ -1367,11 +1367,11 @@ order by c.SortCode";
             // 4. 遍历分组数据
             foreach (var group in groupedData)
             {
-                var group1 = group.Value;
+                var groupGolds = group.Value;
 
                 // 查找足金 (757a4843) 和 足金千白 (93ba8aac)
-                var gold999 = group1.FirstOrDefault(x => x.GoldTypeId == "757a4843-cb4e-4790-ad3e-df9bc762fce9");
-                var gold9999 = group1.FirstOrDefault(x => x.GoldTypeId == "93ba8aac-5f13-4d3c-8e41-448189de4f12");
+                var gold999 = groupGolds.FirstOrDefault(x => x.GoldTypeId == "757a4843-cb4e-4790-ad3e-df9bc762fce9");
+                var gold9999 = groupGolds.FirstOrDefault(x => x.GoldTypeId == "93ba8aac-5f13-4d3c-8e41-448189de4f12");
 
                 // 检查是否需要转换
                 if (gold999 != null)
