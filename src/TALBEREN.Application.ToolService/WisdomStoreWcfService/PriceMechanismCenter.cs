@@ -1,3 +1,4 @@
+using TALBEREN.Application.ToolEntity;
 using TALBEREN.Application.ToolEntity.WisdomStoreWcfService;
 using Learun.Application.TwoDevelopment.TALBEREN_WisdomStore;
 using Learun.Cache.Base;
@@ -139,7 +140,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
                 var systemMark = GetAddPriceSaveIsSystem(addPriceSaveId);
                 //这里列表里看不一样
                 var allGolds = GetAllAddPriceGoldsAndSystem(addPriceSaveId).WhereIF(four9ToThree9Mark, n => n.PriceAddId != "ab71decb-957c-472f-a16a-99bc3a07b641"
-                ).WhereIF(four9ToThree9Mark, n => n.GoldTypeId != "93ba8aac-5f13-4d3c-8e41-448189de4f12").ToList();
+                ).WhereIF(four9ToThree9Mark, n => n.GoldTypeId != EnumGoldType.GoldTypeId9999).ToList();
                 var customerGolds = allGolds.Where(n => n.CustomerId != "0").ToList();
                 var systemGolds = allGolds.Where(n => n.CustomerId == "0").ToList();
 
@@ -1176,7 +1177,7 @@ order by c.SortCode";
 
                 var referenceGolds = GetAllAddPriceGolds("44D56AB5-9F3B-44E5-832B-8090FEDC4221").WhereIF(four9ToThree9Mark, n => n.PriceAddId != "3eeb217f-6024-4f9f-8fb7-1bdb46172c47"
                 ).WhereIF(four9ToThree9Mark, n => n.PriceAddId != "d53bd4f9-04ca-441d-aaea-6e675f5eec3e"
-                ).WhereIF(four9ToThree9Mark, n => n.GoldTypeId != "93ba8aac-5f13-4d3c-8e41-448189de4f12");
+                ).WhereIF(four9ToThree9Mark, n => n.GoldTypeId != EnumGoldType.GoldTypeId9999);
 
                 var saveGolds = GetAllAddPriceGolds(addPriceSaveId);
 
@@ -1370,8 +1371,8 @@ order by c.SortCode";
                 var groupGolds = group.Value;
 
                 // 查找足金 (757a4843) 和 足金千白 (93ba8aac)
-                var gold999 = groupGolds.FirstOrDefault(x => x.GoldTypeId == "757a4843-cb4e-4790-ad3e-df9bc762fce9");
-                var gold9999 = groupGolds.FirstOrDefault(x => x.GoldTypeId == "93ba8aac-5f13-4d3c-8e41-448189de4f12");
+                var gold999 = groupGolds.FirstOrDefault(x => x.GoldTypeId == EnumGoldType.GoldTypeId999);
+                var gold9999 = groupGolds.FirstOrDefault(x => x.GoldTypeId == EnumGoldType.GoldTypeId9999);
 
                 // 检查是否需要转换
                 if (gold999 != null)
@@ -1389,7 +1390,7 @@ order by c.SortCode";
                             shouldAdd = true;
                             gold9999 = new ClientV2AddPriceGoldsEntity();
                             gold9999.Create();
-                            gold9999.GoldTypeId = "93ba8aac-5f13-4d3c-8e41-448189de4f12";
+                            gold9999.GoldTypeId = EnumGoldType.GoldTypeId9999;
                         }
 
                         string ClientAddPriceGoldId = gold9999.ClientAddPriceGoldId;
