@@ -1,3 +1,4 @@
+using TALBEREN.Application.ToolEntity;
 using TALBEREN.Application.ToolEntity.WisdomStoreWcfService;
 using Learun.Application.TwoDevelopment.TALBEREN_WisdomStore;
 using Learun.Cache.Base;
@@ -123,9 +124,9 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
                             t.SortCode";
 
 
-                var outPut1 = new RepositoryFactory().BaseRepository("WSDataLink").FindList<BuyCategoryModel>(sql, new { addPriceSaveId }).ToList();
+                var categories = new RepositoryFactory().BaseRepository("WSDataLink").FindList<BuyCategoryModel>(sql, new { addPriceSaveId }).ToList();
 
-                var entitys = outPut1.Where(n => n.GoldTypeIdMark != 1);
+                var entitys = categories.Where(n => n.GoldTypeIdMark != 1);
 
                 sql = @"select t.ClientAddPriceId,t.ClientAddPriceGoldId,t.PriceAddMode,a.PriceAddId,a.CustomerId from TalberenZJ_ClientV2AddPriceGolds  t with(nolock)
                     left join TalberenZJ_ClientV2AddPriceMain a with(nolock) on a.ClientAddPriceId = t.ClientAddPriceId
@@ -135,20 +136,20 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
                     ) and a.AddPriceSaveId = @addPriceSaveId";
 
                 //这个只是临时查询手动加价货品 
-                var outPut2 = new RepositoryFactory().BaseRepository("WSDataLink").FindList<ProductCategorysAddPriceGoldsModel>(sql, new { clientAddPriceIds = entitys.Select(n => n.ClientAddPriceId).Distinct().ToList(), addPriceSaveId });
-                var PriceAddMode = GetAddPriceSaveIsSystem(addPriceSaveId);
+                var manualAddPriceGolds = new RepositoryFactory().BaseRepository("WSDataLink").FindList<ProductCategorysAddPriceGoldsModel>(sql, new { clientAddPriceIds = entitys.Select(n => n.ClientAddPriceId).Distinct().ToList(), addPriceSaveId });
+                var systemMark = GetAddPriceSaveIsSystem(addPriceSaveId);
                 //这里列表里看不一样
-                var outPut3 = GetAllAddPriceGoldsAndSystem(addPriceSaveId).WhereIF(four9ToThree9Mark, n => n.PriceAddId != "ab71decb-957c-472f-a16a-99bc3a07b641"
-                ).WhereIF(four9ToThree9Mark, n => n.GoldTypeId != "93ba8aac-5f13-4d3c-8e41-448189de4f12").ToList();
-                var outPut4 = outPut3.Where(n => n.CustomerId != "0").ToList();
-                var outPut5 = outPut3.Where(n => n.CustomerId == "0").ToList();
+                var allGolds = GetAllAddPriceGoldsAndSystem(addPriceSaveId).WhereIF(four9ToThree9Mark, n => n.PriceAddId != "ab71decb-957c-472f-a16a-99bc3a07b641"
+                ).WhereIF(four9ToThree9Mark, n => n.GoldTypeId != EnumGoldType.GoldTypeId9999).ToList();
+                var customerGolds = allGolds.Where(n => n.CustomerId != "0").ToList();
+                var systemGolds = allGolds.Where(n => n.CustomerId == "0").ToList();
 
-                if (outPut4.Count != outPut5.Count)
+                if (customerGolds.Count != systemGolds.Count)
                 {
                     // 创建字典加速查找
-                    var dict = outPut4.ToDictionary(n => new { n.PriceAddId, GoldTypeId = n.GoldTypeId ?? "" });
+                    var dict = customerGolds.ToDictionary(n => new { n.PriceAddId, GoldTypeId = n.GoldTypeId ?? "" });
 
-                    outPut4 = outPut5.Select(item =>
+                    customerGolds = systemGolds.Select(item =>
                     {
                         if (dict.TryGetValue(new { item.PriceAddId, GoldTypeId = item.GoldTypeId ?? "" }, out var replace))
                         {
@@ -167,17 +168,17 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
 
 
                 // 后面的foreach是种复杂的业务规则
-                foreach (var item in outPut1)
+                foreach (var item in categories)
                 {
-                    var itemsPlus = outPut4.Where(n => n.PriceAddId == item.PriceAddId).ToList();
+                    var categoryGolds = customerGolds.Where(n => n.PriceAddId == item.PriceAddId).ToList();
                     if (item.GoldTypeIdMark != 1)
                     {
-                        var provider = outPut2.Where(n => n.PriceAddId == item.PriceAddId).FirstOrDefault();
-                        item.ClientAddPriceGoldId = provider?.ClientAddPriceGoldId;
+                        var manualAddPriceGold = manualAddPriceGolds.Where(n => n.PriceAddId == item.PriceAddId).FirstOrDefault();
+                        item.ClientAddPriceGoldId = manualAddPriceGold?.ClientAddPriceGoldId;
                     }
                     else
                     {
-                        if (itemsPlus.Count == itemsPlus.Sum(n => n.UserDefinedMark))
+                        if (categoryGolds.Count == categoryGolds.Sum(n => n.UserDefinedMark))
                         {
                             item.UserDefinedMark = 1;
                         }
@@ -201,9 +202,9 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
                                 break;
 
                         }
-                        if (PriceAddMode != 1)
+                        if (systemMark != 1)
                         {
-                            if (!itemsPlus.Any(n => n.PriceNameMark == 1))
+                            if (!categoryGolds.Any(n => n.PriceNameMark == 1))
                             {
                                 item.PriceAddName = "货品已隐藏";
                                 item.UserDefinedMark = 0;
@@ -220,22 +221,22 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
                             {
                                 item.PriceAddMode = item.PriceAddMode ?? 0;
                                 item.PriceAddName = "查看设置";
-                                if (PriceAddMode != 1)
+                                if (systemMark != 1)
                                 {
                                     //查看是否添加复杂的金种
-                                    if (itemsPlus.Count() == 0)
+                                    if (categoryGolds.Count() == 0)
                                     {
                                         item.PriceAddName = "未设置";
                                     }
                                     else
                                     {
                                         // 判断是否不存在PriceNameMark等于1
-                                        if (!itemsPlus.Any(n => n.PriceNameMark == 1))
+                                        if (!categoryGolds.Any(n => n.PriceNameMark == 1))
                                         {
                                             item.PriceAddName = "货品已隐藏";
                                         }
                                         //判断是是否有咱没有添加的-木有加价过的
-                                        if (itemsPlus.Any(n => n.UserDefinedMark == 0))
+                                        if (categoryGolds.Any(n => n.UserDefinedMark == 0))
                                         {
                                             item.PriceAddName = "未设置";
                                         }
@@ -246,7 +247,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
                     }
                     item.UserDefinedMark = item.UserDefinedMark ?? 0;
                 }
-                return outPut1;
+                return categories;
             }
             catch (Exception e)
             {
@@ -284,11 +285,11 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
                             where a.AddPriceSaveId = @addPriceSaveId  
 							group by a.CustomerId,a.PriceAddId,t.CategoryId,a.ClientAddPriceId,t.PriceAddName,t.CoverImage,t.GoldTypeIdMark,t.GoldTypeIds,t.Note,t.SortCode
 							ORDER BY t.SortCode";
-                var outPut1 = new RepositoryFactory().BaseRepository("WSDataLink").FindList<BuyCategoryModel>(sql, new { addPriceSaveId }).ToList();
+                var categories = new RepositoryFactory().BaseRepository("WSDataLink").FindList<BuyCategoryModel>(sql, new { addPriceSaveId }).ToList();
 
-                redisCache.WriteCache(outPut1, key, DateTime.Now.AddHours(1));
+                redisCache.WriteCache(categories, key, DateTime.Now.AddHours(1));
 
-                return outPut1;
+                return categories;
 
 
             }
@@ -461,13 +462,13 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
                             left join TalberenZJ_ClientV2AddPriceGolds b with(nolock) on a.ClientAddPriceId = b.ClientAddPriceId
                             where a.PriceAddId = @PriceAddId and a.AddPriceSaveId = @AddPriceSaveId";
 
-                var list = new RepositoryFactory().BaseRepository("WSDataLink").FindList<CategorySubsetOutput>(sql.ToFormat("t"), new { input.PriceAddId, input.AddPriceSaveId });
+                var goldTypes = new RepositoryFactory().BaseRepository("WSDataLink").FindList<CategorySubsetOutput>(sql.ToFormat("t"), new { input.PriceAddId, input.AddPriceSaveId });
 
-                var list1 = new RepositoryFactory().BaseRepository("WSDataLink").FindList<CategorySubsetOutput>(sql.ToFormat("b"), new { input.PriceAddId, input.AddPriceSaveId });
+                var clientGolds = new RepositoryFactory().BaseRepository("WSDataLink").FindList<CategorySubsetOutput>(sql.ToFormat("b"), new { input.PriceAddId, input.AddPriceSaveId });
 
                 string ClientAddPriceId = string.Empty;
 
-                if (list.Count() > list1.Count())
+                if (goldTypes.Count() > clientGolds.Count())
                 {
                     sql = @"select * from TalberenZJ_ClientV2AddPriceMain with(nolock) where PriceAddId = @PriceAddId and  AddPriceSaveId = @AddPriceSaveId";
 
@@ -476,16 +477,16 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
                     ClientAddPriceId = ClientAddPriceMain?.ClientAddPriceId;
                 }
 
-                var entitys = GetAllAddPriceGolds(input.AddPriceSaveId);
+                var allGolds = GetAllAddPriceGolds(input.AddPriceSaveId);
 
-                foreach (var item in list)
+                foreach (var item in goldTypes)
                 {
-                    var items = list1.Where(n => n.GoldTypeId == item.GoldTypeId).FirstOrDefault();
-                    item.ClientAddPriceGoldId = items?.ClientAddPriceGoldId;
-                    item.PriceAddMode = items?.PriceAddMode;
-                    item.PriceAddName = items?.PriceAddName;
-                    item.UserDefinedMark = items?.UserDefinedMark;
-                    item.ClientAddPriceId = items?.ClientAddPriceId ?? ClientAddPriceId;
+                    var clientGold = clientGolds.Where(n => n.GoldTypeId == item.GoldTypeId).FirstOrDefault();
+                    item.ClientAddPriceGoldId = clientGold?.ClientAddPriceGoldId;
+                    item.PriceAddMode = clientGold?.PriceAddMode;
+                    item.PriceAddName = clientGold?.PriceAddName;
+                    item.UserDefinedMark = clientGold?.UserDefinedMark;
+                    item.ClientAddPriceId = clientGold?.ClientAddPriceId ?? ClientAddPriceId;
 
                     if (item.UserDefinedMark == 1)
                     {
@@ -507,9 +508,9 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
                                 break;
 
                         }
-                        var entitysTemp = entitys.Where(n => n.ClientAddPriceGoldId == item.ClientAddPriceGoldId).FirstOrDefault();
+                        var savedGold = allGolds.Where(n => n.ClientAddPriceGoldId == item.ClientAddPriceGoldId).FirstOrDefault();
 
-                        if (entitysTemp.PriceNameMark == 0 || entitysTemp.PriceNameMark == null)
+                        if (savedGold.PriceNameMark == 0 || savedGold.PriceNameMark == null)
                         {
                             item.PriceAddName = "货品已隐藏";
                             item.UserDefinedMark = 0;
@@ -521,7 +522,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
                     }
                 }
 
-                return list.OrderBy(n => n.SortCode);
+                return goldTypes.OrderBy(n => n.SortCode);
 
             }
             catch (Exception e)
@@ -545,17 +546,17 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
                 var sql = @"select t.* from TalberenZJ_CommonV2GoldTypePriceAdd t with(nolock)
                             left join TalberenZJ_ClientV2AddPriceMain a with(nolock) on a.PriceAddId = t.PriceAddId
                             where a.ClientAddPriceId = @ClientAddPriceId";
-                var Entity = new RepositoryFactory().BaseRepository("WSDataLink").FindList<CommonV2GoldTypePriceAddEntity>(sql, new { input.ClientAddPriceId }).WhereIF(input.GoldTypeId.IsNotEmpty(), n => n.GoldTypeId == input.GoldTypeId).FirstOrDefault();
+                var goldTypePriceAdd = new RepositoryFactory().BaseRepository("WSDataLink").FindList<CommonV2GoldTypePriceAddEntity>(sql, new { input.ClientAddPriceId }).WhereIF(input.GoldTypeId.IsNotEmpty(), n => n.GoldTypeId == input.GoldTypeId).FirstOrDefault();
 
 
                 sql = @"select a.CategoryId,t.AddPriceSaveId from TalberenZJ_ClientV2AddPriceMain t with(nolock)
                             left join TalberenZJ_CommonV2PriceAdd a with(nolock)  on a.PriceAddId = t.PriceAddId
                             where ClientAddPriceId = @ClientAddPriceId";
-                var Test1 = new RepositoryFactory().BaseRepository("WSDataLink").FindList<dynamic>(sql, new { input.ClientAddPriceId }).FirstOrDefault();
+                var addPriceMain = new RepositoryFactory().BaseRepository("WSDataLink").FindList<dynamic>(sql, new { input.ClientAddPriceId }).FirstOrDefault();
 
-                entity.GoldTypePriceBase = Entity?.GoldTypePriceBase;
-                entity.CategoryId = Test1?.CategoryId;
-                entity.AddPriceSaveId = Test1?.AddPriceSaveId;
+                entity.GoldTypePriceBase = goldTypePriceAdd?.GoldTypePriceBase;
+                entity.CategoryId = addPriceMain?.CategoryId;
+                entity.AddPriceSaveId = addPriceMain?.AddPriceSaveId;
                 if (input.ClientAddPriceGoldId.IsEmpty())
                 {
                     entity.ClientAddPriceId = input.ClientAddPriceId;
@@ -581,10 +582,10 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
 
                 else
                 {
-                    var inputEntity = GetClientV2AddPriceGolds(input.ClientAddPriceGoldId);
-                    if (inputEntity != null)
+                    var addPriceGold = GetClientV2AddPriceGolds(input.ClientAddPriceGoldId);
+                    if (addPriceGold != null)
                     {
-                        CommonMethod.Mapper(inputEntity, ref entity);
+                        CommonMethod.Mapper(addPriceGold, ref entity);
                     }
 
                     var entityList = GetPriceMechanismIntervalList(input.ClientAddPriceGoldId);
@@ -594,15 +595,15 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
 
                     entity.CostAccessoriesList = entityList?.Where(n => n.FeeCategoryId == 2).OrderBy(n => n.SortCode).ToList();
                     entity.CostRateList = entityList?.Where(n => n.FeeCategoryId == 3).OrderBy(n => n.SortCode).ToList();
-                    if (!inputEntity.IsEmpty() && inputEntity.GoldWeightJson.IsNotEmpty())
+                    if (!addPriceGold.IsEmpty() && addPriceGold.GoldWeightJson.IsNotEmpty())
                     {
-                        entity.CostGramWeightList = JsonConvert.DeserializeObject<List<GoldWeightModel>>(inputEntity.GoldWeightJson);
+                        entity.CostGramWeightList = JsonConvert.DeserializeObject<List<GoldWeightModel>>(addPriceGold.GoldWeightJson);
                     }
 
 
 
                 }
-                entity.MaxWorkFee = (Entity != null && !Entity.PriceAddId.IsEmpty()) ? GetMaxFeeProduct(Entity?.PriceAddId,input?.GoldTypeId) : 0;
+                entity.MaxWorkFee = (goldTypePriceAdd != null && !goldTypePriceAdd.PriceAddId.IsEmpty()) ? GetMaxFeeProduct(goldTypePriceAdd?.PriceAddId,input?.GoldTypeId) : 0;
                 return entity;
             }
             catch (Exception e)
@@ -625,12 +626,12 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
                 List<ClientAddPriceFeesEntity> entities = new List<ClientAddPriceFeesEntity>();
                 foreach (var item in input)
                 {
-                    ClientAddPriceFeesEntity entity1 = new ClientAddPriceFeesEntity();
-                    CommonMethod.Mapper(item, ref entity1);
-                    if (entity1.AddValue != null)
+                    ClientAddPriceFeesEntity feeEntity = new ClientAddPriceFeesEntity();
+                    CommonMethod.Mapper(item, ref feeEntity);
+                    if (feeEntity.AddValue != null)
                     {
 
-                        entities.Add(entity1);
+                        entities.Add(feeEntity);
                     }
                 }
 
@@ -847,11 +848,11 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
 
                 foreach (var item in entityList)
                 {
-                    ClientAddPriceFeesEntity entity1 = new ClientAddPriceFeesEntity();
-                    CommonMethod.Mapper(item, ref entity1);
-                    entity1.ClientAddPriceGoldId = ClientAddPriceGoldId;
+                    ClientAddPriceFeesEntity feeEntity = new ClientAddPriceFeesEntity();
+                    CommonMethod.Mapper(item, ref feeEntity);
+                    feeEntity.ClientAddPriceGoldId = ClientAddPriceGoldId;
 
-                    feesEntities.Add(entity1);
+                    feesEntities.Add(feeEntity);
                 }
 
                 DeleteAddPriceFees(ClientAddPriceGoldId);
@@ -1174,13 +1175,13 @@ order by c.SortCode";
             try
             {
 
-                var entitys = GetAllAddPriceGolds("44D56AB5-9F3B-44E5-832B-8090FEDC4221").WhereIF(four9ToThree9Mark, n => n.PriceAddId != "3eeb217f-6024-4f9f-8fb7-1bdb46172c47"
+                var referenceGolds = GetAllAddPriceGolds("44D56AB5-9F3B-44E5-832B-8090FEDC4221").WhereIF(four9ToThree9Mark, n => n.PriceAddId != "3eeb217f-6024-4f9f-8fb7-1bdb46172c47"
                 ).WhereIF(four9ToThree9Mark, n => n.PriceAddId != "d53bd4f9-04ca-441d-aaea-6e675f5eec3e"
-                ).WhereIF(four9ToThree9Mark, n => n.GoldTypeId != "93ba8aac-5f13-4d3c-8e41-448189de4f12");
+                ).WhereIF(four9ToThree9Mark, n => n.GoldTypeId != EnumGoldType.GoldTypeId9999);
 
-                var entitys1 = GetAllAddPriceGolds(addPriceSaveId);
+                var saveGolds = GetAllAddPriceGolds(addPriceSaveId);
 
-                if (entitys.Count() <= entitys1.Count())
+                if (referenceGolds.Count() <= saveGolds.Count())
                 {
                     return true;
                 }
@@ -1207,13 +1208,13 @@ order by c.SortCode";
                          {0}
                          AND A.CategoryId !='ba76a294-aac6-4355-89cb-59975b480dde' ";
 
-                var temp = "and a.BuyCategoryId = @priceAddId";
+                var filterSql = "and a.BuyCategoryId = @priceAddId";
                 if(goldTypeId.IsNotEmpty())
                 {
-                    temp += " and a.GoldTypeId = @goldTypeId";
+                    filterSql += " and a.GoldTypeId = @goldTypeId";
                 }
 
-                var result = new RepositoryFactory().BaseRepository("ZJBaseDbRead").FindList<string>(sql.ToFormat(temp), new { priceAddId, goldTypeId }).FirstOrDefault();
+                var result = new RepositoryFactory().BaseRepository("ZJBaseDbRead").FindList<string>(sql.ToFormat(filterSql), new { priceAddId, goldTypeId }).FirstOrDefault();
                 if(result.IsNotEmpty())
                 {
                     return result.ToDecimalOrNull();
@@ -1286,7 +1287,7 @@ order by c.SortCode";
                             where a.CustomerId = @customerId or a.CustomerId='0' 
                             order by  CategoryId,SortCode";
                 var output = new RepositoryFactory().BaseRepository("WSDataLink").FindList<ProductBuyCategorysModel>(sql, new { customerId });
-                var Temp = output.Where(n => n.CustomerId == customerId).GroupBy(n => new { n.BuyCategoryId, n.BuyCategoryName, n.CategoryId, n.CoverImage, n.CustomerId, n.SortCode }).Select(n => new ProductBuyCategorysModel
+                var customerCategories = output.Where(n => n.CustomerId == customerId).GroupBy(n => new { n.BuyCategoryId, n.BuyCategoryName, n.CategoryId, n.CoverImage, n.CustomerId, n.SortCode }).Select(n => new ProductBuyCategorysModel
                 {
                     BuyCategoryId = n.Key.BuyCategoryId,
                     BuyCategoryName = n.Key.BuyCategoryName,
@@ -1298,9 +1299,9 @@ order by c.SortCode";
                 });
 
                 var DefaultSource = output.Where(n => n.CustomerId == "0");
-                List<string> hideIds = Temp.Where(n => n.PriceNameMark == 0).Select(n => n.BuyCategoryId).ToList();
+                List<string> hideIds = customerCategories.Where(n => n.PriceNameMark == 0).Select(n => n.BuyCategoryId).ToList();
                 //创建dict
-                var dict = Temp.ToDictionary(n => n.BuyCategoryId);
+                var dict = customerCategories.ToDictionary(n => n.BuyCategoryId);
 
                 //替换DefaultSource
                 return DefaultSource.Where(n => !hideIds.Contains(n.BuyCategoryId)).Select(item =>
@@ -1367,11 +1368,11 @@ order by c.SortCode";
             // 4. 遍历分组数据
             foreach (var group in groupedData)
             {
-                var group1 = group.Value;
+                var groupGolds = group.Value;
 
                 // 查找足金 (757a4843) 和 足金千白 (93ba8aac)
-                var gold999 = group1.FirstOrDefault(x => x.GoldTypeId == "757a4843-cb4e-4790-ad3e-df9bc762fce9");
-                var gold9999 = group1.FirstOrDefault(x => x.GoldTypeId == "93ba8aac-5f13-4d3c-8e41-448189de4f12");
+                var gold999 = groupGolds.FirstOrDefault(x => x.GoldTypeId == EnumGoldType.GoldTypeId999);
+                var gold9999 = groupGolds.FirstOrDefault(x => x.GoldTypeId == EnumGoldType.GoldTypeId9999);
 
                 // 检查是否需要转换
                 if (gold999 != null)
@@ -1389,7 +1390,7 @@ order by c.SortCode";
                             shouldAdd = true;
                             gold9999 = new ClientV2AddPriceGoldsEntity();
                             gold9999.Create();
-                            gold9999.GoldTypeId = "93ba8aac-5f13-4d3c-8e41-448189de4f12";
+                            gold9999.GoldTypeId = EnumGoldType.GoldTypeId9999;
                         }
 
                         string ClientAddPriceGoldId = gold9999.ClientAddPriceGoldId;
