@@ -63,18 +63,18 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
                 else
                 {
                     var priceCenter = new PriceMechanismCenter();
-                    string ressetId = new PriceMechanismCenter().GetMode(customerId, false)?.ShopGoldPriceV2SetId;
+                    string shopV2SetId = new PriceMechanismCenter().GetMode(customerId, false)?.ShopGoldPriceV2SetId;
 
-                    allpricedetail = new PriceMechanismCenter().GetAllAddPriceGolds(ressetId).ToList();
+                    allpricedetail = new PriceMechanismCenter().GetAllAddPriceGolds(shopV2SetId).ToList();
 
-                    var allPricemm = priceCenter.GetAllAddPriceFees(ressetId);
+                    var allPriceFees = priceCenter.GetAllAddPriceFees(shopV2SetId);
 
                     foreach (var item in allpricedetail)
                     {
-                        var allpriceList = allPricemm.Where(n => n.ClientAddPriceGoldId == item.ClientAddPriceGoldId).ToList();
-                        item.CostLaborList = allpriceList?.Where(n => n.FeeCategoryId == 1).ToList();
-                        item.CostAccessoriesList = allpriceList?.Where(n => n.FeeCategoryId == 2).ToList();
-                        item.CostRateList = allpriceList?.Where(n => n.FeeCategoryId == 3).ToList();
+                        var goldFees = allPriceFees.Where(n => n.ClientAddPriceGoldId == item.ClientAddPriceGoldId).ToList();
+                        item.CostLaborList = goldFees?.Where(n => n.FeeCategoryId == 1).ToList();
+                        item.CostAccessoriesList = goldFees?.Where(n => n.FeeCategoryId == 2).ToList();
+                        item.CostRateList = goldFees?.Where(n => n.FeeCategoryId == 3).ToList();
                         item.CostGramWeightList = item.GoldWeightJson?.ToObject<List<GoldWeightModel>>();
                     }
                     redisCache.WriteCache(allpricedetail, cacheKey, DateTime.Now.AddHours(1.0));
@@ -128,7 +128,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
         {
             try
             {
-                string ressetId = new PriceMechanismCenter().GetMode(customerId, false)?.ShopGoldPriceV2SetId;
+                string shopV2SetId = new PriceMechanismCenter().GetMode(customerId, false)?.ShopGoldPriceV2SetId;
 
                 string sql = @"select DISTINCT b.* from TalberenZJ_ClientV2AddPriceGolds t
                                         left join TalberenZJ_ClientV2AddPriceMain a on a.ClientAddPriceId = t.ClientAddPriceId
@@ -137,7 +137,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
                                         and (( ISNULL(c.GoldTypeIdMark, 0)=0 ) or ( ISNULL(c.GoldTypeIdMark, 0)=1 and b.GoldTypeId = t.GoldTypeId))
                                         where a.AddPriceSaveId = @AddPriceSaveId";
 
-                return new RepositoryFactory().BaseRepository("WSDataLink").FindList<CommonV2GoldTypePriceAddEntity>(sql, new { AddPriceSaveId = ressetId ?? "" });
+                return new RepositoryFactory().BaseRepository("WSDataLink").FindList<CommonV2GoldTypePriceAddEntity>(sql, new { AddPriceSaveId = shopV2SetId ?? "" });
             }
             catch (Exception ex)
             {
