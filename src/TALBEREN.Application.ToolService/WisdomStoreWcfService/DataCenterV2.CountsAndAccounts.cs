@@ -38,7 +38,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
             #region 原
             if (data.ProductSearch.TagItemId != null && data.ProductSearch.TagItemId.Count > 0)
             {
-                plusTagItems = GetGlobalTagItemList(data.ProductSearch, (IRepository)null).ToList();
+                plusTagItems = GetGlobalTagItemList(data.ProductSearch, null).ToList();
             }
             #endregion
 
@@ -55,8 +55,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
             if (ignoreScmConfigs?.Count > 0)
                 strSql.Append($" and A.ScmEnCode not in('{string.Join("','", ignoreScmConfigs.Select(n => n.ScmEncode))}')");
             #endregion
-            var ProductCategoryModels = new RepositoryFactory().BaseRepository("ZJBaseDbRead").FindObject(strSql.ToString(), dp).ToInt();
-            return ProductCategoryModels;
+            return new RepositoryFactory().BaseRepository("ZJBaseDbRead").FindObject(strSql.ToString(), dp).ToInt();
         }
 
         /// <summary>
@@ -66,7 +65,6 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
         public IEnumerable<ProductCategorysModel> GetProductCategoryList(StoreBaseEntity data)
         {
             StringBuilder strSql = new StringBuilder();
-            List<DbParameter> dbParameters = new List<DbParameter>();
             strSql.Append(@$"  select isnull(SUM(A.[StockQuantity]),0)*(IIF(a.MainStoneMark=1,1,2.9)) as Nums,SUM(1) StyleNums ,a.CategoryId from (SELECT  a.ProductId,A.CategoryItemId,A.CategoryName,A.GoldTypeName,a.ClassificationName, GoodsNo,A.CategoryId,[GoldTypeId],PriceMechanismId,A.PriceMechanismName,A.ProductPriceCategory ,a.SortCode,OrderCount,ScmEnCode,   ([StockNums]-LockStockNums)  AS StockQuantity , ProductIntId,ClassificationId,MainStoneMark,SpecialMark , SpecialPrice,StockShowModel
 	           ,(CASE WHEN ( a.GoldTypeId ='93BA8AAC-5F13-4D3C-8E41-448189DE4F12' AND A.CategoryId!='29991ff3-24bf-44a5-b4f7-65891a474186'  AND A.ScmEnCode {(SelfScmCodes.IsNotEmptyList() ? $@" in ({Str.GetWhereIds(SelfScmCodes.Select(t => t.TagId))} ) " : "='ZYC'")})  THEN  1
 				WHEN ( a.GoldTypeId ='93BA8AAC-5F13-4D3C-8E41-448189DE4F12' AND A.ScmEnCode {(SelfScmCodes.IsNotEmptyList() ? $@" not in ({Str.GetWhereIds(SelfScmCodes.Select(t => t.TagId))} ) " : "!='ZYC'")} ) THEN 0
@@ -85,8 +83,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
             }
 
             strSql.Append(@$"   group by A.CategoryId,A.MainStoneMark ");
-            var ProductCategoryModels = new RepositoryFactory().BaseRepository("ZJBaseDbRead").FindList<ProductCategorysModel>(strSql.ToString());
-            return ProductCategoryModels;
+            return new RepositoryFactory().BaseRepository("ZJBaseDbRead").FindList<ProductCategorysModel>(strSql.ToString());
         }
         /// <summary>
         /// 查询产品类目
@@ -95,7 +92,6 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
         public IEnumerable<ProductCategorysModel> GetProductCategoryItemList(StoreBaseEntity data)
         {
             StringBuilder strSql = new StringBuilder();
-            List<DbParameter> dbParameters = new List<DbParameter>();
             strSql.Append(@$"  select isnull(SUM(A.[StockQuantity]),0)*(IIF(a.MainStoneMark=1,1,2.9)) as Nums,SUM(1) StyleNums ,a.CategoryId ,a.CategoryItemId from (SELECT  a.ProductId,A.CategoryItemId,A.CategoryName,A.GoldTypeName,a.ClassificationName, GoodsNo,A.CategoryId,a.BuyCategoryId,[GoldTypeId],PriceMechanismId,A.PriceMechanismName,A.ProductPriceCategory ,a.SortCode,OrderCount,ScmEnCode,   ([StockNums]-LockStockNums)  AS StockQuantity , ProductIntId,ClassificationId,MainStoneMark,SpecialMark , SpecialPrice,StockShowModel
 	            ,(CASE WHEN ( a.GoldTypeId ='93BA8AAC-5F13-4D3C-8E41-448189DE4F12' AND A.CategoryId!='29991ff3-24bf-44a5-b4f7-65891a474186'  AND A.ScmEnCode {(SelfScmCodes.IsNotEmptyList() ? $@" in ({Str.GetWhereIds(SelfScmCodes.Select(t => t.TagId))} ) " : "='ZYC'")})  THEN  1
 				WHEN ( a.GoldTypeId ='93BA8AAC-5F13-4D3C-8E41-448189DE4F12' AND A.ScmEnCode {(SelfScmCodes.IsNotEmptyList() ? $@" not in ({Str.GetWhereIds(SelfScmCodes.Select(t => t.TagId))} ) " : "!='ZYC'")} ) THEN 0
@@ -125,8 +121,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
             #endregion
 
             strSql.Append(@$"   group by A.CategoryId  ,a.CategoryItemId,A.MainStoneMark");
-            var ProductCategoryModels = new RepositoryFactory().BaseRepository("ZJBaseDbRead").FindList<ProductCategorysModel>(strSql.ToString());
-            return ProductCategoryModels;
+            return new RepositoryFactory().BaseRepository("ZJBaseDbRead").FindList<ProductCategorysModel>(strSql.ToString());
         }
 
 
