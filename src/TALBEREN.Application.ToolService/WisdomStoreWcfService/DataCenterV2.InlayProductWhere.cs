@@ -112,12 +112,11 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
             #endregion
             if (ProductGroup.Count > 0)
             {
-                List<ProductStockSizeEntity> stockIds = new List<ProductStockSizeEntity>();
-                stockIds = GetProductStockSizes(data).ToList();
+                List<ProductStockSizeEntity> stockSizes = GetProductStockSizes(data).ToList();
                 #region 主石
                 if (data.HideKeys == null || !data.HideKeys.Contains("StoneWeights"))
                 {
-                    List<SearchItem> StoneWeightWhere = stockIds.Where(w => w.CategoryId == 22).GroupBy(g => new { g.ValueDec, g.StockName }).OrderBy(o => o.Key.ValueDec).Select(s => new SearchItem { Id = s.Key.ValueDec.Value.ToString("G0"), Name = s.Key.StockName }).ToList();
+                    List<SearchItem> StoneWeightWhere = stockSizes.Where(w => w.CategoryId == 22).GroupBy(g => new { g.ValueDec, g.StockName }).OrderBy(o => o.Key.ValueDec).Select(s => new SearchItem { Id = s.Key.ValueDec.Value.ToString("G0"), Name = s.Key.StockName }).ToList();
                     if (StoneWeightWhere.Count > 0)
                     {
                         list.Add(new ProductListConditionModel { SearchType = "Selectd", Title = "主石", SearchKey = "StoneWeights", Sort = index, SelectdItems = StoneWeightWhere });
@@ -128,7 +127,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
                 #region  颜色
                 if (data.HideKeys == null || !data.HideKeys.Contains("Colors"))
                 {
-                    List<SearchItem> ColorWhere = stockIds.Where(w => w.CategoryId == 24).GroupBy(g => new { g.ValueStr, g.StockName }).Select(s => new SearchItem { Id = s.Key.ValueStr, Name = s.Key.StockName }).OrderBy(o => o.Name).ToList();
+                    List<SearchItem> ColorWhere = stockSizes.Where(w => w.CategoryId == 24).GroupBy(g => new { g.ValueStr, g.StockName }).Select(s => new SearchItem { Id = s.Key.ValueStr, Name = s.Key.StockName }).OrderBy(o => o.Name).ToList();
                     if (ColorWhere.Count > 0)
                     {
                         list.Add(new ProductListConditionModel { SearchType = "Selectd", Title = "颜色", SearchKey = "Colors", Sort = index, SelectdItems = ColorWhere });
@@ -139,7 +138,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
                 #region 净度
                 if (data.HideKeys == null || !data.HideKeys.Contains("Claritys"))
                 {
-                    List<SearchItem> ClaritysWhere = stockIds.Where(w => w.CategoryId == 23).GroupBy(g => new { g.ValueStr, g.StockName }).Select(s => new SearchItem { Id = s.Key.ValueStr, Name = s.Key.StockName }).OrderBy(o => ClaritysSort.GetSortCode(o.Name)).ToList();
+                    List<SearchItem> ClaritysWhere = stockSizes.Where(w => w.CategoryId == 23).GroupBy(g => new { g.ValueStr, g.StockName }).Select(s => new SearchItem { Id = s.Key.ValueStr, Name = s.Key.StockName }).OrderBy(o => ClaritysSort.GetSortCode(o.Name)).ToList();
                     if (ClaritysWhere.Count > 0)
                     {
                         list.Add(new ProductListConditionModel { SearchType = "Selectd", Title = "净度", SearchKey = "Claritys", Sort = index, SelectdItems = ClaritysWhere });
@@ -150,7 +149,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
                 #region 石重
                 if (data.HideKeys == null || !data.HideKeys.Contains("StockSizes"))
                 {
-                    List<SearchItem> StockSizeWhere = stockIds.Where(w => w.CategoryId == 21).GroupBy(g => new { g.ValueDec, g.StockName }).OrderBy(o => o.Key.ValueDec).Select(s => new SearchItem { Id = s.Key.ValueDec.Value.ToString("G0"), Name = data.CategoryId.IsNotEmptyList() ? (data.CategoryId.Exists(e => e == "00becac6-1526-4e55-86aa-056cc26cec6d") ? s.Key.ValueDec.Value.ToString("G0") + "#" : s.Key.ValueDec.Value.ToString("G0")) : s.Key.ValueDec.Value.ToString("G0") }).ToList();
+                    List<SearchItem> StockSizeWhere = stockSizes.Where(w => w.CategoryId == 21).GroupBy(g => new { g.ValueDec, g.StockName }).OrderBy(o => o.Key.ValueDec).Select(s => new SearchItem { Id = s.Key.ValueDec.Value.ToString("G0"), Name = data.CategoryId.IsNotEmptyList() ? (data.CategoryId.Exists(e => e == "00becac6-1526-4e55-86aa-056cc26cec6d") ? s.Key.ValueDec.Value.ToString("G0") + "#" : s.Key.ValueDec.Value.ToString("G0")) : s.Key.ValueDec.Value.ToString("G0") }).ToList();
                     if (StockSizeWhere.Count > 0)
                     {
                         list.Add(new ProductListConditionModel { SearchType = "Selectd", Title = "尺寸", SearchKey = "StockSizes", Sort = index, SelectdItems = StockSizeWhere });
