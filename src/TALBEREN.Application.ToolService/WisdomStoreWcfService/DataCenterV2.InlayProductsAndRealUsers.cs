@@ -55,13 +55,13 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
                WHERE 1=1  AND LockStockNums<A.StockNums  AND A.DeleteMark = 0 AND A.EnabledMark = 1 AND A.AccessoriesMark<>1 AND A.ScmEnCode NOT IN ('ZLFNQKJ')
                 ) a where 1=1   ");
             var customPriceList = GetAllPriceMechanismDetails(data?.CustomerId);
-            List<PlusTagItems> tagItemIds = new List<PlusTagItems>();
+            List<PlusTagItems> plusTagItems = new List<PlusTagItems>();
             if (data.TagItemId != null && data.TagItemId.Count > 0)
             {
-                tagItemIds = GetGlobalTagItemList(data).ToList();
+                plusTagItems = GetGlobalTagItemList(data).ToList();
             }
 
-            StrHelper.GetV2SqlStr("", sql, dynamicParam, tagItemIds, customPriceList, null, data);
+            StrHelper.GetV2SqlStr("", sql, dynamicParam, plusTagItems, customPriceList, null, data);
             var ignoreScmConfigList = GetIgnoreScmConfig(data?.CustomerId);
             if (ignoreScmConfigList?.Count > 0)
             {
@@ -251,12 +251,12 @@ WHERE   b.DeleteMark = 0
 
             sb.Append("\n ) ");
             sql.Append(sb);
-            var tagItemIds = new List<PlusTagItems>();
+            var plusTagItems = new List<PlusTagItems>();
             if (data.TagItemId != null && data.TagItemId.Count > 0)
             {
-                tagItemIds = GetGlobalTagItemList(data).ToList();
+                plusTagItems = GetGlobalTagItemList(data).ToList();
             }
-            StrHelper.GetV2SqlStr("", sql, dynamicParam, tagItemIds, null, null, data);
+            StrHelper.GetV2SqlStr("", sql, dynamicParam, plusTagItems, null, null, data);
             var ignoreScmConfigList = GetIgnoreScmConfig(data?.CustomerId);
             if (ignoreScmConfigList?.Count > 0)
             {
