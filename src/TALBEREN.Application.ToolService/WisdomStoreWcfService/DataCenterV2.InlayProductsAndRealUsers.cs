@@ -297,8 +297,7 @@ WHERE   b.DeleteMark = 0
                     whereSql += " and not exists( select 1 from Client_CustomerRealUser u where [ExpandTags] like '%自动识别0606%' and u.customerid = r.customerid ) ";
                 }
             }
-            var result = new RepositoryFactory().BaseRepository("ZJBaseDbRead").FindList<CustomerRealUserModel>($"select  * from Client_CustomerRealUser r where 1=1 {whereSql} order by CreateDate asc ", dynamicParam).ToHashSet();
-            return result;
+            return new RepositoryFactory().BaseRepository("ZJBaseDbRead").FindList<CustomerRealUserModel>($"select  * from Client_CustomerRealUser r where 1=1 {whereSql} order by CreateDate asc ", dynamicParam).ToHashSet();
         }
 
 
@@ -308,7 +307,7 @@ WHERE   b.DeleteMark = 0
         /// <param name="realUserModel"></param>
         public void SaveRalUserModel(CustomerRealUserModel realUserModel)
         {
-            var result = new RepositoryFactory().BaseRepository("ZJBaseDbReadc").Update(realUserModel);
+            new RepositoryFactory().BaseRepository("ZJBaseDbReadc").Update(realUserModel);
         }
 
         //协同3.0_门店黄金采购模式，老设置获取费率信息接口（查询）
