@@ -323,24 +323,24 @@ WHERE   b.DeleteMark = 0
                     return cacheResult;
                 }
 
-                var AllPriceMechanismList = new List<AllPriceMechanismList>();
+                var priceMechanismList = new List<AllPriceMechanismList>();
 
-                var data = new PriceMechanismCenter();
-                var priceMechanismModel = data.GetMode(customerId);
+                var priceCenter = new PriceMechanismCenter();
+                var priceMechanismModel = priceCenter.GetMode(customerId);
                 var shopV2SetId = priceMechanismModel?.ShopGoldPriceV2SetId;
-                var setList = data.GetAllAddPriceGolds(shopV2SetId).ToList();
+                var setList = priceCenter.GetAllAddPriceGolds(shopV2SetId).ToList();
                 foreach (var item in setList)
                 {
                     var details = new AllPriceMechanismList();
                     CommonMethod.Mapper<AllPriceMechanismList, AllPriceMechanismModel>(item, ref details);
                     details.CostGramWeightList = item.GoldWeightJson?.ToObject<List<GoldWeightModel>>();
                     details.CustomerId = customerId;
-                    AllPriceMechanismList.Add(details);
+                    priceMechanismList.Add(details);
                 }
 
-                redisCache.WriteCache(AllPriceMechanismList, cacheKey, DateTime.Now.AddHours(1));
+                redisCache.WriteCache(priceMechanismList, cacheKey, DateTime.Now.AddHours(1));
 
-                return AllPriceMechanismList;
+                return priceMechanismList;
             }
             catch (Exception e)
             {
