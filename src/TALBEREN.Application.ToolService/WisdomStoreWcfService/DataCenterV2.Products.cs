@@ -79,10 +79,10 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
             try
             {
                 var cacheKey = "ToolWcfService_ZJDataInfo_GetAccountInfo_:" + (CustomerId.IsEmpty() ? EnCode : CustomerId);
-                var isRedis = Convert.ToBoolean(true);
+                var isRedis = true;
                 if (isRedis == true)
                 {
-                    var findEntity = redisCache.GetCache<Learun.Application.TwoDevelopment.TALBEREN_WisdomStore.ClientCustomerMainEntity>(cacheKey);
+                    var findEntity = redisCache.GetCache<ClientCustomerMainEntity>(cacheKey);
                     if (findEntity != null)
                     {
                         return findEntity;
