@@ -52,7 +52,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
                     strSql.Append(" select * from [dbo].view_Store_Product_Category a where 1=1 "+
                                   "Order by SortCode  ");
                     var datas = new RepositoryFactory().BaseRepository("ZJBaseDbRead").FindList<CategoryModel>(strSql.ToString()).ToHashSet();
-                    redisCache.WriteCache(datas, redisKey, DateTime.Now.AddMinutes( 120.ToInt()));
+                    redisCache.WriteCache(datas, redisKey, DateTime.Now.AddMinutes(120));
                     return datas;
                 }
             }
@@ -91,7 +91,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
                     var strSql = new StringBuilder();
                     strSql.Append(" select * from [dbo].view_Search_BaseTags a where 1=1 ");
                     HashSet<PlusTagItems> datas = new RepositoryFactory().BaseRepository("ZJBaseDbRead").FindList<PlusTagItems>(strSql.ToString()).ToHashSet();
-                    redisCache.WriteCache(datas, redisKey, DateTime.Now.AddMinutes(120.ToInt()));
+                    redisCache.WriteCache(datas, redisKey, DateTime.Now.AddMinutes(120));
                     return datas;
                 }
             }
@@ -132,7 +132,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
                     strSql.Append(" select * from [dbo].view_Store_Product_GoldType a where 1=1 " +
                                   "  Order by a.SortCode  ");
                     HashSet<GoldTypeEntity> datas = new RepositoryFactory().BaseRepository("ZJBaseDbRead").FindList<GoldTypeEntity>(strSql.ToString()).ToHashSet();
-                    redisCache.WriteCache(datas, redisKey, DateTime.Now.AddMinutes(120.ToInt()));
+                    redisCache.WriteCache(datas, redisKey, DateTime.Now.AddMinutes(120));
                     return datas;
                 }
             }
@@ -172,7 +172,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
                     strSql.Append(" select * from [dbo].view_Store_Product_Classification a where 1=1 " +
                                   " Order by a.SortCode  ");
                     HashSet<ClassificationModel> datas = new RepositoryFactory().BaseRepository("ZJBaseDbRead").FindList<ClassificationModel>(strSql.ToString()).ToHashSet();
-                    redisCache.WriteCache(datas, redisKey, DateTime.Now.AddMinutes( 120.ToInt()));
+                    redisCache.WriteCache(datas, redisKey, DateTime.Now.AddMinutes(120));
                     return datas;
                 }
             }
@@ -221,7 +221,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
                     var strSql = new StringBuilder();
                     strSql.Append(" select * from [dbo].view_Search_ProductAlbums a where 1=1 ");
                     HashSet<ResProductAlbums> datas = new RepositoryFactory().BaseRepository("ZJBaseDbRead").FindList<ResProductAlbums>(strSql.ToString()).ToHashSet();
-                    webCache.WriteCache(datas, redisKey, DateTime.Now.AddMinutes(30.ToInt()));
+                    webCache.WriteCache(datas, redisKey, DateTime.Now.AddMinutes(30));
                     return datas;
                 }
 
@@ -257,7 +257,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
                         {
                             new System.Threading.Tasks.Task(() =>
                             {
-                                webCache.WriteCache(resultValue, redisKey, DateTime.Now.AddMinutes(30.ToInt()));
+                                webCache.WriteCache(resultValue, redisKey, DateTime.Now.AddMinutes(30));
                             }).Start();
                             return resultValue;
                         }
@@ -284,7 +284,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
                         where 1=1 ");
 
                     HashSet<SearchProductMainModel> datas = new RepositoryFactory().BaseRepository("ZJBaseDbRead").FindList<SearchProductMainModel>(strSql.ToString()).ToHashSet();
-                    webCache.WriteCache(datas, redisKey, DateTime.Now.AddMinutes(30.ToInt()));
+                    webCache.WriteCache(datas, redisKey, DateTime.Now.AddMinutes(30));
                     return datas;
                 }
             }
@@ -443,7 +443,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
                          GROUP BY GoodsNo,CEILING(GoldWeight)  
                          ORDER BY GoodsNo ");
                     HashSet<ResStockGoldWeightModel> datas = new RepositoryFactory().BaseRepository("ZJBaseDbRead").FindList<ResStockGoldWeightModel>(strSql.ToString()).ToHashSet();
-                    webCache.WriteCache(datas, redisKey, DateTime.Now.AddMinutes(30.ToInt()));
+                    webCache.WriteCache(datas, redisKey, DateTime.Now.AddMinutes(30));
                     return datas;
                 }
             }

@@ -93,7 +93,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
 
                 if (redisCacheSwitch)
                 {
-                    redisCache.WriteCache<List<ShopSearchSetting>>(newList, cacheKey, DateTime.Now.AddMinutes(30.ToInt()));
+                    redisCache.WriteCache<List<ShopSearchSetting>>(newList, cacheKey, DateTime.Now.AddMinutes(30));
                 }
 
                 return newList;
