@@ -174,8 +174,7 @@ LEFT JOIN Store_GroupConfig b on b.GroupId = a.GroupId
 LEFT JOIN Store_ClientShopSearch c on c.CustomerShopSearchId = b.ParamValue
 where t.CustomerId=@customerId and c.PriceAddId = @priceAddId 
 and t.EnabledMark = 1 and a.EnabledMark = 1 and b.EnabledMark = 1 and c.EnabledMark = 1  ");
-            var DataReader = new RepositoryFactory().BaseRepository("WSDataLink").FindList<dynamic>(strSql.ToString(), new { customerId, priceAddId });
-            return DataReader.FirstOrDefault().value > 0;
+            return new RepositoryFactory().BaseRepository("WSDataLink").FindList<dynamic>(strSql.ToString(), new { customerId, priceAddId }).FirstOrDefault().value > 0;
         }
         /// <summary>
         /// 获取客户配置的支付列表
@@ -188,8 +187,7 @@ and t.EnabledMark = 1 and a.EnabledMark = 1 and b.EnabledMark = 1 and c.EnabledM
             strSql.Append(@" SELECT t.CustomerShopPayCategoryId ,t.CustomerId ,t.Category ,t.PayTitle ,REPLACE(t.PayImgUrl,'legacy-images.example','images.example') " +
                 @" PayImgUrl ,t.AppId ,t.MchId ,t.AppKey ,t.AppSecret ,t.BankCategory ,t.BankName ,t.BankNo ,t.SortCode ,t.EnabledMark FROM dbo.view_Store_CustomerShopPayCategoryId t WHERE 1=1 " +
 @" AND  customerId =@CustomerId ");
-            var DataList = new RepositoryFactory().BaseRepository("ZJBaseDbRead").FindList<ResCustomerPayCategoryModel>(strSql.ToString(), new { CustomerId });
-            return DataList.ToList();
+            return new RepositoryFactory().BaseRepository("ZJBaseDbRead").FindList<ResCustomerPayCategoryModel>(strSql.ToString(), new { CustomerId }).ToList();
         }
 
         /// <summary>
@@ -203,8 +201,7 @@ and t.EnabledMark = 1 and a.EnabledMark = 1 and b.EnabledMark = 1 and c.EnabledM
             strSql.Append(@" SELECT top 1 t.CustomerShopPayCategoryId ,t.CustomerId ,t.Category ,t.PayTitle ,REPLACE(t.PayImgUrl,'legacy-images.example','images.example') " +
                 @" PayImgUrl ,t.AppId ,t.MchId ,t.AppKey ,t.AppSecret ,t.BankCategory ,t.BankName ,t.BankNo ,t.SortCode ,t.EnabledMark FROM dbo.view_Store_CustomerShopPayCategoryId t WHERE 1=1 " +
                 @" AND  CustomerShopPayCategoryId =@CustomerShopPayCategoryId ");
-            var DataList = new RepositoryFactory().BaseRepository("ZJBaseDbRead").FindList<ResCustomerPayCategoryModel>(strSql.ToString(), new { CustomerShopPayCategoryId });
-            return DataList.FirstOrDefault();
+            return new RepositoryFactory().BaseRepository("ZJBaseDbRead").FindList<ResCustomerPayCategoryModel>(strSql.ToString(), new { CustomerShopPayCategoryId }).FirstOrDefault();
         }
         /// <summary>
         /// 获取价格区间
@@ -250,8 +247,7 @@ and t.EnabledMark = 1 and a.EnabledMark = 1 and b.EnabledMark = 1 and c.EnabledM
         {
             StringBuilder strSql = new StringBuilder();
             strSql.Append(@" SELECT * FROM dbo.Product_ProductTop t WITH(NOLOCK) WHERE 1=1 AND t.EnabledMark=1 and t.ChannelId=@ChannelId order by SortCode ");
-            var dataList = new RepositoryFactory().BaseRepository("ZJBaseDbRead").FindList<ResRecommendCategory>(strSql.ToString(), new { ChannelId });
-            return dataList.ToList();
+            return new RepositoryFactory().BaseRepository("ZJBaseDbRead").FindList<ResRecommendCategory>(strSql.ToString(), new { ChannelId }).ToList();
         }
 
         /// <summary>
