@@ -503,8 +503,7 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
                 var dyParams = new DynamicParameters();
                 stb.Append(" SELECT  t.CustomerCollectionId, t.UserId, t.ProductId FROM Store_CustomerCollection t with (nolock) where 1=1 and UserId=@UserId ");
                 dyParams.Add("@UserId", userId ?? "");
-                var model = new RepositoryFactory().BaseRepository("WSDataLink").FindList<CustomerCollectionEntity>(stb.ToString(), dyParams);
-                return model.ToList();
+                return new RepositoryFactory().BaseRepository("WSDataLink").FindList<CustomerCollectionEntity>(stb.ToString(), dyParams).ToList();
             }
             catch (Exception)
             {
