@@ -55,13 +55,13 @@ namespace TALBEREN.Application.ToolService.WisdomStoreWcfService
                WHERE 1=1  AND LockStockNums<A.StockNums  AND A.DeleteMark = 0 AND A.EnabledMark = 1 AND A.AccessoriesMark<>1 AND A.ScmEnCode NOT IN ('ZLFNQKJ')
                 ) a where 1=1   ");
             var customPriceList = GetAllPriceMechanismDetails(data?.CustomerId);
-            List<PlusTagItems> tagItemIds = new List<PlusTagItems>();
+            List<PlusTagItems> plusTagItems = new List<PlusTagItems>();
             if (data.TagItemId != null && data.TagItemId.Count > 0)
             {
-                tagItemIds = GetGlobalTagItemList(data).ToList();
+                plusTagItems = GetGlobalTagItemList(data).ToList();
             }
 
-            StrHelper.GetV2SqlStr("", sql, dynamicParam, tagItemIds, customPriceList, null, data);
+            StrHelper.GetV2SqlStr("", sql, dynamicParam, plusTagItems, customPriceList, null, data);
             var ignoreScmConfigList = GetIgnoreScmConfig(data?.CustomerId);
             if (ignoreScmConfigList?.Count > 0)
             {
@@ -251,12 +251,12 @@ WHERE   b.DeleteMark = 0
 
             sb.Append("\n ) ");
             sql.Append(sb);
-            var tagItemIds = new List<PlusTagItems>();
+            var plusTagItems = new List<PlusTagItems>();
             if (data.TagItemId != null && data.TagItemId.Count > 0)
             {
-                tagItemIds = GetGlobalTagItemList(data).ToList();
+                plusTagItems = GetGlobalTagItemList(data).ToList();
             }
-            StrHelper.GetV2SqlStr("", sql, dynamicParam, tagItemIds, null, null, data);
+            StrHelper.GetV2SqlStr("", sql, dynamicParam, plusTagItems, null, null, data);
             var ignoreScmConfigList = GetIgnoreScmConfig(data?.CustomerId);
             if (ignoreScmConfigList?.Count > 0)
             {
@@ -297,8 +297,7 @@ WHERE   b.DeleteMark = 0
                     whereSql += " and not exists( select 1 from Client_CustomerRealUser u where [ExpandTags] like '%自动识别0606%' and u.customerid = r.customerid ) ";
                 }
             }
-            var result = new RepositoryFactory().BaseRepository("ZJBaseDbRead").FindList<CustomerRealUserModel>($"select  * from Client_CustomerRealUser r where 1=1 {whereSql} order by CreateDate asc ", dynamicParam).ToHashSet();
-            return result;
+            return new RepositoryFactory().BaseRepository("ZJBaseDbRead").FindList<CustomerRealUserModel>($"select  * from Client_CustomerRealUser r where 1=1 {whereSql} order by CreateDate asc ", dynamicParam).ToHashSet();
         }
 
 
@@ -308,7 +307,7 @@ WHERE   b.DeleteMark = 0
         /// <param name="realUserModel"></param>
         public void SaveRalUserModel(CustomerRealUserModel realUserModel)
         {
-            var result = new RepositoryFactory().BaseRepository("ZJBaseDbReadc").Update(realUserModel);
+            new RepositoryFactory().BaseRepository("ZJBaseDbReadc").Update(realUserModel);
         }
 
         //协同3.0_门店黄金采购模式，老设置获取费率信息接口（查询）
@@ -324,24 +323,24 @@ WHERE   b.DeleteMark = 0
                     return cacheResult;
                 }
 
-                var AllPriceMechanismList = new List<AllPriceMechanismList>();
+                var priceMechanismList = new List<AllPriceMechanismList>();
 
-                var data = new PriceMechanismCenter();
-                var priceMechanismModel = data.GetMode(customerId);
+                var priceCenter = new PriceMechanismCenter();
+                var priceMechanismModel = priceCenter.GetMode(customerId);
                 var shopV2SetId = priceMechanismModel?.ShopGoldPriceV2SetId;
-                var setList = data.GetAllAddPriceGolds(shopV2SetId).ToList();
+                var setList = priceCenter.GetAllAddPriceGolds(shopV2SetId).ToList();
                 foreach (var item in setList)
                 {
                     var details = new AllPriceMechanismList();
                     CommonMethod.Mapper<AllPriceMechanismList, AllPriceMechanismModel>(item, ref details);
                     details.CostGramWeightList = item.GoldWeightJson?.ToObject<List<GoldWeightModel>>();
                     details.CustomerId = customerId;
-                    AllPriceMechanismList.Add(details);
+                    priceMechanismList.Add(details);
                 }
 
-                redisCache.WriteCache(AllPriceMechanismList, cacheKey, DateTime.Now.AddHours(1));
+                redisCache.WriteCache(priceMechanismList, cacheKey, DateTime.Now.AddHours(1));
 
-                return AllPriceMechanismList;
+                return priceMechanismList;
             }
             catch (Exception e)
             {
